@@ -1,0 +1,10 @@
+namespace ConclaveApp.B2B.Models
+{
+    public class Cordinator
+    {
+        public string Name { get; set; }
+        public string Mobile { get; set; }
+        public string Email { get; set; }
+        public string Image { get; set; }
+    }
+}

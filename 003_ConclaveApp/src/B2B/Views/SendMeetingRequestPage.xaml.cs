@@ -1,0 +1,218 @@
+using ConclaveApp.B2B.Models;
+using ConclaveApp.CommonUtilities;
+using ConclaveApp.Delegates.Models;
+using ConclaveApp.Helpers;
+using ConclaveApp.Models;
+using ConclaveApp.Views;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ConclaveApp.B2B.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SendMeetingRequestPage : ContentPage
+    {
+        const string Message1 = "No Allocated B2B Slots Available on this day";
+        const string Message2 = "Allocated B2B Slots Available on this day";
+        MeetingRequestModel MeetingRequest;
+        readonly DelegatesModel _baseDelegateModel;
+        DateTime MeetingDate;
+        long SlotId;
+        long VenueId;
+        bool _Reschedul;
+        int _MeetingId;
+        public SendMeetingRequestPage(DelegatesModel baseDelegateModel, bool Reschedul = false, int MeetingId = 0)
+        {
+            InitializeComponent();
+            Message.IsVisible = _Reschedul = Reschedul;
+            FullNameLabel.Text = baseDelegateModel.FullName;
+            _MeetingId = MeetingId;
+            _baseDelegateModel = baseDelegateModel;
+
+            this.Appearing += async (s, e) => { await LoadData(); };
+
+        }
+
+        async Task LoadData()
+        {
+            try
+            {
+                Indicator.IsVisible = true;
+
+                MeetingRequest = await ApiCalls.GetMeetingRequestModel(CommonData.EventId);
+                if (MeetingRequest == null)
+                {
+                    return;
+                }
+                DatePicker.ItemsSource = MeetingRequest.MeetingRequestDates;
+            }
+            catch (Exception ex)
+            {
+                ex.TrackError();
+            }
+            finally
+            {
+                Indicator.IsVisible = false;
+            }
+        }
+
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+
+        }
+
+        private async void DatePicker_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                timePicker.IsEnabled = editor.IsEnabled = false;
+                timePicker.SelectedItem = VenuePicker.SelectedItem = -1;
+                AvailblityLabel.IsVisible = true;
+                MeetingRequestDateModel model = DatePicker.SelectedItem as MeetingRequestDateModel;
+                if (model != null)
+                {
+                    Indicator.IsVisible = true;
+                    MeetingDate = model.Date;
+                    MeetingSlotModels SlotsResult = await ApiCalls.GetSlots(CommonData.EventId, model.Date.Date, _baseDelegateModel.RegId);
+                    if (SlotsResult == null)
+                    {
+                        AvailblityLabel.TextColor = Color.Red;
+                        MessageAvailbleLabel.Text = "Unable to retrieve slots";
+                        return;
+                    }
+                    if (SlotsResult.IsAvailable && SlotsResult.MeetingSlotModel.Count > 0)
+                    {
+                        timePicker.ItemsSource = SlotsResult.MeetingSlotModel;
+                        timePicker.IsEnabled = true;
+                    }
+                    AvailblityLabel.TextColor = SlotsResult.IsAvailable ? (Color)(Application.Current).Resources["MainColor"] : Color.Red;
+                    MessageAvailbleLabel.Text = SlotsResult.IsAvailable ? Message2 : Message1;
+
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.TrackError();
+            }
+            finally
+            {
+                Indicator.IsVisible = false;
+            }
+        }
+
+        private async void TimePicker_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                editor.IsEnabled = false;
+
+                Indicator.IsVisible = true;
+                MeetingSlotModel model = timePicker.SelectedItem as MeetingSlotModel;
+                if (model != null)
+                {
+                    SlotId = model.SlotId;
+                    VenueModel venueModel = await ApiCalls.GetVenue(CommonData.EventId, model.SlotDate.Date, model.SlotId);
+                    if (venueModel.IsAvailable && venueModel.MeetingVenueModel.Count > 0)
+                    {
+                        editor.IsEnabled = true;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.TrackError();
+            }
+            finally
+            {
+                Indicator.IsVisible = false;
+            }
+        }
+
+        private void VenuePicker_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                editor.IsEnabled = SendButton.IsEnabled = false;
+                Indicator.IsVisible = true;
+                MeetingVenue model = VenuePicker.SelectedItem as MeetingVenue;
+                if (model != null)
+                {
+                    VenueId = model.VenueId;
+                    editor.IsEnabled = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.TrackError();
+            }
+            finally
+            {
+                Indicator.IsVisible = false;
+            }
+        }
+
+        private void Editor_TextChanged(object sender, TextChangedEventArgs e)
+        {
+
+        }
+
+        private async void SendButton_Clicked(object sender, EventArgs e)
+        {
+            string ErrorMessage = string.Empty;
+            try
+            {
+                if (DatePicker.SelectedIndex == -1)
+                {
+                    ErrorMessage += "Please select date.\n";
+                }
+                if (timePicker.SelectedIndex == -1)
+                {
+                    ErrorMessage += "Please select time.\n";
+                }
+                if (string.IsNullOrWhiteSpace(editor.Text))
+                {
+                    ErrorMessage += "Please enter meeting agenda.";
+                }
+                if (!string.IsNullOrEmpty(ErrorMessage))
+                {
+                    await DisplayAlert("", ErrorMessage, "ok");
+                    return;
+                }
+
+                Indicator.IsVisible = true;
+                JObject resultModel = await ApiCalls.SaveB2BMeeting(_Reschedul, CommonData.EventId, LoginHelper.LogInModel.UserName,
+                        _baseDelegateModel.RegId, MeetingDate.Date, editor.Text, SlotId, 0, DateTime.Now.Date, _MeetingId
+                        );
+
+                if (resultModel == null) return;
+
+                var strbuilder = resultModel.Properties()?.ToList();
+                if (strbuilder == null) return;
+
+                var status = (bool)strbuilder.FirstOrDefault(x => x.Name == "ReturnStatus")?.Value;
+                var message = (string)strbuilder.FirstOrDefault(x => x.Name == "Message")?.Value;
+                await DisplayAlert("", message, "OK");
+                if (_Reschedul)
+                {
+                    await DrawerPage.SetDetailPageAsync(DrawerPage.GetPageAsync(new HomeMenuItem { Id = MenuItemType.B2B, Title = "B2B" }));
+                }
+                else
+                {
+                    if (status) await Navigation.PopAsync();
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.TrackError();
+            }
+            finally
+            {
+                Indicator.IsVisible = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,608 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using ConclaveApp.Chat.Models;
+using ConclaveApp.CustomRenderers;
+using ConclaveApp.Helpers;
+using ConclaveApp.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ConclaveApp.Chat.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ConversationPage : ContentPage
+	{
+		public GetChatModel ChatModel;
+		public bool DoNotReferesh;
+
+		private string GetChatBlockMessage(bool choice) => choice ? $"Enable your personal messaging to chat with { PersonName}" : $"{ PersonName} is not available for chat.";
+
+		public string PersonName;
+		private readonly string ImageLink;
+		private bool _Busy = false;
+		private GroupInfoModel groupInfo;
+		private bool GroupMute;
+		private bool MediaIsEdit;
+		public ConversationPage(GroupInfoModel groupInfoModel) : this(groupInfoModel.GroupName, groupInfoModel.GroupProfile, groupInfoModel.GroupId, true, false, groupInfoModel) { }
+
+		private int PageIndex = 1;
+
+		private bool IsBlocked;
+		private ToolbarItem toolbarItem;
+		private List<ChatDetail> SelectedItems;
+
+
+		public ConversationPage(string PersonName, string PersonImageLink, string PersonId, bool IsGroup = false, bool IsMute = false, GroupInfoModel groupInfo = null)
+		{
+			InitializeComponent();
+			PageBackgroundImage.Source = (ImageSource)Helpers.Settings.BackgroundImage;
+			this.groupInfo = groupInfo;
+			GroupMute = IsMute;
+			MainList.ItemTemplate = new MessageTemplateSelector(IsGroup);
+			this.PersonName = PersonName;
+			this.ImageLink = PersonImageLink;
+
+			ChatModel = new GetChatModel() { PageIndex = 0, ToContactId = PersonId, IsGroup = IsGroup };
+			Items = new ObservableCollection<ChatDetail>();
+			SendMessageCommand = new Command(() => { SendMessage(msgEntry); });
+			OpenMediaCommand = new Command(() => { OpenMedia(); });
+			OpenCameraCommand = new Command(() => { OpenMedia(true); });
+
+			MainList.ItemSelected += async (object s, SelectedItemChangedEventArgs e) =>
+			{
+				if (e.SelectedItem == null)
+					return;
+
+				MainList.SelectedItem = null;
+
+				ChatDetail w = e.SelectedItem as ChatDetail;
+
+				if (w.GetMsgType == ChatDetail.MsgType.ReceiveMedia || w.GetMsgType == ChatDetail.MsgType.SendMedia)
+				{
+					if (w.MediaSourceLink != null &&
+							!w.HideMedia && Uri.TryCreate(w.MediaSourceLink, UriKind.Absolute,
+									out var result))
+					{
+						await Navigation.PushAsync(
+							new MediaDetailPage(w, null, false));
+						DoNotReferesh = true;
+					}
+					else
+						w.HideMedia = false;
+				} else if (w.GetMsgType == ChatDetail.MsgType.ReceivceAttachment || w.GetMsgType == ChatDetail.MsgType.SendAttachment)
+				{
+					if (w.AttachmentLink != null)
+						GeneralMethods.OpenLink(w.AttachmentLink);
+				}
+			};
+
+			MainList.ItemAppearing += MainList_ItemAppearing;
+			this.BindingContext = this;
+			AttachEditorFocusHandlers();
+			KeyBoardHelper.SetKeyBoardHelper(this, SendMessageGrid);
+
+			if (ChatSettings.IsAvailabeForChat != null)
+				EditorEnable(true, ChatSettings.IsAvailabeForChat == true);
+
+			SetupToolBarForBlock();
+		}
+
+		public bool Busy
+		{
+			get { return _Busy; }
+			set
+			{
+				_Busy = value;
+				OnPropertyChanged(nameof(Busy));
+			}
+		}
+
+		public Banner Info { get; private set; }
+		public ObservableCollection<ChatDetail> Items { get; set; }
+		public Command OpenCameraCommand { get; }
+		public Command OpenMediaCommand { get; }
+         private Action<ChatDetail, byte[]> SendMediaAction1 =>
+	        new Action<ChatDetail, byte[]>((messageModel, ImgeInBytes) =>
+	        {
+		        string base64 = Convert.ToBase64String(ImgeInBytes);
+		        SendMessageModel model = new SendMessageModel();
+		        model.ContactId = ChatModel.ToContactId;
+		        model.ImageName = messageModel.MediaName;
+		        model.ImageSource = base64;
+		        model.Message = messageModel.Message;
+		        model.IsGroup = ChatModel.IsGroup;
+
+		        Device.BeginInvokeOnMainThread(() =>
+		        {
+			        AddOrInsertInCollection(Items,
+				        new List<ChatDetail>() { messageModel }, false);
+		        });
+		        var result = ApiCalls.SendMessage(model).Result;
+
+		        if (result == null)
+		        {
+			        messageModel.LoadingImage = "error.png";
+			        return;
+		        }
+		        messageModel.LoadingImage = null;
+		        messageModel.MediaSourceLink = result.MediaSourceLink;
+		        MediaIsEdit = true;
+	        });
+
+        public Command SendMessageCommand { get; }
+
+		public void AddOrInsertInCollection(ObservableCollection<ChatDetail> TempPosts, List<ChatDetail> result, bool IsInsert, bool FromPostAdd = false)
+		{
+			try
+			{
+				if ((result?.Any() != true) && TempPosts.Count == 0)
+				{
+					TempPosts.Add(new ChatDetail() { Message = "Send a message to start a conversation.", MessageType = ChatDetail.MsgType.TimeNotation });
+					return;
+				}
+
+				if (IsInsert && TempPosts.Any())
+				{
+					int Index = 0;
+					foreach (var item in result)
+					{
+						TempPosts.Insert(Index++, item);
+					}
+				}
+				else
+				{
+					foreach (var item in result)
+					{
+						TempPosts.Add(item);
+					}
+				}
+
+				MainList.ScrollTo(result.LastOrDefault(), ScrollToPosition.Start, false);
+
+				for (int i = 0; i < TempPosts.Count; i++)
+				{
+					TempPosts[i].Index = i;
+				}
+			}
+			catch (Exception ex)
+			{
+				AppCenterMethods.TrackError(ex);
+			}
+		}
+
+		public void DeleteItem()
+		{
+			if (SelectedItems == null)
+				return;
+
+			ApiCalls.DeleteChatMedia(SelectedItems.Select(x => x.MessageID));
+
+			SelectedItems.ForEach(x => Items.Remove(x));
+			groupInfo = null;
+
+			for (int i = 0; i < Items.Count; i++)
+			{
+				Items[i].Index = i;
+			}
+
+			ClearSelectedItems();
+		}
+
+		public void SendMessage(CustomEditor entry)
+		{
+			if (IsBlocked)
+			{
+				SendButtonWhenPersonBlockedClicked();
+				return;
+			}
+
+			if (string.IsNullOrWhiteSpace(entry.Text))
+				return;
+
+			ChatDetail chat = new ChatDetail()
+			{
+				Index = Items.Count,
+				Message = entry.Text,
+				MessageType = ChatDetail.MsgType.Send,
+				Time = DateTime.Now.ToString("HH:mm")
+			};
+
+			ApiCalls.SendMessage(new SendMessageModel() { ContactId = ChatModel.ToContactId, Message = entry.Text, IsGroup = ChatModel.IsGroup });
+			AddOrInsertInCollection(Items, new List<ChatDetail>() { chat }, false);
+			entry.Text = string.Empty;
+		}
+
+		private void SetupToolBarForBlock()
+		{
+			if (Device.RuntimePlatform == Device.iOS)
+			{
+				BlockButton.Clicked += async (object s, EventArgs e) =>
+				{
+					await UnBlockOrBlockPersonAsync().ConfigureAwait(false);
+				};
+
+				BlockButton.IsVisible = true;
+				return;
+			}
+
+			toolbarItem = new ToolbarItem(IsBlocked ? "Unblock" : "Block", null,
+	 async () =>
+									 {
+										 await UnBlockOrBlockPersonAsync();
+									 }, ToolbarItemOrder.Secondary);
+			ToolbarItems.Add(toolbarItem);
+
+
+		}
+		private async Task UnBlockOrBlockPersonAsync()
+		{
+			try
+			{
+				MainList.IsRefreshing = true;
+
+				var status = await GeneralMethods.BlockUserForChatAsync(this, PersonName, ChatModel.ToContactId, !IsBlocked);
+
+				if (IsBlocked == status)
+					return;
+
+				IsBlocked = status;
+				if (Device.RuntimePlatform == Device.iOS)
+				{
+					BlockButton.Text = status ? "Unblock" : "Block";
+
+				}
+				else
+				{
+					toolbarItem.Text = status ? "Unblock" : "Block";
+				}
+			}
+			catch (Exception ex)
+			{
+				AppCenterMethods.TrackError(ex);
+			}
+			finally
+			{
+				MainList.IsRefreshing = false;
+			}
+		}
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+
+			ApiCalls.GetBlockStatus(ChatModel.ToContactId).ContinueWith(t =>
+			{
+				if (t.IsFaulted)
+					return;
+
+				var status = t.Result;
+
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					if (IsBlocked != status)
+					{
+						IsBlocked = status;
+						if (Device.RuntimePlatform == Device.iOS)
+						{
+							ToolbarItems.Remove(toolbarItem);
+							SetupToolBarForBlock();
+						}
+						else
+						{
+							if (toolbarItem != null)
+								toolbarItem.Text = status ? "Unblock" : "Block";
+						}
+					}
+					sendButton.InputTransparent = false;
+					sendButton.IsEnabled = true;
+				});
+			});
+
+			MessagingCenter.Subscribe<MessageNotificationArgs>(this, "MessageReceived",
+				(item) => App_NotificationReceived(null, item), null);
+
+			if (!DoNotReferesh)
+			{
+				RefreshData();
+			}
+			DoNotReferesh = false;
+			NotificationHandler.ClearAllNotiication();
+		}
+
+		private async void SendButtonWhenPersonBlockedClicked()
+		{
+			bool answer = await DisplayAlert(null, $"Unblock {PersonName} to send a message.", "Unblock", "Cancel");
+
+			if (!answer)
+				return;
+
+			await UnBlockOrBlockPersonAsync();
+		}
+
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			MessagingCenter.Unsubscribe<MessageNotificationArgs>(this, "MessageReceived");
+		}
+
+		void App_NotificationReceived(object sender, MessageNotificationArgs e)
+		{
+			if (e.ContactID == ChatModel.ToContactId)
+			{
+				var item = e.Message;
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					AddOrInsertInCollection(Items, new List<ChatDetail>() { item }, false);
+				});
+				ApiCalls.ResetCounter(ChatModel.ToContactId);
+			}
+		}
+
+		async Task LoadData(DirectionEnum Direction = DirectionEnum.Bottom)
+		{
+			MainList.ItemAppearing -= MainList_ItemAppearing;
+
+			ChatModel.PageIndex = PageIndex++;
+			var temp = ApiCalls.GetMessages(ChatModel);
+
+			if (Items.Count == 0)
+			{
+				MainList.IsRefreshing = true;
+
+				temp.ContinueWith(_ => MainList.IsRefreshing = false, TaskScheduler.FromCurrentSynchronizationContext());
+			}
+			var (result, status) = await temp;
+
+
+
+			if (result == null)
+				return;
+
+			var temp1 = result.ChatDetail;
+			TitleGrid.BindingContext = new { ImageLink = result.UserProfile, Name = PersonName };
+			EditorEnable(result.IsAvailable, status);
+
+
+
+			if (Direction == DirectionEnum.Top)
+				AddOrInsertInCollection(Items, temp1, true);
+			else
+				AddOrInsertInCollection(Items, temp1, false);
+
+			Device.BeginInvokeOnMainThread(() => MainList.ItemAppearing += MainList_ItemAppearing);
+		}
+
+		async void MainList_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+		{
+			if ((e.Item as ChatDetail).Index == 0 && !Busy)
+				await LoadData(DirectionEnum.Top);
+		}
+
+		private void OpenDocumnet(object sender, EventArgs e)
+		{
+			DoNotReferesh = true;
+			GeneralMethods.OpenForAttachment().ContinueWith(t =>
+			{
+				SendMessageModel model = new SendMessageModel
+				{
+					ContactId = ChatModel.ToContactId,
+					Attachment = t.Result.Item2,
+					AttachmentName = t.Result.Item1,
+					IsGroup = ChatModel.IsGroup
+				};
+
+				var MasterChatDetail = new ChatDetail
+				{
+					AttachmentName = t.Result.Item1,
+					MessageType = ChatDetail.MsgType.Send,
+					Time = DateTime.Now.ToString("HH:mm"),
+					AttachmentLink = t.Result.Item2,
+					DocumentImage = "loadingnew.gif",
+					IsBusy = true
+				};
+
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					AddOrInsertInCollection(Items,
+						new List<ChatDetail>() { MasterChatDetail }, false);
+				});
+
+				var result = ApiCalls.SendMessage(model).Result;
+
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					MasterChatDetail.IsBusy = false;
+					if (result == null)
+					{
+						MasterChatDetail.DocumentImage = "errorImage.png";
+						return;
+					}
+
+					MasterChatDetail.AttachmentName = result.AttachmentName;
+					MasterChatDetail.AttachmentLink = result.AttachmentLink;
+					MasterChatDetail.Time = result.Time;
+					MasterChatDetail.DocumentImage = "doc.png";
+				});
+			});
+
+
+		}
+		void EditorEnable(bool UserAvailable, bool Allowed)
+		{
+			UnblockFrame.IsVisible = !UserAvailable || !Allowed;
+			sendButton.IsVisible = msgEntry.IsVisible = !UnblockFrame.IsVisible;
+
+			if (UnblockFrame.IsVisible)
+				UserMsgText.Text = GetChatBlockMessage(!Allowed);
+
+			ChatSettings.IsAvailabeForChat = Allowed;
+		}
+
+		void OpenMedia(bool Camera = false)
+		{
+			DoNotReferesh = true;
+			(Camera ? GeneralMethods.OpenCamera() : GeneralMethods.OpenGallery())
+			.ContinueWith(t =>
+			{
+				if (t.Result.Item1 == null)
+					return;
+
+				ImageSource source = ImageSource.FromStream(() => new MemoryStream(t.Result.Item1));
+				var messageModel = new ChatDetail()
+				{
+					Index = Items.Count,
+
+					MessageType = ChatDetail.MsgType.Send,
+					Time = DateTime.Now.ToString("HH:mm"),
+					MediaSourceActual = source,
+
+					LoadingImage = "loadingnew.gif",
+					MediaName = t.Result.Item2,
+					MediaSourceLink = "test"
+				};
+				Device.BeginInvokeOnMainThread(async () =>
+				{
+					await Navigation.PushAsync(
+						new MediaDetailPage(messageModel,
+							() =>
+							{
+								SendMediaAction1.Invoke(messageModel,
+									t.Result.Item1);
+							}, true));
+					DoNotReferesh = true;
+				});
+
+
+			});
+		}
+
+		private async void RefreshData()
+		{
+			PageIndex = 1;
+			Items.Clear();
+			await LoadData();
+			ApiCalls.ResetCounter(ChatModel.ToContactId);
+		}
+		void ShowBanner()
+		{
+			Device.BeginInvokeOnMainThread(
+				() => OnPropertyChanged("Info")
+			);
+		}
+
+		public void HoldItemSelected(object bindingContext)
+		{
+			var ctlItem = bindingContext as ChatDetail;
+
+			if (ctlItem == null)
+				return;
+
+			ctlItem.IsSelected = !ctlItem.IsSelected;
+
+			if (Device.RuntimePlatform == Device.Android)
+				NavigationPage.SetHasBackButton(this, false);
+
+			if (SelectedItems == null)
+				SelectedItems = new List<ChatDetail>();
+
+			if (ctlItem.IsSelected)
+			{
+				SelectedItems.Add(ctlItem);
+				if (!ToolbarItems.Contains(GetToolbarItem))
+					ToolbarItems.Add(GetToolbarItem);
+			}
+			else
+				SelectedItems.Remove(ctlItem);
+		}
+
+		ToolbarItem _ToolbarItem;
+		ToolbarItem GetToolbarItem =>
+			_ToolbarItem ?? (_ToolbarItem = new ToolbarItem()
+			{
+
+				Icon = "delete.png",
+				Text = "Delete",
+				Order = ToolbarItemOrder.Default,
+				Command = new Command(async () =>
+				{
+					string action =
+						await DisplayActionSheet("Are you sure ?", null, null, "Yes", "No");
+					if ("Yes" == action)
+					{
+						DeleteItem();
+					}
+				})
+			});
+
+		void ClearSelectedItems()
+		{
+			SelectedItems.ForEach(x => x.IsSelected = false);
+			SelectedItems = null;
+			ToolbarItems.Remove(GetToolbarItem);
+			NavigationPage.SetHasBackButton(this, true);
+		}
+
+		protected override bool OnBackButtonPressed()
+		{
+			if (SelectedItems != null)
+			{
+				ClearSelectedItems();
+				return true;
+			}
+			return base.OnBackButtonPressed();
+		}
+
+		async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+		{
+			if (ChatModel.IsGroup)
+			{
+				await Navigation.PushAsync(
+					new GroupInfo(MediaIsEdit ? null : groupInfo, ChatModel.ToContactId,
+						(IsMute) => GroupMute = IsMute, () =>
+						{
+							Info.Line1 = groupInfo.GroupName;
+							Info.ImageUrl = string.IsNullOrEmpty(groupInfo.GroupProfile) ?
+								"GroupIcon.png" : groupInfo.GroupProfile;
+
+							OnPropertyChanged("Info");
+						}, GroupMute)).ConfigureAwait(false);
+			}
+			else // if user
+			{
+				await Navigation.PushAsync(new ProfilePage(Convert.ToInt32(ChatModel.ToContactId), true)).ConfigureAwait(false);
+			}
+		}
+
+		void MsgEntry_FocusChanged(object sender, FocusEventArgs args)
+		{
+			Busy = true;
+			DetachEditorFocusHandlers();
+			Task.Delay(2000).ContinueWith(_ =>
+			{
+				AttachEditorFocusHandlers();
+				Busy = false;
+			}, TaskScheduler.FromCurrentSynchronizationContext());
+		}
+
+		void AttachEditorFocusHandlers()
+		{
+			msgEntry.Unfocused += MsgEntry_FocusChanged;
+			msgEntry.Focused += MsgEntry_FocusChanged;
+		}
+
+		void DetachEditorFocusHandlers()
+		{
+			msgEntry.Unfocused -= MsgEntry_FocusChanged;
+			msgEntry.Focused -= MsgEntry_FocusChanged;
+		}
+
+		public enum DirectionEnum
+		{
+			Top = 0,
+			Bottom = 1
+		}
+	}
+}

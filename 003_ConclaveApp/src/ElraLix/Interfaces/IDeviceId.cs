@@ -1,0 +1,7 @@
+namespace ElraLix.Interfaces
+{
+    public interface IDeviceId
+    {
+        string GetDeviceId();
+    }
+}

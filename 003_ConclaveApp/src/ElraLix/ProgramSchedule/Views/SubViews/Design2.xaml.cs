@@ -1,0 +1,17 @@
+using ConclaveApp.ProgramSchedule.Models;
+using Xamarin.Forms;
+
+namespace ElraLix.ProgramSchedule.Views.SubViews
+{
+	public partial class Design2 : ContentView
+	{
+		public Design2(Design2Model design2Model)
+		{
+			InitializeComponent();
+ 
+			// Title and People in the XAML bind to this model, so set it after
+			// InitializeComponent.
+			BindingContext = design2Model;
+		}
+	}
+}

@@ -1,0 +1,374 @@
+using ElraLix.DelegateAttendance;
+using ConclaveApp.Helpers;
+using Plugin.Permissions.Abstractions;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ConclaveApp.CommonUtilities;
+using ConclaveApp.CustomRenderers;
+using ElraLix.Models;
+using ConclaveApp.BusinessLogic;
+using ConclaveApp.Delegates.Views;
+using ZXing.Net.Mobile.Forms;
+
+namespace ElraLix.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AttendancePage : ConclaveApp.Helpers.BaseContentPage
+    {
+        /// <summary>
+        /// Set to true in the finally block even when the load fails or the device is offline, so
+        /// later calls to LoadDataAsync never rebuild or retry the tiles for this page instance.
+        /// </summary>
+        public bool IsbtnCreated = false;
+        public AttendancePage()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Builds the tiles only once per page instance; IsbtnCreated blocks every later call.
+        /// </summary>
+        protected override async Task LoadDataAsync()
+        {
+            if (!IsbtnCreated)
+            {
+                await CreateButtons();
+            }
+        }
+        /// <summary>
+        /// Layout rule: the ButtonId 4 tile goes full width at the top, the rest go two per row,
+        /// and an odd last tile sits alone in the left half. For example, 6 buttons including id 4
+        /// give the scan tile, two pair rows and one single row.
+        /// </summary>
+        private async Task CreateButtons()
+        {
+            try
+            {
+                // When offline, nothing is fetched and the stack keeps whatever it already held.
+                if (GeneralMethods.IsNetworkConnected)
+                {
+                    Indicator.IsVisible = true;
+                    List<ButtonDetail> lstDynamicButton = new List<ButtonDetail>();
+                    lstDynamicButton = await ApiCalls.GetAttendanceButtonDetails(CommonData.EventId, 1);
+                    // Cleared before adding rows so the tiles are not doubled if this method runs
+                    // again.
+                    MainStack.Children.Clear();
+                    // The type test is false for a null result, so a null list skips the scan
+                    // tile, and the later null checks skip the rows too.
+                    if (lstDynamicButton is List<ElraLix.Models.ButtonDetail> && lstDynamicButton.Count > 0)
+                    {
+                        // SingleOrDefault throws if more than one button has ButtonId 4. The catch
+                        // only logs it, and the page stays empty because MainStack was already
+                        // cleared.
+                        ButtonDetail button = lstDynamicButton.SingleOrDefault(x => x.ButtonId == 4);
+                        if (button != null)
+                        {
+                            var tapGestureRecognizer = new TapGestureRecognizer();
+                            tapGestureRecognizer.Tapped += async (s, e) =>
+                            {
+                                await SendPage(button.ButtonId, button.EventDate);
+                            };
+                            Frame frame = new Frame
+                            {
+                                VerticalOptions = LayoutOptions.FillAndExpand,
+                                HorizontalOptions = LayoutOptions.FillAndExpand,
+                                Padding = 0
+                            };
+                            frame.BackgroundColor = (Color)Application.Current.Resources["MainColor"];
+                            frame.CornerRadius = 5;
+                            frame.GestureRecognizers.Add(tapGestureRecognizer);
+                            StorageImage img = new StorageImage()
+                            {
+                                HorizontalOptions = LayoutOptions.Center,
+                                VerticalOptions = LayoutOptions.Center,
+                                WidthRequest = 30,
+                                HeightRequest = 30,
+                                Source = "QR.png",
+                            };
+
+                            Label label3 = new Label
+                            {
+                                Text = button.ButtonView,
+                                TextColor = Color.White,
+                                HorizontalOptions = LayoutOptions.Center,
+                                VerticalOptions = LayoutOptions.Center,
+                                FontAttributes = FontAttributes.Bold
+                            };
+                            var stackLayout = new StackLayout()
+                            {
+                                Orientation = StackOrientation.Horizontal,
+                                Spacing = 20,
+                                Padding = 10,
+                                HorizontalOptions = LayoutOptions.Center,
+                            };
+                            stackLayout.Children.Add(img);
+                            stackLayout.Children.Add(label3);
+                            frame.Content = stackLayout;
+                            MainStack.Children.Add(frame);
+
+                            // Taken out of the list so the scan tile is not drawn again among the
+                            // pair rows.
+                            lstDynamicButton.Remove(button);
+                        }
+                    }
+                    // Each pass uses up two items, so after the loop at most one button is left.
+                    while (lstDynamicButton != null && lstDynamicButton.Count >= 2)
+                    {
+                        Grid gridlayout = new Grid() { ColumnSpacing = 20 };
+                        gridlayout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                        gridlayout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                        int i = 0;
+                        // GetRange copies the first two items. RemoveRange below drops them from
+                        // the source list, so later passes move forward through it.
+                        var Buttons = lstDynamicButton.GetRange(0, 2);
+                        gridlayout.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
+                        foreach (var item in Buttons)
+                        {
+                            var tapGestureRecognizer = new TapGestureRecognizer();
+                            tapGestureRecognizer.Tapped += async (s, e) =>
+                            {
+                                await SendPage(item.ButtonId, item.EventDate);
+                            };
+                            Frame frame = new Frame
+                            {
+                                VerticalOptions = LayoutOptions.FillAndExpand,
+                                HorizontalOptions = LayoutOptions.FillAndExpand,
+                                Padding = 0
+                            };
+                            frame.BackgroundColor = (Color)Application.Current.Resources["MainColor"];
+                            frame.CornerRadius = 5;
+                            frame.GestureRecognizers.Add(tapGestureRecognizer);
+                            // A blank or whitespace-only EventDate marks a tile as a scan tile
+                            // rather than a day tile.
+                            var imgsource = string.IsNullOrWhiteSpace(item.EventDate) ? "QR.png" : "AttendanceIcon.png";
+                            StorageImage img = new StorageImage()
+                            {
+                                HorizontalOptions = LayoutOptions.Center,
+                                VerticalOptions = LayoutOptions.Center,
+                                WidthRequest = 30,
+                                HeightRequest = 30,
+                                Source = imgsource
+                            };
+                            Label label3 = new Label
+                            {
+                                Text = item.ButtonView,
+                                TextColor = Color.White,
+                                HorizontalOptions = LayoutOptions.Center,
+                                VerticalOptions = LayoutOptions.Center,
+                                FontAttributes = FontAttributes.Bold
+                            };
+                            Label lblDate = new Label
+                            {
+                                Text = item.EventDate,
+                                TextColor = Color.White,
+                                HorizontalOptions = LayoutOptions.Center,
+                                FontAttributes = FontAttributes.Bold
+                            };
+                            Grid grid = new Grid()
+                            {
+                                RowSpacing = 0,
+                                Padding = 10,
+                                ColumnSpacing = 0,
+                                VerticalOptions = LayoutOptions.Center
+                            };
+                            // The fixed 40-unit column holds the 30-unit icon with room to spare,
+                            // and the label takes the remaining width.
+                            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+                            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                            // With a date, the icon spans both rows and the date sits under the
+                            // label. Without one, a single row holds the icon and label.
+                            if (string.IsNullOrEmpty(item.EventDate))
+                            {
+                                grid.Children.Add(img, 0, 0);
+                                grid.Children.Add(label3, 1, 0);
+                            }
+                            else
+                            {
+                                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                                grid.Children.Add(img, 0, 0);
+                                Grid.SetRowSpan(img, 2);
+                                grid.Children.Add(label3, 1, 0);
+                                grid.Children.Add(lblDate, 1, 1);
+                            }
+                            frame.Content = grid;
+                            gridlayout.Children.Add(frame, i, 0);
+                            i++;
+                        }
+                        lstDynamicButton.RemoveRange(0, 2);
+                        MainStack.Children.Add(gridlayout);
+                    }
+                    if (lstDynamicButton != null && lstDynamicButton.Count == 1)
+                    {
+                        var lastButton = lstDynamicButton.GetRange(0, 1);
+                        Grid grid21 = new Grid() { ColumnSpacing = 20 };
+                        // Two star columns are added but only column 0 is filled, so the lone tile
+                        // is as wide as one tile of a pair.
+                        grid21.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                        grid21.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                        grid21.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                        var tapGestureRecognizer = new TapGestureRecognizer();
+                        tapGestureRecognizer.Tapped += async (s, e) =>
+                        {
+                            await SendPage(lastButton[0].ButtonId, lastButton[0].EventDate);
+                        };
+                        Frame frame2 = new Frame
+                        {
+                            VerticalOptions = LayoutOptions.FillAndExpand,
+                            HorizontalOptions = LayoutOptions.FillAndExpand,
+                            Padding = 0
+                        };
+                        frame2.BackgroundColor = (Color)Application.Current.Resources["MainColor"];
+                        frame2.CornerRadius = 5;
+                        frame2.GestureRecognizers.Add(tapGestureRecognizer);
+                        var imgsource = string.IsNullOrWhiteSpace(lastButton[0].EventDate) ? "QR.png" : "AttendanceIcon.png";
+                        StorageImage img = new StorageImage()
+                        {
+                            HorizontalOptions = LayoutOptions.Center,
+                            VerticalOptions = LayoutOptions.Center,
+                            WidthRequest = 30,
+                            HeightRequest = 30,
+                            Aspect = Aspect.AspectFit,
+                            Source = imgsource,
+                        };
+                        Label label3 = new Label
+                        {
+                            Text = lastButton[0].ButtonView,
+                            TextColor = Color.White,
+                            HorizontalOptions = LayoutOptions.Center,
+                            VerticalOptions = LayoutOptions.Center,
+                            FontAttributes = FontAttributes.Bold
+                        };
+                        Label lblDate = new Label
+                        {
+                            Text = lastButton[0].EventDate,
+                            TextColor = Color.White,
+                            HorizontalOptions = LayoutOptions.Center,
+                            FontAttributes = FontAttributes.Bold
+                        };
+                        Grid grid = new Grid()
+                        {
+                            RowSpacing = 0,
+                            Padding = 10,
+                            ColumnSpacing = 0,
+                            VerticalOptions = LayoutOptions.Center
+                        };
+                        grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+                        grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                        grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                        if (string.IsNullOrEmpty(lastButton[0].EventDate))
+                        {
+                            grid.Children.Add(img, 0, 0);
+                            grid.Children.Add(label3, 1, 0);
+                        }
+                        else
+                        {
+                            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                            grid.Children.Add(img, 0, 0);
+                            Grid.SetRowSpan(img, 2);
+                            grid.Children.Add(label3, 1, 0);
+                            grid.Children.Add(lblDate, 1, 1);
+                        }
+                        frame2.Content = grid;
+                        grid21.Children.Add(frame2, 0, 0);
+                        MainStack.Children.Add(grid21);
+                        // Empties the list, so none of the fetched buttons are left over.
+                        lstDynamicButton.RemoveRange(0, 1);
+                    }
+                }
+                else
+                {
+                    // IsbtnCreated is still set in finally, so this page does not try again after
+                    // the network returns.
+                    await DisplayAlert("", CommonData.commonData.NetworkMessage, "Ok");
+                }
+            }
+            catch (Exception ex)
+            {
+                AppCenterMethods.TrackError(ex);
+            }
+            finally
+            {
+                // Runs on every path, including offline and exceptions, so the indicator never
+                // stays up.
+                Indicator.IsVisible = false;
+                IsbtnCreated = true;
+            }
+        }
+        private async Task SendPage(long ButtonId, string EventDate)
+        {
+            // ButtonId 4 opens the QR scanner. Any other id opens the delegate list for that
+            // button's EventDate.
+            if (ButtonId == 4)
+            {
+                try
+                {
+                    Indicator.IsVisible = true;
+                    // When permission is denied, the method returns early, and the finally block
+                    // still hides the indicator.
+                    var hasPermission = await GeneralMethods.PermissionChecker(Permission.Camera, "Permission is required for scan QR.");
+                    if (!hasPermission)
+                    {
+                        return;
+                    }
+                    else
+                    {
+                        ZXingScannerPage Scanner = new ZXingScannerPage()
+                        {
+                            DefaultOverlayTopText = "Scaning QR Code",
+                            DefaultOverlayBottomText = "Please wait...",
+                            Title = "Scan QR",
+                            IsScanning = true
+                        };
+                        await Navigation.PushAsync(Scanner);
+                        // The handler is attached after the scanner page has been pushed.
+                        Scanner.OnScanResult += (result) =>
+                        {
+                            // Navigation from the scan callback is sent to the main thread because
+                            // it changes the UI.
+                            Device.BeginInvokeOnMainThread(async () =>
+                            {
+                                try
+                                {
+                                    // The QR text must convert to an Int32. Non-numeric or
+                                    // out-of-range text throws, and the catch below handles it. On
+                                    // success the scanner page stays on the stack under the new
+                                    // page.
+                                    await Navigation.PushAsync(new AttendanceDelegate(Convert.ToInt32(result.Text), 1));
+                                }
+                                catch (Exception)
+                                {
+                                    // Removes the scanner page so the user returns here before the
+                                    // alert shows.
+                                    await Navigation.PopAsync();
+                                    AlertMessages.ShowAlert("Invalid QR!", "Unable to read QR code.");
+                                }
+                            });
+                        };
+                    }
+                }
+                catch (Exception ex)
+                {
+                    AppCenterMethods.TrackError(ex);
+                }
+                finally
+                {
+                    // This runs once the scanner page is pushed, not when a scan completes, so the
+                    // indicator is not shown while scanning.
+                    Indicator.IsVisible = false;
+                }
+            }
+            else
+            {
+                await Navigation.PushAsync(new DelegateTabbedPage(true, EventDate, false) { Title = "Delegates List" });
+            }
+
+        }
+    }
+}

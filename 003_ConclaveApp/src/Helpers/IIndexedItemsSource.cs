@@ -1,0 +1,9 @@
+using System;
+
+namespace ConclaveApp.Helpers
+{
+    public interface IIndexedItemsSource
+    {
+        int Index { get; set; }
+    }
+}

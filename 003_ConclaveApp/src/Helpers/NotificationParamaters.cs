@@ -1,0 +1,13 @@
+using System;
+
+namespace ConclaveApp.Helpers
+{
+    public class NotificationParamaters
+    {
+        public string Id, Type, GroupId, Title;
+
+        public NotificationParamaters()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ConclaveApp.Interfaces
+{
+    public interface IAlertMessage
+    {
+        void ShowAlert(string _message);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ConclaveApp.Interfaces
+{
+    public interface IOrientationService
+    {
+        void Landscape();
+        void Portrait();
+    }
+}

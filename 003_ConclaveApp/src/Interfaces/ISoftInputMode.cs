@@ -1,0 +1,7 @@
+namespace ConclaveApp.Interfaces
+{
+    public interface ISoftInputMode
+    {
+        void StartSoftInputMode();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ConclaveApp.Interfaces
+{
+    public interface ISubscribeNotification
+    {
+        void ManageSubscribe(string topic, bool IsSubsribe);
+    }
+}

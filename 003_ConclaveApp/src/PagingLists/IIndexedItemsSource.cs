@@ -1,0 +1,9 @@
+using System;
+
+namespace ConclaveApp.PagingLists
+{
+    public interface IIndexedItemsSource
+    {
+        int Index { get; set; }
+    }
+}

@@ -1,0 +1,126 @@
+using ConclaveApp.BusinessLogic;
+using ConclaveApp.CommonUtilities;
+using ConclaveApp.Helpers;
+using ConclaveApp.ProjectsOpportunities.Models;
+using ConclaveApp.ProjectsOpportunities.Views;
+using PagingList;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ConclaveApp.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProjectOpportunitiesList : BaseContentPage
+    {
+        public static string _SelectSectors = string.Empty;
+        public static ProjectOpportunitiesList projectOpportunities;
+        private int TabID;
+        private int TotleCount;
+        private int LastCount;
+        public ProjectOpportunitiesList(TabDetail tabDetail)
+        {
+            InitializeComponent();
+            Title = tabDetail.TabName;
+            TabID = tabDetail.TabId;
+            ProjectSummaryList.LoadingChanged += (_, e) =>
+            {
+                Indicator.IsVisible = e;
+                if (!e)
+                {
+                    ProjectSummaryList.IndexedItemsSource.ApplyNoRecord(ProjectSummaryList, "NoRecord.png", "No Records Found");
+                }
+            };
+            ProjectSummaryList.ItemSourceFunc += (int pageIndex, CancellationTokenSource token) =>
+            {
+                // A request for the page index fetched last, or for 0 before any fetch, returns
+                // null without calling the API, so a repeated page request adds no duplicate rows.
+                if (LastCount != pageIndex)
+                {
+                    LastCount = pageIndex;
+
+                    // The source delegate is synchronous, so this blocks until the API call
+                    // finishes.
+                    var Data = ApiCalls.GetProjectOpportunitieData(new ProjectOpportunityDetailsINPut()
+                    { EventId = CommonData.EventId, CallForDataType = "list", DataListId = TabID, PageIndex = pageIndex, PageSize = 10, CallFor = "app" }).GetAwaiter().GetResult();
+                    TotleCount = Data.count.SummaryCount;
+                    return Data.ProjectSummaryDetails;
+                }
+                return null;
+            };
+            ProjectSummaryList.RefreshCommand = new Command(async () =>
+            {
+                try
+                {
+                    // Cleared so the first page asked for after the reset is fetched again.
+                    LastCount = 0;
+                    ProjectSummaryList.ResetList();
+                    await ProjectSummaryList.StartLoadingDataAsync();
+                    ProjectSummaryList.IsRefreshing = false;
+                }
+                catch (Exception ex)
+                {
+                    AppCenterMethods.TrackError(ex);
+                }
+            });
+            StorageTapCommand = new Command(TapGestureRecognizer_Tapped);
+            base.OnAppearing();
+        }
+        protected override async Task LoadDataAsync()
+        {
+            try
+            {
+                await ProjectSummaryList.StartLoadingDataAsync().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                AppCenterMethods.TrackError(ex);
+            }
+        }
+        public Command StorageTapCommand { get; set; }
+        void TapGestureRecognizer_Tapped(object paramater)
+        {
+            try
+            {
+                var frame = paramater as View;
+                var OpenClose = frame.FindByName<CustomRenderers.StorageImage>("OpenClose");
+                var grid = frame.Parent as Grid;
+                // Lookups run in the cell's name scope, so they find this row's details grid and
+                // icon.
+                var test = frame.FindByName<View>("popup");
+                test.IsVisible = !test.IsVisible;
+                // Rows have uneven heights, so the list must re-measure after the details grid
+                // shows or hides.
+                ProjectSummaryList.InvokeForceUpdateReSeizeEvent();
+                OpenClose.Source = test.IsVisible ? "Minus.png" : "Add.png";
+            }
+            catch (Exception ex)
+            {
+                AppCenterMethods.TrackError(ex);
+            }
+        }
+        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            try
+            {
+                // Both tap recognizers carry the row item as their binding context.
+                var s = (sender as View).BindingContext as ProjectSummaryDetail;
+                if (s != null)
+                {
+                    // Narrows the projects filter to this one sector before switching tabs.
+                    ProjectsPage.Selected_SectorList = new List<string>() { s.ProjectSector }.ToArray();
+                    ProjectsPage.sectorId = s.SectorId;
+                    ProjectOpportunitiesTab.ChangeTapForSectorClick();
+                }
+            }
+            catch (Exception ex)
+            {
+                AppCenterMethods.TrackError(ex);
+            }
+        }
+    }
+}
