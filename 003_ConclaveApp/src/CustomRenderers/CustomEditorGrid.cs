@@ -98,7 +98,7 @@ namespace ConclaveApp.CustomRenderers
 
             Children.Add(editor);
             Children.Add(PlaceHolderLabel);
-            PlaceHolderLabel.GestureRecognizers.Add(new TapGestureRecognizer { Tapped = (s, e) => editor.Focus() });
+            PlaceHolderLabel.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => editor.Focus()) });
             editor.Unfocused += (s, e) => { PlaceHolderLabel.IsVisible = string.IsNullOrEmpty(editor.Text); };
             editor.TextChanged += (s, e) => { PlaceHolderLabel.IsVisible = string.IsNullOrEmpty(editor.Text); };
 

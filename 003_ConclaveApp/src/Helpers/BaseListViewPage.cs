@@ -8,8 +8,8 @@ namespace ConclaveApp.Helpers
 {
     public abstract class BaseListViewPage : BaseContentPage
     {
-        protected abstract IndexedListView BaseMainListView { get; }
-        protected abstract Func<int, System.Threading.CancellationTokenSource, IEnumerable<IIndexedItemsSource>> ItemSourceFunc { get; }
+        protected abstract PagingList.IndexedListView BaseMainListView { get; }
+        protected abstract Func<int, System.Threading.CancellationTokenSource, IEnumerable<PagingList.IIndexedItemsSource>> ItemSourceFunc { get; }
         protected void SetupPagingListView()
         {
             BaseMainListView.RefreshCommand = new Command(async () =>

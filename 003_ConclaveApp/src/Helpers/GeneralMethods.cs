@@ -35,6 +35,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Location = Xamarin.Essentials.Location;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 
 namespace ConclaveApp.Helpers
 {
@@ -953,7 +954,7 @@ namespace ConclaveApp.Helpers
         #endregion OpenLink
 
         #region DownloadFile
-        private static TaskCompletionSource<bool> DownloadAssestTaskCompletion = new TaskCompletionSource<bool>();
+        private static TaskCompletionSource<bool> DownloadAssestTaskCompletion;
         /// <summary>
         /// Only one asset check should run at a time. Callers that arrive while one is in progress
         /// await the shared completion source instead of starting another. Each new run replaces
@@ -961,15 +962,15 @@ namespace ConclaveApp.Helpers
         /// </summary>
         public static async Task DownloadAssestAsync(IProgress<string> progress)
         {
+            if (DownloadAssestTaskCompletion?.Task.IsCompleted == false)
+            {
+                await DownloadAssestTaskCompletion.Task.ConfigureAwait(false);
+                return;
+            }
+
+            var completion = DownloadAssestTaskCompletion = new TaskCompletionSource<bool>();
             try
             {
-                if (DownloadAssestTaskCompletion.Task?.Status == TaskStatus.Running)
-                {
-                    await DownloadAssestTaskCompletion.Task.ConfigureAwait(false);
-                    return;
-                }
-
-                DownloadAssestTaskCompletion = new TaskCompletionSource<bool>();
                 // The screen density is sent so the server can return assets matching this
                 // display.
                 var percentage = DeviceDisplay.MainDisplayInfo.Density;
@@ -1010,7 +1011,7 @@ namespace ConclaveApp.Helpers
             {
                 // This sits in finally so waiters resume even when the server lookup or download
                 // throws. The exception still reaches this method's caller.
-                DownloadAssestTaskCompletion.SetResult(true);
+                completion.TrySetResult(true);
             }
         }
         #endregion DownloadFile

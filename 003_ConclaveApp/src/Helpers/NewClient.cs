@@ -51,8 +51,8 @@ namespace ConclaveApp.Helpers
                 AppCenterMethods.TrackError(x);
             }
         }
-        public static Task<TResult> GetDataAsync<TResult>(string Url,string BaseUrl=null) => Client.GetDataAsync<TResult>((BaseUrl??"https://api.eventhub.example/")  + Url);
-        public static Task<TResult> PostDataAsync<TSender,TResult>(TSender sender,string Url, string BaseUrl = null) => Client.PostDataAsync<TSender,TResult>(sender,(BaseUrl ?? "https://api.eventhub.example/")  + Url);
+        public static Task<TResult> GetDataAsync<TResult>(string Url,string BaseUrl=null) => Client.GetDataAsync<TResult>((BaseUrl??CommonUtilities.Config.ConnectionString)  + Url);
+        public static Task<TResult> PostDataAsync<TSender,TResult>(TSender sender,string Url, string BaseUrl = null) => Client.PostDataAsync<TSender,TResult>(sender,(BaseUrl ?? CommonUtilities.Config.ConnectionString)  + Url);
 
         public static async Task<(TResult, string)> PostDataWithHeaderAsync<TSender, TResult>(TSender sender, string Url,string HeaderKey, string BaseUrl = null)
         {
@@ -61,7 +61,7 @@ namespace ConclaveApp.Helpers
             HttpResponseMessage response=null;
             try
             {
-                response = await Client.PostAndGetHttpResponseMessageAsync<TSender>(sender, (BaseUrl ?? "https://api.eventhub.example/") + Url).ConfigureAwait(false);
+                response = await Client.PostAndGetHttpResponseMessageAsync<TSender>(sender, (BaseUrl ?? CommonUtilities.Config.ConnectionString) + Url).ConfigureAwait(false);
 
                 response.EnsureSuccessStatusCode();
 

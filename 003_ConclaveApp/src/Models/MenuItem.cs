@@ -36,4 +36,14 @@ namespace ConclaveApp.Models
         Attendance = 24,
         MeetingAttendance = 25,
     }
+
+    /// <summary>
+    /// One entry of the drawer menu (and the target of a landing tile).
+    /// </summary>
+    public class HomeMenuItem
+    {
+        public MenuItemType Id { get; set; }
+        public string Title { get; set; }
+        public bool LoginRequired { get; set; }
+    }
 }

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using ConclaveApp.Helpers;
-using ConclaveApp.ViewModels;
 using Xamarin.Forms.Xaml;
 
 namespace ConclaveApp.Views

@@ -13,7 +13,6 @@ using ConclaveApp.BusinessLogic;
 using ConclaveApp.CommonUtilities;
 using ConclaveApp.Chat.Views;
 using ConclaveApp.Delegates.Views;
-using ConclaveApp.Program.Views;
 using ConclaveApp.LiveCast.Views;
 using ConclaveApp.B2B.Views;
 using ConclaveApp.LiveWall;
@@ -424,7 +423,7 @@ namespace ConclaveApp.Views
             // every call.
             if (SectionDetails ==null || SectionDetails.Count < 1)
             {
-                SectionDetails = ApiCalls.GetSectionDetail(CommonData.EventId);
+                SectionDetails = BusinessLogic.ApiCalls.GetSectionDetail(CommonData.EventId);
             }
             return SectionDetails;
         }

@@ -13,6 +13,7 @@ using FFImageLoading.Transformations;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using CachedImage = FFImageLoading.Forms.CachedImage;
 
 namespace ConclaveApp.Views
 {
@@ -41,6 +42,7 @@ namespace ConclaveApp.Views
                     ResetNotifcationCount(data);
                 });
             };
+            NotificationHandler.OnNotificationReceived += (data) => Task.Run(() => IncreaseNotifcationCount(data));
             OnResumeChanged += (s, e) =>
             {
                 Task.Run(() =>

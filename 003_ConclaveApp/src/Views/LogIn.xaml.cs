@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ConclaveApp.BusinessLogic;
-using static ConclaveApp.Helpers.RenderingHelpers;
 using static ConclaveApp.Helpers.LoginHelper;
 using ConclaveApp.CommonUtilities;
 using System.Linq;

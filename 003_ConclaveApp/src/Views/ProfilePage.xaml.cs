@@ -59,7 +59,10 @@ namespace ConclaveApp.Views
             try
             {
                 var result = await GeneralMethods.BlockUserForChatAsync(this, Profile.Name, ContactID.ToString(), e.Value, Indicator);
+                // Detached meanwhile, so turning the switch back after a cancelled block sends nothing.
+                blockStatusSwitch.Toggled -= Switch_Toggled;
                 blockStatusSwitch.IsToggled = result;
+                blockStatusSwitch.Toggled += Switch_Toggled;
             }
             catch (Exception ex)
             {

@@ -118,9 +118,10 @@ namespace ConclaveApp.Chat.Views
 
             // The callback loads one page of results for the typed text, starting again at page 1
             // when ResetPageIndex is true; cancelling pops this page.
-            SearchBar bar = new SearchBar(Items, SearchResultItems, MainList, (text, ResetPageIndex) => {
+            CustomRenderers.SearchBar bar = new CustomRenderers.SearchBar(Items, SearchResultItems, MainList, (text, ResetPageIndex) => {
                 return LoadData(DirectionEnum.Bottom, text, ResetPageIndex);
             }, () => Navigation.PopAsync());
+            bar.SwitchToOriginalList += () => SearchText = null;
 
             this.Appearing += (s, e) =>
             {
@@ -133,7 +134,7 @@ namespace ConclaveApp.Chat.Views
             );
             // Carries on from the page the source list had reached: if it had loaded 3 pages, the
             // next empty-text load here requests page 4.
-            PageIndex = contactSearch.PageIndex;
+            PageIndex = contactSearch?.PageIndex ?? 0;
             // A non-empty copy is shown as it is; only an empty one triggers a first load.
             IsFirstTime = !Items.Any();
         }
@@ -316,6 +317,7 @@ namespace ConclaveApp.Chat.Views
                 // Empty text pages through Items with PageIndex; any text pages through
                 // SearchResultItems with SearchedPageIndex.
                 var SearchTextEmpty = string.IsNullOrEmpty(SearchText);
+                this.SearchText = SearchText;
                 ObservableCollection<ContactDetailModel> TempPosts;
 
                 if (SearchTextEmpty)
@@ -465,7 +467,7 @@ namespace ConclaveApp.Chat.Views
             // appended.
             if (item.Index == LastIndex && !Busy)
             {
-                LoadData();
+                LoadData(DirectionEnum.Bottom, SearchText);
             }
 
         }

@@ -1,7 +1,6 @@
 using ConclaveApp.Chat.Models;
 using ConclaveApp.CustomRenderers;
 using ConclaveApp.Helpers;
-using ConclaveApp.Resx;
 using ConclaveApp.Views;
 using Plugin.SimpleAudioPlayer;
 using System;
@@ -91,6 +90,7 @@ namespace ConclaveApp.Chat.Views
                 MainList.ItemsSource = Items;
             }
             ToolbarItems.Add(new ToolbarItem { Text = "Settings", Order = ToolbarItemOrder.Primary, Command = SettingCommand, Icon = "SettingsWhite.png" });
+            ToolbarItems.Add(new ToolbarItem { Text = "New group", Order = ToolbarItemOrder.Secondary, Command = AddGroupCommand });
             BindingContext = this;
         }
         /// <summary>
@@ -358,10 +358,10 @@ namespace ConclaveApp.Chat.Views
             ToReplaceWith.PendingMessage++;
             ToReplaceWith.OnPropertyChanged("LastMessage");
             ToReplaceWith.OnPropertyChanged("PendingMessage");
-            OnPropertyChanged("PendingMessage");
-            OnPropertyChanged("GetFontAttributes");
-            OnPropertyChanged("PendingMessageVisible");
-            OnPropertyChanged("BadgeWidth");
+            ToReplaceWith.OnPropertyChanged("GetFontAttributes");
+            ToReplaceWith.OnPropertyChanged("GetColor");
+            ToReplaceWith.OnPropertyChanged("PendingMessageVisible");
+            ToReplaceWith.OnPropertyChanged("BadgeWidth");
             Items.RemoveAt(index);
             int GeneralIndex = 0;
             if (!ToReplaceWith.IsPin)

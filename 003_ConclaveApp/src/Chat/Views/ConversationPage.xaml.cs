@@ -45,6 +45,7 @@ namespace ConclaveApp.Chat.Views
 			MainList.ItemTemplate = new MessageTemplateSelector(IsGroup);
 			this.PersonName = PersonName;
 			this.ImageLink = PersonImageLink;
+			Info = new Banner { Line1 = PersonName, ImageUrl = PersonImageLink };
 
 			ChatModel = new GetChatModel() { PageIndex = 0, ToContactId = PersonId, IsGroup = IsGroup };
 			Items = new ObservableCollection<ChatDetail>();
@@ -130,6 +131,7 @@ namespace ConclaveApp.Chat.Views
 		        }
 		        messageModel.LoadingImage = null;
 		        messageModel.MediaSourceLink = result.MediaSourceLink;
+		        messageModel.MessageID = result.MessageID;
 		        MediaIsEdit = true;
 	        });
 
@@ -386,6 +388,8 @@ namespace ConclaveApp.Chat.Views
 			DoNotReferesh = true;
 			GeneralMethods.OpenForAttachment().ContinueWith(t =>
 			{
+				if (t.Result == null)
+					return;
 				SendMessageModel model = new SendMessageModel
 				{
 					ContactId = ChatModel.ToContactId,
@@ -399,7 +403,6 @@ namespace ConclaveApp.Chat.Views
 					AttachmentName = t.Result.Item1,
 					MessageType = ChatDetail.MsgType.Send,
 					Time = DateTime.Now.ToString("HH:mm"),
-					AttachmentLink = t.Result.Item2,
 					DocumentImage = "loadingnew.gif",
 					IsBusy = true
 				};
@@ -424,6 +427,7 @@ namespace ConclaveApp.Chat.Views
 					MasterChatDetail.AttachmentName = result.AttachmentName;
 					MasterChatDetail.AttachmentLink = result.AttachmentLink;
 					MasterChatDetail.Time = result.Time;
+					MasterChatDetail.MessageID = result.MessageID;
 					MasterChatDetail.DocumentImage = "doc.png";
 				});
 			});
@@ -447,7 +451,7 @@ namespace ConclaveApp.Chat.Views
 			(Camera ? GeneralMethods.OpenCamera() : GeneralMethods.OpenGallery())
 			.ContinueWith(t =>
 			{
-				if (t.Result.Item1 == null)
+				if (t.Result?.Item1 == null)
 					return;
 
 				ImageSource source = ImageSource.FromStream(() => new MemoryStream(t.Result.Item1));
@@ -561,8 +565,10 @@ namespace ConclaveApp.Chat.Views
 			{
 				await Navigation.PushAsync(
 					new GroupInfo(MediaIsEdit ? null : groupInfo, ChatModel.ToContactId,
-						(IsMute) => GroupMute = IsMute, () =>
+						(IsMute) => GroupMute = IsMute, (info) =>
 						{
+							groupInfo = info;
+							PersonName = info.GroupName;
 							Info.Line1 = groupInfo.GroupName;
 							Info.ImageUrl = string.IsNullOrEmpty(groupInfo.GroupProfile) ?
 								"GroupIcon.png" : groupInfo.GroupProfile;

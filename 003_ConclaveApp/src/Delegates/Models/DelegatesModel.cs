@@ -1,4 +1,4 @@
-using ConclaveApp.PagingLists;
+using PagingList;
 using ConclaveApp.ProjectsOpportunities.Models;
 using Newtonsoft.Json;
 using System;

@@ -7,10 +7,6 @@ using ConclaveApp.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ConclaveApp.CommonUtilities;
-using ConclaveApp.AgendaSpeakers.Models;
-using ConclaveApp.Helpers.Services;
-using ConclaveApp.SummitMapModule.Models;
-using ConclaveApp.Helpers.TransparentStatusBar;
 
 namespace ConclaveApp.Delegates.Views
 {

@@ -37,40 +37,31 @@ namespace ConclaveApp.LiveCast.Views
         {
             var castBanner = bindable as CastBanner;
 
-            // Subscribed whenever ParentPage is set; the message is requested on each Appearing
-            // until Disappearing unsubscribes.
-            castBanner.ParentPage.Appearing += castBanner.LoadData;
-            castBanner.ParentPage.Disappearing += castBanner.ParentPage_Disappearing;
-        }
-
-        private void ParentPage_Disappearing(object sender, EventArgs e)
-        {
-            var parentPage = sender as Page;
-
-            if (parentPage == null)
-                return;
-
-            // Both handlers are removed on the first disappearance, so later appearances of the
-            // same page do not request the message again.
-            parentPage.Appearing -= LoadData;
-            parentPage.Disappearing -= ParentPage_Disappearing;
+            // The message is requested on each Appearing of the page set last.
+            if (oldValue is Page oldPage)
+                oldPage.Appearing -= castBanner.LoadData;
+            if (newValue is Page newPage)
+                newPage.Appearing += castBanner.LoadData;
         }
 
         private async void LoadData(object sender, EventArgs e)
         {
             var notificationMessage = await ApiCalls.GetCastSession();
 
-            // A blank or whitespace reply leaves the banner as it is. Nothing in this class hides
-            // it again once shown.
-            if (string.IsNullOrWhiteSpace(notificationMessage))
-                return;
-
+            // A blank or whitespace reply hides the banner.
             BannerMessage.Text = notificationMessage;
-            IsVisible = true;
+            IsVisible = !string.IsNullOrWhiteSpace(notificationMessage);
         }
 
+        /// <summary>
+        /// Opens the page of the cast running now.
+        /// </summary>
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
+            var castId = await ApiCalls.GetCurrentCastId();
+            if (castId <= 0)
+                return;
+            await (ParentPage?.Navigation ?? Navigation).PushAsync(new FullWebViewPage(castId));
         }
     }
 }

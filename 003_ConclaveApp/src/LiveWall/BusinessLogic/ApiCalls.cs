@@ -69,5 +69,21 @@ namespace ConclaveApp.LiveWall.BusinessLogic
         {
             return NewClient.GetDataAsync<string>("Wall/GetCastSession");
         }
+
+        /// <summary>
+        /// Id of the cast running now; 0 when none runs.
+        /// </summary>
+        public static Task<int> GetCurrentCastId()
+        {
+            return NewClient.GetDataAsync<int>("Wall/GetCurrentCast");
+        }
+
+        /// <summary>
+        /// Address of the web page that shows the cast; null when the cast is unknown.
+        /// </summary>
+        public static Task<string> GetCastLink(int CastId)
+        {
+            return NewClient.GetDataAsync<string>("Wall/GetCastLink?CastId=" + CastId);
+        }
     }
 }

@@ -1,10 +1,6 @@
 using TemplateApp.iOS.CustomRenderers;
-using ConclaveApp.ViewModels;
-using ConclaveApp.CodeBehind;
-using ConclaveApp.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Android.Views.InputMethods;
 using Android.Views;
 using Android.OS;
 using Android.Content;
@@ -13,7 +9,6 @@ using Xamarin.Forms.Internals;
 using Android.Text;
 using Android.Widget;
 using static Android.Widget.TextView;
-using Refractored.XamForms.PullToRefresh;
 using Refractored.XamForms.PullToRefresh.Droid;
 using ConclaveApp.Helpers;
 

@@ -7,7 +7,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ConclaveApp.B2B.Requests.Models;
-using ConclaveApp.Constants.Enums;
 
 namespace ConclaveApp.B2B.Requests.Views
 {
@@ -47,7 +46,7 @@ namespace ConclaveApp.B2B.Requests.Views
             {
                 // The send page takes a delegate, so a minimal one is built from the request's
                 // name and Id.
-                Navigation.PushAsync(new B2B.Views.SendMeetingRequestPage(new Delegates.Models.DelegatesModel { FullName = _receivedRequest.FullName, RegId = Convert.ToInt32(_receivedRequest.Id) }, true, _receivedRequest.Meeting_req_id));
+                Navigation.PushAsync(new B2B.Views.SendMeetingRequestPage(new ConclaveApp.Delegates.Models.DelegatesModel { FullName = _receivedRequest.FullName, RegId = Convert.ToInt32(_receivedRequest.Id) }, true, _receivedRequest.Meeting_req_id));
             }
         }
     }

@@ -16,8 +16,8 @@ namespace ConclaveApp.B2B.Requests.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReceivedRequestPage : BaseListViewPage
     {
-        protected override IndexedListView BaseMainListView { get { return this.MainList; } }
-        protected override Func<int, System.Threading.CancellationTokenSource, System.Collections.Generic.IEnumerable<IIndexedItemsSource>> ItemSourceFunc { get; }
+        protected override PagingList.IndexedListView BaseMainListView { get { return this.MainList; } }
+        protected override Func<int, System.Threading.CancellationTokenSource, System.Collections.Generic.IEnumerable<PagingList.IIndexedItemsSource>> ItemSourceFunc { get; }
 
         public ReceivedRequestPage(MeetingStatusType statusType)
         {

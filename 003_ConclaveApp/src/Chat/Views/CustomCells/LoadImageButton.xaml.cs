@@ -1,4 +1,3 @@
-using ConclaveApp.Chat.ViewModels;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

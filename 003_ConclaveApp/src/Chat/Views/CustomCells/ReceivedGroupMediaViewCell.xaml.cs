@@ -1,4 +1,3 @@
-using PCLAppConclave;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

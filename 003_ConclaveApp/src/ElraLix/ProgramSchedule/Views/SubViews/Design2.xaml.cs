@@ -1,8 +1,10 @@
 using ConclaveApp.ProgramSchedule.Models;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace ElraLix.ProgramSchedule.Views.SubViews
 {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Design2 : ContentView
 	{
 		public Design2(Design2Model design2Model)

@@ -1,0 +1,44 @@
+// Stand-in for the Android.App manifest attributes; the host reads them as Android reads the manifest.
+using System;
+using Android.Content.PM;
+
+namespace Android.App
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool NoHistory { get; set; }
+        public ConfigChanges ConfigurationChanges { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
+        public LaunchMode LaunchMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public string Name { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions)
+        {
+            Actions = actions;
+        }
+
+        public string[] Actions { get; }
+        public string[] Categories { get; set; }
+    }
+}
