@@ -88,6 +88,18 @@ namespace EventServer
             Endpoints.ProjectOpportunities.Map(app);
             Endpoints.ProgramSchedule.Map(app);
             Endpoints.Attendance.Map(app);
+            Endpoints.AttendanceTimes.Map(app);
+            Endpoints.B2BDelegate.Map(app);
+            Endpoints.B2B.Map(app);
+            Endpoints.Account.Map(app);
+            Endpoints.CommonCore.Map(app);
+            Endpoints.PushNotification.Map(app);
+            Endpoints.Event.Map(app);
+            Endpoints.Notification.Map(app);
+            Endpoints.Profile.Map(app);
+            Endpoints.Chat.Map(app);
+            Endpoints.ChatGroups.Map(app);
+            Endpoints.Wall.Map(app);
         }
     }
 

@@ -195,7 +195,9 @@ namespace ConclaveApp.Helpers
             {
                 try
                 {
-                    await _currentPage.Navigation.PushPopupAsync(insertPage).ConfigureAwait(false);
+                    // Without a page yet (a check answered before the first page was set) the
+                    // current page is taken when the push runs.
+                    await (_currentPage ?? DrawerPage.GetCurrentPage()).Navigation.PushPopupAsync(insertPage).ConfigureAwait(false);
                 }
                 catch (Exception e)
                 {

@@ -77,6 +77,7 @@ namespace ConclaveApp.Views
                 {
                     MenuPages?.Clear();
                     SectionDetails = null;
+                    SectionDetailsDicitionary = null;
                 }
             };
 

@@ -520,13 +520,18 @@ namespace ConclaveApp.Views
 
         private View GetImage(string source, int notificationCount)
         {
-            return new StorageImage
+            var image = new StorageImage
             {
                 Source = source,
                 HeightRequest = 60,
                 WidthRequest = 60,
                 HorizontalOptions = LayoutOptions.Center
             };
+            if (notificationCount <= 0)
+                return image;
+            // An unread count shows as a badge on the tile's corner.
+            var badge = new Label { Text = notificationCount.ToString(), FontSize = 10, TextColor = Color.White, BackgroundColor = Color.Red, HorizontalOptions = LayoutOptions.End, VerticalOptions = LayoutOptions.Start };
+            return new Grid { HorizontalOptions = LayoutOptions.Center, Children = { image, badge } };
         }
 
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)

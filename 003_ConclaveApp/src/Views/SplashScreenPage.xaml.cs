@@ -23,7 +23,7 @@ namespace ConclaveApp.Views
             }
         }
 
-        readonly Task OtherTask;
+        Task OtherTask;
         readonly System.Collections.Generic.IDictionary<string, string> _notificationParamaters;
 
         public SplashScreenPage(System.Collections.Generic.IDictionary<string, string> notificationParamaters)
@@ -72,7 +72,8 @@ namespace ConclaveApp.Views
                 if (retry < 3)
                 {
                     await Task.Delay(250 * retry);
-
+                    // A retry runs auto-login and the styles again rather than re-awaiting the first run.
+                    OtherTask = GetAppInitTask();
                     await StartUpTaskAsync(++retry);
                 }
                 else
@@ -89,6 +90,7 @@ namespace ConclaveApp.Views
             try
             {
                 RetryButton.IsVisible = false;
+                OtherTask = GetAppInitTask();
                 await StartUpTaskAsync().ConfigureAwait(false);
             }
             catch (Exception ex)
