@@ -17,6 +17,7 @@ using CompoundButton = Android.Widget.CompoundButton;
 using Firebase.Messaging;
 using Plugin;
 using Plugin.FirebasePushNotification;
+using Plugin.Permissions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -92,13 +93,15 @@ namespace AndroidHost
 
         /// <summary>
         /// Runs one command and waits until the app settles. False when the command could not be
-        /// done (the reason is printed). Touches: tap NAME [ROW], hold NAME [ROW], type NAME TEXT,
-        /// enter NAME, pick NAME ITEM, row LIST N, refresh LIST, toolbar TEXT, menu TITLE, tab TITLE,
-        /// outside (beside a popup), back, answer BUTTON. Device: push KEY=VALUE... (notification=TITLE
-        /// body=TEXT make a notification payload), open [KEY=VALUE...] (tap a notification; none = the
-        /// last shown), network on|off, offer FILE, scan TEXT, location LAT LON CITY, pause, resume,
-        /// quit (the app is closed; Start launches it again). Host: screen (print it again),
-        /// wait TEXT (until the screen shows it).
+        /// done (the reason is printed). Touches: tap NAME [ROW], hold NAME [ROW] (NAME may also be
+        /// the text or image file the element shows), type NAME TEXT, enter NAME, pick NAME ITEM,
+        /// row LIST N, refresh LIST, toolbar TEXT, menu TITLE, tab TITLE, outside (beside a popup),
+        /// back, answer BUTTON. Device: push KEY=VALUE... (notification=TITLE body=TEXT make a
+        /// notification payload), open [KEY=VALUE...] (tap a notification; none = the last shown),
+        /// permission NAME granted|denied (the answer in the system's permission dialog),
+        /// network on|off, offer FILE, scan TEXT, location LAT LON CITY, pause, resume, quit (the app
+        /// is closed; Start launches it again). Host: screen (print it again), wait TEXT (until the
+        /// screen shows it).
         /// </summary>
         public bool Execute(string command)
         {
@@ -183,9 +186,9 @@ namespace AndroidHost
                     popup.SendBackgroundClick();
                     return true;
                 case "tap":
-                    return WithNode(words, Tap);
+                    return WithNode(words, Tap, true);
                 case "hold":
-                    return WithNode(words, Hold);
+                    return WithNode(words, Hold, true);
                 case "type":
                     return WithNode(new[] { name }, node => Type(node, text));
                 case "enter":
@@ -234,6 +237,14 @@ namespace AndroidHost
                 case "network":
                     Connectivity.SetNetworkAccess(rest == "off" ? NetworkAccess.None : NetworkAccess.Internet);
                     return true;
+                case "permission":
+                    // The person's answer in the system's permission dialog, which Android hands to
+                    // the activity on top.
+                    if (words.Length != 2 || (words[1] != "granted" && words[1] != "denied"))
+                        return Fail("permission NAME granted|denied");
+                    Activity.Current?.OnRequestPermissionsResult(PermissionsImplementation.RequestCode, new[] { words[0] },
+                        new[] { words[1] == "granted" ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied });
+                    return true;
                 case "offer":
                     HostOffer.File = Path.GetFullPath(rest);
                     return true;
@@ -253,12 +264,17 @@ namespace AndroidHost
             }
         }
 
-        bool WithNode(string[] words, Func<Node, bool> action)
+        // NAME [ROW]; with byText, when nothing is named NAME, the words (but a trailing ROW) are
+        // the text the element shows (a person taps what they see).
+        bool WithNode(string[] words, Func<Node, bool> action, bool byText = false)
         {
             if (words.Length == 0)
                 return Fail("which element?");
-            var row = words.Length > 1 && int.TryParse(words[1], out var r) ? r : -1;
-            var node = ScreenReader.Find(words[0], row);
+            var row = words.Length > 1 && int.TryParse(words[words.Length - 1], out var r) ? r : -1;
+            var textWords = row < 0 ? words : words.Take(words.Length - 1).ToArray();
+            var node = textWords.Length == 1 ? ScreenReader.Find(words[0], row) : null;
+            if (node == null && byText)
+                node = ScreenReader.FindText(string.Join(" ", textWords), row);
             return node == null ? Fail("not on screen: " + string.Join(" ", words)) : action(node);
         }
 

@@ -100,6 +100,9 @@ namespace AndroidHost
         {
             var nodes = new List<Node>();
             var names = new Dictionary<object, string>();
+            // The title bar first (a page's NavigationPage.TitleView), then the content.
+            if (page.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page) && NavigationPage.GetTitleView(page) is View titleView)
+                Walk(titleView, nodes, names, null, -1);
             foreach (var child in page.LogicalChildren)
                 Walk(child, nodes, names, null, -1);
             Harvest(page, names);
@@ -125,6 +128,40 @@ namespace AndroidHost
             return matches.FirstOrDefault(n => n.Row < 0) ?? matches.FirstOrDefault();
         }
 
+        /// <summary>
+        /// The element on the top page that shows the text (a label's, button's or radio's text,
+        /// or an image's file name), as a person finds what to tap; row as in Find.
+        /// </summary>
+        public static Node FindText(string text, int row = -1)
+        {
+            var page = Platform.ShownPages().LastOrDefault();
+            if (page == null)
+                return null;
+            var leaf = Leaf(page, out _, out _, out var drawer);
+            var nodes = Nodes(leaf);
+            if (drawer != null)
+                nodes.AddRange(Nodes(drawer));
+            var matches = nodes.Where(n => (row < 0 || n.Row == row) && string.Equals(ShownText(n.Element)?.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
+            return matches.FirstOrDefault(n => n.Row < 0) ?? matches.FirstOrDefault();
+        }
+
+        static string ShownText(Element element)
+        {
+            switch (element)
+            {
+                case Label label:
+                    return LabelText(label);
+                case Button button:
+                    return button.Text;
+                case Image image:
+                    return System.IO.Path.GetFileName(SourceText(image.Source));
+                case VisualElement visual when Native(visual) is CompoundButton compound:
+                    return compound.Text;
+                default:
+                    return null;
+            }
+        }
+
         static void Walk(Element element, List<Node> nodes, Dictionary<object, string> names, ListView list, int row)
         {
             if (element is VisualElement visual && !visual.IsVisible)
@@ -135,9 +172,15 @@ namespace AndroidHost
             {
                 foreach (var child in listView.LogicalChildren)
                     Walk(child, nodes, names, list, row);
+                // Header and footer views are shown around the rows but are no logical children.
+                var controller = (IListViewController)listView;
+                if (controller.HeaderElement != null && !listView.LogicalChildren.Contains(controller.HeaderElement))
+                    Walk(controller.HeaderElement, nodes, names, list, row);
                 var items = listView.TemplatedItems;
                 for (var i = 0; i < items.Count; i++)
                     Walk(items[i], nodes, names, listView, i);
+                if (controller.FooterElement != null && !listView.LogicalChildren.Contains(controller.FooterElement))
+                    Walk(controller.FooterElement, nodes, names, list, row);
                 return;
             }
             if (element is ViewCell cell)

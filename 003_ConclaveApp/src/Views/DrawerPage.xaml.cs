@@ -431,7 +431,7 @@ namespace ConclaveApp.Views
 
         public static IDictionary<MenuItemType, SectionDetail> GetSectionDetailsAsDicitionary()
         {
-            // Built once and then reused. ToDictionary throws if two sections share a
+            // Built once per login and then reused. ToDictionary throws if two sections share a
             // MenuItemType.
             return SectionDetailsDicitionary ?? (SectionDetailsDicitionary = GetSectionDetails().ToDictionary(x => x.MenuItemType, x => x));
         }

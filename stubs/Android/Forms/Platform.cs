@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using global::Android.OS;
+using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Internals;
 
@@ -124,6 +125,14 @@ namespace Xamarin.Forms.Platform.Android
 
         internal static void Attach(Application app)
         {
+            // A new run of the app: the dialogs and popups the last run left went away with it.
+            foreach (var dialog in Dialogs.ToList())
+            {
+                Dialogs.Remove(dialog);
+                MainLoop.WaitingForUser--;
+            }
+            foreach (var popup in PopupNavigation.PopupStack.Reverse())
+                popup.Navigation.PopPopupAsync(false);
             application = app;
             app.PageAppearing += (sender, page) =>
             {
@@ -239,12 +248,22 @@ namespace Xamarin.Forms.Platform.Android
                         ShowRows(list);
                     foreach (var cell in ShownCells.GetOrCreateValue(list).ToList())
                         Visit(cell, visible);
+                    // Header and footer views are shown too, though no logical children.
+                    var controller = (IListViewController)list;
+                    foreach (var extra in new[] { controller.HeaderElement, controller.FooterElement })
+                    {
+                        if (extra != null && !list.LogicalChildren.Contains(extra))
+                            Visit(extra, visible);
+                    }
                     break;
                 case ViewCell cell:
                     if (cell.View != null)
                         Visit(cell.View, visible);
                     return;
             }
+            // A page's title bar (NavigationPage.TitleView) is shown with it.
+            if (element is Page page && page.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page) && NavigationPage.GetTitleView(page) is View titleView)
+                Visit(titleView, visible);
             foreach (var child in element.LogicalChildren.ToList())
                 Visit(child, visible);
         }

@@ -47,7 +47,7 @@ namespace EventServer.Endpoints
                 return Results.Json(new AttendanceProfile
                 {
                     Name = name,
-                    ProfilePicture = Text(person, "FullPathPhoto") ?? "",
+                    ProfilePicture = DelegateDirectory.PhotoLink(request, Text(person, "FullPathPhoto")),
                     Designation = Text(person, "Designation"),
                     CompanyName = Text(person, "CompanyName"),
                     Email = Text(person, "Email"),

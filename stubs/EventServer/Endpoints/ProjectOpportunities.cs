@@ -60,7 +60,7 @@ namespace EventServer.Endpoints
                         }
                         if (tab == 1)
                         {
-                            var rows = Rows(area, Matching(area, input, user.UserId, store), user.UserId, store);
+                            var rows = Rows(area, Matching(area, input, user.UserId, store), user, store);
                             return Results.Json(new ProjectsAnswer
                             {
                                 ProjectDetail = Page(rows, input.PageIndex, input.PageSize),
@@ -92,7 +92,7 @@ namespace EventServer.Endpoints
                     return Results.Json("");
 
                 var lines = new List<string>();
-                foreach (var row in Rows(area, chosen, user.UserId, store))
+                foreach (var row in Rows(area, chosen, user, store))
                 {
                     lines.Add(row.RowNumber + ". Project " + row.ProjectId + " - " + row.CountryName);
                     lines.Add("   " + row.ProjectDescription);
@@ -156,33 +156,39 @@ namespace EventServer.Endpoints
                 && (!input.IsBookMarked || marks.Has(userId, Marks.Project, p.ProjectId)))).ToList();
         }
 
-        private static List<ProjectRow> Rows(Area area, List<Project> projects, int userId, DataStore store)
+        private static List<ProjectRow> Rows(Area area, List<Project> projects, User user, DataStore store)
         {
             var marks = Marks.For(store);
-            return projects.Select((p, i) => new ProjectRow
+            var callerRegId = DelegateDirectory.RegIdOf(store, user);
+            return projects.Select((p, i) =>
             {
-                ProjectId = p.ProjectId.ToString(),
-                RowNumber = i + 1,
-                Country = CountryName(area, p.CountryId),
-                CountryName = CountryName(area, p.CountryId),
-                ProjectDescription = p.ProjectDescription,
-                projectSectors = string.Join(", ", SectorNames(area, p)),
-                ProjectValue = p.ProjectValue,
-                IsBookmarked = marks.Has(userId, Marks.Project, p.ProjectId),
-                // A meeting request may be sent to the contact unless he is not available for meetings.
-                IsSendedRequest = !p.IsNotAvailableForMeeting && p.RegId > 0,
-                IsNotAvailableForMeeting = p.IsNotAvailableForMeeting,
-                RequestText = "",
-                RegId = p.RegId,
-                ContactPerson = p.ContactPerson,
-                Designation = p.Designation,
-                CompanyName = p.CompanyName,
-                CompanyAddress = p.CompanyAddress,
-                Phone = p.Phone,
-                Mobile = p.Mobile,
-                IsMobileVisible = p.IsMobileVisible,
-                Email = p.Email,
-                Website = p.Website,
+                // The contact's meeting request state as the delegate list gives it.
+                var contact = DelegateDirectory.Find(store, p.RegId);
+                var state = contact == null ? (CanSend: false, Text: "") : DelegateDirectory.RequestState(store, callerRegId, contact);
+                return new ProjectRow
+                {
+                    ProjectId = p.ProjectId.ToString(),
+                    RowNumber = i + 1,
+                    Country = CountryName(area, p.CountryId),
+                    CountryName = CountryName(area, p.CountryId),
+                    ProjectDescription = p.ProjectDescription,
+                    projectSectors = string.Join(", ", SectorNames(area, p)),
+                    ProjectValue = p.ProjectValue,
+                    IsBookmarked = marks.Has(user.UserId, Marks.Project, p.ProjectId),
+                    IsSendedRequest = state.CanSend,
+                    IsNotAvailableForMeeting = p.IsNotAvailableForMeeting,
+                    RequestText = state.Text,
+                    RegId = p.RegId,
+                    ContactPerson = p.ContactPerson,
+                    Designation = p.Designation,
+                    CompanyName = p.CompanyName,
+                    CompanyAddress = p.CompanyAddress,
+                    Phone = p.Phone,
+                    Mobile = p.Mobile,
+                    IsMobileVisible = p.IsMobileVisible,
+                    Email = p.Email,
+                    Website = p.Website,
+                };
             }).ToList();
         }
 

@@ -20,7 +20,8 @@ namespace EventServer.Endpoints
         private const int PageSize = 10;
         private const string Module = "MasterLiveWall";
 
-        private class State
+        // Public so tests can change what the organisers or other phones would.
+        public class State
         {
             public List<WallPost> Posts;
             public List<WallComment> Comments;
@@ -32,7 +33,7 @@ namespace EventServer.Endpoints
 
         private static readonly ConditionalWeakTable<DataStore, State> all = new ConditionalWeakTable<DataStore, State>();
 
-        private static State For(DataStore store)
+        public static State For(DataStore store)
         {
             return all.GetValue(store, s =>
             {

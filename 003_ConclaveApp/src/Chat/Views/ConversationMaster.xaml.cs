@@ -612,6 +612,8 @@ namespace ConclaveApp.Chat.Views
 
         private void PinClicked(object sender, EventArgs e)
         {
+            // A mixed selection shows no pin icon: nothing to pin or unpin.
+            if (CurrentPinStatus == PinStatus.NoAction) { return; }
             TaskAdder(Task.Run(() =>
             {
                 List<ConversationMasterModel> conversations;
@@ -661,6 +663,7 @@ namespace ConclaveApp.Chat.Views
         /// </summary>
         private void MuteClicked(object sender, EventArgs e)
         {
+            if (CurrentMuteStatus == MuteStatus.NoAction) { return; }
             if (CurrentMuteStatus == MuteStatus.Mute)
             {
                 if (MutePopup.IsVisible != true)

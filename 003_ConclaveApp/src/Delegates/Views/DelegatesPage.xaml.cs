@@ -60,13 +60,19 @@ namespace ConclaveApp.Delegates.Views
 
             BookMarkChecBox.Source = _IsBookMask ? "bookmark3.png" : "bookmark2.png";
 
-            MainSearchBar.Text = ApiParamater.Name;
+            if (_IsBookMask)
+                BookmarkCheckBox.Text = "Showing bookmarked delegate\n(Tap again for all delegate)";
+
+            MainSearchBar.Text = SearchFor = ApiParamater.Name;
 
             SendMeetingRequestCommand = new Command<DelegatesModel>(async id => await SendMeetingRequest(id));
 
             btnProfile.BindingContext = btnLists[0];
 
             btnList.BindingContext = btnLists[1];
+
+            // The header (total, Select All) and the download buttons show when the server offers a button.
+            stkButton.IsVisible = ((View)MainListView.Header).IsVisible = btnLists.Any(x => x.IsActive);
 
             MainListView.RefreshCommand = new Command(() =>
             {
@@ -114,7 +120,7 @@ namespace ConclaveApp.Delegates.Views
 
                 StkSelect.IsVisible = TotleCount > 1;
 
-                Totle.Text = $"Total Projects ({TotleCount})";
+                Totle.Text = $"Total Delegates ({TotleCount})";
 
                 Totle.IsVisible = TotleCount != 0;
             };
@@ -889,6 +895,14 @@ namespace ConclaveApp.Delegates.Views
                 projectCountTap.Tapped += root.ProjectCountClicked;
                 projectCountLabel.GestureRecognizers.Add(projectCountTap);
                 grid.Children.Add(projectCountLabel);
+
+                // The row's tick for the download buttons; unticking a row clears Select All.
+                var selectCheckBox = new CheckBox { IsVisible = root.stkButton.IsVisible, VerticalOptions = LayoutOptions.Center };
+                ((INameScope)nameScope).RegisterName("chkSelect", selectCheckBox);
+                Grid.SetColumn(selectCheckBox, 2);
+                selectCheckBox.SetBinding(CheckBox.IsCheckedProperty, "IsSelected");
+                selectCheckBox.CheckedChanged += root.Checkbox_IsCheckedChanged;
+                grid.Children.Add(selectCheckBox);
 
                 cell.View = grid;
                 return cell;

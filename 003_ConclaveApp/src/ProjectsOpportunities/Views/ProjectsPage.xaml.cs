@@ -372,6 +372,11 @@ namespace ConclaveApp.ProjectsOpportunities.Views
         private void TapGestureRecognizer_Tapped_7(object sender, EventArgs e)
         {
             dilog_popup_sector.IsVisible = false;
+            // Close drops the ticks not applied with OK, so the filter and its label stay as they were.
+            sectors.ForEach(s => s.IsSelected = Selected_SectorList?.Contains(s.SectorName) == true);
+            GeneralMethods.ChangeCheckbox_wihtout_RaisingEvent(SelectAllCheckBox_Sector, SelectAllCheckBox_Sector_CheckedChanged, sectors.Count > 0 && sectors.All(s => s.IsSelected));
+            popuplists.ItemsSource = null;
+            popuplists.ItemsSource = sectors;
             ChangeLabelSelectedText();
         }
 

@@ -37,6 +37,7 @@ namespace ConclaveApp.B2B.MySchedule.Views
                 if (ScheduleModel?.PSLists == null || ScheduleModel.PSLists.Count < 1 || ScheduleModel.PSLists.FirstOrDefault()?.ProgramScheduleListModels?.Count < 1)
                 {
                     DownloadLabel.IsVisible = horizontalListView.IsVisible = false;
+                    MainList.ItemsSource = null;
                     GeneralMethods.ApplyNoRecord<string>(null, MainList, "NoRecord.png", "No Records Found");
                     return;
                 }

@@ -1,0 +1,363 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using AndroidHost;
+using EventServer;
+using Xamarin.Forms;
+using Xunit;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
+
+namespace ConclaveApp.Tests
+{
+    /// <summary>
+    /// Issue 9: the programme (menu Programme) and the attendance desk (menus Attendance, Meeting Attendance).
+    /// </summary>
+    public class ProgrammeTests : AppTest
+    {
+        public ProgrammeTests(AppFixture fixture) : base(fixture)
+        {
+        }
+
+        // Job 1, and the detailed programme link following the server's file.
+        [Fact]
+        public void FinalProgrammeIsDownloadedInPlaceOfTheList()
+        {
+            var file = Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "Download", "FinalProgramme.pdf");
+            if (File.Exists(file))
+                File.Delete(file);
+            OpenMenu("kwame@example.com", "secret2", null);
+            Server(data => data["Programme"]["FinalProgramme"] = true);
+            try
+            {
+                Do("menu Programme", "wait File is downloaded.", "answer Cancel");
+                Assert.Contains("page: (LandingPage)", Phone.Screen());
+                Assert.True(File.Exists(file));
+            }
+            finally
+            {
+                Server(data => data["Programme"]["FinalProgramme"] = false);
+            }
+
+            Server(data => data["Programme"]["DetailedProgramme"] = false);
+            try
+            {
+                Do("menu Programme");
+                See("Inaugural session");
+                Assert.DoesNotContain("DOWNLOAD DETAILED PROGRAMME", Phone.Screen());
+            }
+            finally
+            {
+                Server(data => data["Programme"]["DetailedProgramme"] = true);
+            }
+        }
+
+        // Job 2.
+        [Fact]
+        public void DayStripShowsEachDaysSessionsAndMarksTheTappedDay()
+        {
+            OpenMenu("asha@example.com", "secret1", "Programme");
+            See("Inaugural session");
+            See("Wednesday");
+
+            TapShown("Tuesday");
+            See("Country session: Kenya");
+            Assert.DoesNotContain("Inaugural session", Phone.Screen());
+            Assert.Equal(Application.Current.Resources["MainColor"], Phone.OnMain(() => ((Label)Shown("Tuesday").Element).TextColor));
+            Assert.Equal(Color.Black, Phone.OnMain(() => ((Label)Shown("Monday").Element).TextColor));
+
+            TapShown("Wednesday");
+            Assert.Equal("No session found", Footer());
+        }
+
+        [Fact]
+        public void ProgrammeWithoutDaysShowsNoRecordsFound()
+        {
+            JsonNode days = null;
+            Server(data => { days = data["Programme"]["PSLists"]; data["Programme"]["PSLists"] = new JsonArray(); });
+            try
+            {
+                OpenMenu("asha@example.com", "secret1", "Programme");
+                See("No Records Found");
+                Assert.DoesNotContain("checkBoxStack", Phone.Screen());
+            }
+            finally
+            {
+                Server(data => data["Programme"]["PSLists"] = days);
+            }
+        }
+
+        // Job 3: Design0 (row 1), Design1 (row 2), Design2 (row 3).
+        [Fact]
+        public void SessionCardExpandsToItsDetailViewAndCollapses()
+        {
+            OpenMenu("asha@example.com", "secret1", "Programme");
+            See("Inaugural session");
+
+            Do("tap mainGrid 1", "tap mainGrid 2", "tap mainGrid 3");
+            See("Opening of the conclave by the host ministry and the partner chambers.");
+            See("label Name: Dr. Meera Iyer");
+            See("Grid-scale solar and storage");
+            See("Panelists");
+            See("Medisure Pharma");
+
+            Do("tap mainGrid 1");
+            Assert.DoesNotContain("Dr. Meera Iyer", Phone.Screen());
+            See("Panelists");
+        }
+
+        // Job 4 (kwame's favourites; the star is taken back at the end).
+        [Fact]
+        public void StarTogglesTheFavouriteAndFavouritesOnlyShowsThem()
+        {
+            OpenMenu("kwame@example.com", "secret2", "Programme");
+            See("Energy transition in Africa");
+
+            TapShown("unfav.png", 2);
+            Assert.Equal("fav.png", Star(2));
+            Do("tap checkBoxStack");
+            See("Showing favourite sessions");
+            Assert.Equal(1, Rows());
+            See("Energy transition in Africa");
+            TapShown("Wednesday");
+            Assert.Equal("No favourite session found.", Footer());
+
+            TapShown("Monday");
+            TapShown("fav.png", 0);
+            Assert.Equal("unfav.png", Star(0));
+            Do("tap checkBoxStack");
+            See("Tap here for favourite sessions");
+            Assert.Equal(4, Rows());
+            Assert.Equal("unfav.png", Star(2));
+        }
+
+        // Job 5.
+        [Fact]
+        public void PullToRefreshReloadsTheDayAndTheDetailedProgrammeDownloads()
+        {
+            var file = Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "Download", "DetailedProgramme.pdf");
+            if (File.Exists(file))
+                File.Delete(file);
+            OpenMenu("asha@example.com", "secret1", "Programme");
+            See("Registration and welcome tea");
+
+            Server(data => data["Programme"]["PSLists"][0]["ProgramScheduleListModels"][0]["Title"] = "Registration (moved to Hall D)");
+            try
+            {
+                Do("refresh MainList");
+                See("Registration (moved to Hall D)");
+            }
+            finally
+            {
+                Server(data => data["Programme"]["PSLists"][0]["ProgramScheduleListModels"][0]["Title"] = "Registration and welcome tea");
+            }
+
+            TapShown("DOWNLOAD DETAILED PROGRAMME");
+            See("File is downloaded.");
+            Assert.True(File.Exists(file));
+        }
+
+        // Job 6, and the offline check of the tiles.
+        [Fact]
+        public void AttendanceTilesShowTheQrTileFirstThenTwoDaysARow()
+        {
+            OpenMenu("asha@example.com", "secret1", "Attendance");
+            See("Scan QR");
+
+            var rows = Phone.OnMain(() => ((StackLayout)ScreenReader.Find("MainStack").Element).Children
+                .Select(row => string.Join(" | ", (row is Grid grid ? grid.Children.ToList() : new List<View> { row }).Select(Texts)))
+                .ToList());
+            Assert.Equal(new[] { "Scan QR", "Day 1 10 Mar 2025 | Day 2 11 Mar 2025", "Day 3 12 Mar 2025" }, rows);
+        }
+
+        [Fact]
+        public void AttendanceOfflineAlertsTheNetworkMessage()
+        {
+            OpenMenu("asha@example.com", "secret1", null);
+            Do("network off");
+            try
+            {
+                Do("menu Attendance");
+                See("Please Check Network Connectivity");
+                Assert.DoesNotContain("Scan QR", Phone.Screen());
+            }
+            finally
+            {
+                Do("network on");
+            }
+        }
+
+        // Job 7.
+        [Fact]
+        public void ScannedNumberOpensTheDelegateAndOtherCodesAlertInvalidQr()
+        {
+            OpenMenu("asha@example.com", "secret1", "Attendance");
+
+            TapShown("Scan QR");
+            See("Scaning QR Code");
+            Do("scan not-a-number");
+            See("Invalid QR!: Unable to read QR code.");
+            Assert.Contains("(AttendancePage)", Phone.Screen());
+
+            Do("answer OK");
+            TapShown("Scan QR");
+            Do("scan 104");
+            See("Kofi Asante");
+            Assert.Contains("(AttendanceDelegate)", Phone.Screen());
+        }
+
+        // Job 8: entry, then exit, then nothing left to mark (delegate 113, used by no other test).
+        [Fact]
+        public void YesMarksEntryThenExitAndNoGoesBack()
+        {
+            OpenMenu("asha@example.com", "secret1", "Attendance");
+
+            Scan("113");
+            See("Mark entry for Jean-Paul Habimana?");
+            See("Chief Technology Officer");
+            See("Kigali Cloud Services");
+            See("jp.habimana@kigalicloud.example");
+            Assert.Equal(Fixture.Server.BaseAddress + "Event/Media/delegate-113.png", Phone.OnMain(() =>
+                (Nodes().Select(n => n.Element).OfType<FFImageLoading.Forms.CachedImage>().Single().Source as UriImageSource)?.Uri.ToString()));
+            Do("tap btnReject");
+            See("(AttendancePage)");
+
+            Scan("113");
+            Do("tap btnApproved");
+            See("alert: Entry marked for Jean-Paul Habimana");
+            Assert.Contains("(AttendancePage)", Phone.Screen());
+
+            Do("answer OK");
+            Scan("113");
+            See("Jean-Paul Habimana entered at");
+            Do("tap btnApproved");
+            See("alert: Exit marked for Jean-Paul Habimana");
+
+            Do("answer OK");
+            Scan("113");
+            See("Jean-Paul Habimana has already entered and left today.");
+            Assert.DoesNotContain("btnApproved", Phone.Screen());
+        }
+
+        [Fact]
+        public void UnknownDelegateShowsNoRecordAndARefusedSaveAlerts()
+        {
+            OpenMenu("asha@example.com", "secret1", "Attendance");
+
+            Scan("999");
+            See("No record found.");
+            Assert.DoesNotContain("btnApproved", Phone.Screen());
+
+            Do("back");
+            Scan("114");
+            See("Mark entry for Grace Wambui?");
+            AttendanceLog.For(Fixture.Server.Store).Add(114, "Grace Wambui", true, 1, DateTime.Now);
+            Do("tap btnApproved");
+            See("alert: Somthing went wrong");
+        }
+
+        // Job 9: the delegates with an entry on 10 Mar 2025 (data.json): Wanjiru Kamau and Chinedu Okeke.
+        [Fact]
+        public void DatedTileOpensThatDaysDelegates()
+        {
+            OpenMenu("asha@example.com", "secret1", "Attendance");
+
+            TapShown("Day 1");
+            See("(DelegatesPage)");
+            See("Wanjiru Kamau");
+            See("Chinedu Okeke");
+            Assert.DoesNotContain("Amina Bello", Phone.Screen());
+        }
+
+        // Job 10: more records than one page (six old ones added, nobody else reads them).
+        [Fact]
+        public void MeetingAttendanceListsTheRecordsPageByPage()
+        {
+            var log = AttendanceLog.For(Fixture.Server.Store);
+            for (var i = 1; i <= 6; i++)
+                log.Add(0, "Visitor " + i, true, 1, new DateTime(2024, 1, i, 9, 0, 0));
+            OpenMenu("asha@example.com", "secret1", "Meeting Attendance");
+
+            See("Visitor 1 | label: 01 Jan 2024 09:00 AM, entry");
+            See("Amina Bello | label: 11 Mar 2025 09:20 AM, entry");
+            Assert.Equal(log.Records().Count, Rows());
+        }
+
+        void OpenMenu(string email, string password, string menu)
+        {
+            LaunchSignedIn(email, password);
+            See("PROGRAMME");
+            if (menu != null)
+                Do("menu " + menu);
+        }
+
+        void Scan(string code)
+        {
+            TapShown("Scan QR");
+            Do("scan " + code);
+        }
+
+        // Changes the server's data.json state (restore it in a finally).
+        void Server(Action<JsonObject> change)
+        {
+            lock (Fixture.Server.Store.Sync)
+                change(Fixture.Server.Store.Data);
+        }
+
+        List<Node> Nodes()
+        {
+            return ScreenReader.Nodes(ScreenReader.Leaf(Platform.ShownPages().Last(), out _, out _, out _));
+        }
+
+        // What a person sees but the host cannot name: a label by its text, an image by its file name.
+        Node Shown(string text, int row = -1)
+        {
+            return Nodes().FirstOrDefault(n => (row < 0 || n.Row == row)
+                && ((n.Element as Label)?.Text == text || Path.GetFileName(((n.Element as Image)?.Source as FileImageSource)?.File ?? "") == text));
+        }
+
+        void TapShown(string text, int row = -1)
+        {
+            Assert.True(Phone.OnMain(() =>
+            {
+                for (var e = Shown(text, row)?.Element; e != null; e = e.Parent)
+                {
+                    if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                    {
+                        tap.SendTapped(v);
+                        return true;
+                    }
+                }
+                return false;
+            }), "cannot tap " + text + "\n" + Phone.Screen());
+            Phone.WaitIdle();
+        }
+
+        // The session's star in that row: fav.png or unfav.png.
+        string Star(int row)
+        {
+            return Phone.OnMain(() => Nodes().Where(n => n.Row == row)
+                .Select(n => Path.GetFileName(((n.Element as Image)?.Source as FileImageSource)?.File ?? "")).First(f => f.EndsWith("fav.png")));
+        }
+
+        int Rows()
+        {
+            return Phone.OnMain(() => ((ListView)ScreenReader.Find("MainList").Element).TemplatedItems.Count);
+        }
+
+        // The list's footer (the no-record view), which the host does not print yet.
+        string Footer()
+        {
+            return Phone.OnMain(() => Texts(((IListViewController)ScreenReader.Find("MainList").Element).FooterElement));
+        }
+
+        static string Texts(Element element)
+        {
+            if (element == null)
+                return null;
+            var own = element is Label label ? new[] { label.Text } : new string[0];
+            return string.Join(" ", own.Concat(element.LogicalChildren.Select(Texts)).Where(t => !string.IsNullOrEmpty(t)));
+        }
+    }
+}
