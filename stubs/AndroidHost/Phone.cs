@@ -265,7 +265,7 @@ namespace AndroidHost
         }
 
         // NAME [ROW]; with byText, when nothing is named NAME, the words (but a trailing ROW) are
-        // the text the element shows (a person taps what they see).
+        // the text the element shows (a person taps what they see), else all the words are.
         bool WithNode(string[] words, Func<Node, bool> action, bool byText = false)
         {
             if (words.Length == 0)
@@ -275,6 +275,9 @@ namespace AndroidHost
             var node = textWords.Length == 1 ? ScreenReader.Find(words[0], row) : null;
             if (node == null && byText)
                 node = ScreenReader.FindText(string.Join(" ", textWords), row);
+            // "Day 2" outside lists: the number belongs to the text.
+            if (node == null && byText && row >= 0)
+                node = ScreenReader.FindText(string.Join(" ", words));
             return node == null ? Fail("not on screen: " + string.Join(" ", words)) : action(node);
         }
 

@@ -71,6 +71,9 @@ namespace ConclaveApp.Tests
 
         Phone Start(string[] extras)
         {
+            // A new launch is a new process on a phone: nobody is signed in until the app signs in.
+            Android.OS.MainLoop.Start();
+            Android.OS.MainLoop.Invoke(() => ConclaveApp.Helpers.LoginHelper.SetUserDetails(null, ""));
             Phone = new Phone { Output = Output };
             Phone.Start(extras);
             return Phone;

@@ -86,25 +86,6 @@ namespace ConclaveApp.Tests
             return ScreenReader.Nodes(ScreenReader.Leaf(Platform.ShownPages().Last(), out _, out _, out _));
         }
 
-        // Taps an unnamed label by its text, as a person does (the host taps by name only: requests-host.md).
-        void TapText(string text)
-        {
-            Assert.True(Phone.OnMain(() =>
-            {
-                var label = Shown().Select(n => n.Element).OfType<Label>().FirstOrDefault(l => l.Text == text);
-                for (Element e = label; e != null; e = e.Parent)
-                {
-                    if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
-                    {
-                        tap.SendTapped(view);
-                        return true;
-                    }
-                }
-                return false;
-            }), "cannot tap " + text + "\n" + Phone.Screen());
-            Do("screen");
-        }
-
         // What the app prints on Console.Out (device actions) while the commands run.
         string DeviceOutput(params string[] commands)
         {
@@ -165,8 +146,11 @@ namespace ConclaveApp.Tests
             See("(DelegatesPage)");
             Do("quit");
 
+            int awaiting;
+            lock (Book.Sync)
+                awaiting = Book.Requests.Count(m => m.Status == Meetings.Pending && m.ToRegId == Kwame);
             OpenB2B(Kwame);
-            See("label StatusText: Awaiting your approval | label StatusCount: 1");
+            See("label StatusText: Awaiting your approval | label StatusCount: " + awaiting);
             OpenStatus("Awaiting your approval");
             See("Asha Rao");
         }
@@ -281,7 +265,7 @@ namespace ConclaveApp.Tests
             Do("row MainList 11");
             See("Posted by : Event Coordinator");
             Assert.True(Phone.OnMain(() => Named<Grid>("ViewPopUp") != null));
-            TapText("Close");
+            Do("tap Close");
             Assert.True(Phone.OnMain(() => Named<Grid>("ViewPopUp") == null));
         }
 
@@ -293,7 +277,7 @@ namespace ConclaveApp.Tests
             OpenB2B(Asha);
             Do("tap MyScheduleTile");
             See("label hallnoLabel: Kofi Asante");
-            TapText("Wednesday");
+            Do("tap Wednesday");
             See("label hallnoLabel: Kwame Mensah");
             Do("tap DownloadLabel");
             See("File is downloaded.");

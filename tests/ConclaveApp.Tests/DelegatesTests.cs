@@ -29,27 +29,6 @@ namespace ConclaveApp.Tests
             return Phone.OnMain(() => ((ListView)ScreenReader.Find("MainListView").Element).ItemsSource.Cast<DelegatesModel>().ToList().FindIndex(d => d.FullName == name));
         }
 
-        // Taps the first shown element that matches (in that row when row >= 0) through the nearest tap gesture, as a
-        // finger does; the host taps only named elements (requests-host.md).
-        void Touch(Func<Element, bool> match, int row = -1)
-        {
-            var tapped = Phone.OnMain(() =>
-            {
-                var leaf = ScreenReader.Leaf(Platform.ShownPages().Last(), out _, out _, out _);
-                for (var e = ScreenReader.Nodes(leaf).FirstOrDefault(n => (row < 0 || n.Row == row) && match(n.Element))?.Element; e != null; e = e.Parent)
-                {
-                    if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
-                    {
-                        tap.SendTapped(view);
-                        return true;
-                    }
-                }
-                return false;
-            });
-            Assert.True(tapped, "nothing to tap\n" + Phone.Screen());
-            Do("screen");
-        }
-
         // Link of the first shown photo (in that list row when row >= 0).
         string Photo(int row)
         {
@@ -156,6 +135,9 @@ namespace ConclaveApp.Tests
                 Do("tap BookmarkCheckBox", "wait list MainListView: 13 rows", "tap BookmarkCheckBox");
                 See("list MainListView: 1 rows");
                 See("Selam Tesfaye");
+                Do("row MainListView 0", "wait DELEGATE PROFILE", "back");
+                See("tabs: *Delegates* [Government] [Speakers]" + Environment.NewLine);
+                See("label BookmarkCheckBox: Showing bookmarked delegate");
                 Do("tap BookmarkCheckBox");
                 See("list MainListView: 13 rows");
             }
@@ -170,7 +152,8 @@ namespace ConclaveApp.Tests
         {
             Marks.Set(KwameUserId, Marks.Delegate, 113, false);
             LaunchSignedIn(Kwame, "secret2");
-            Do("menu Delegates", "wait list MainListView: 13 rows", "tap Bookmark " + Row("Jean-Paul Habimana"));
+            Do("menu Delegates", "wait list MainListView: 13 rows");
+            Do("tap Bookmark " + Row("Jean-Paul Habimana"));
             See("alert: Delegate has been bookmarked.");
             Do("answer OK");
             Assert.True(Marks.Has(KwameUserId, Marks.Delegate, 113));
@@ -189,7 +172,8 @@ namespace ConclaveApp.Tests
             var open = others.First(d => DelegateDirectory.RequestState(store, 107, d).CanSend);
             var closed = others.First(d => !DelegateDirectory.RequestState(store, 107, d).CanSend);
             LaunchSignedIn();
-            Do("menu Delegates", "wait list MainListView: 13 rows", "tap BookmarkStorageImage " + Row(closed.Name));
+            Do("menu Delegates", "wait list MainListView: 13 rows");
+            Do("tap BookmarkStorageImage " + Row(closed.Name));
             Assert.Contains("page: Delegates (DelegatesPage)", Phone.Screen());
             Do("tap BookmarkStorageImage " + Row(open.Name));
             See("page: Request for meeting (SendMeetingRequestPage)");
@@ -199,7 +183,8 @@ namespace ConclaveApp.Tests
         public void RowOpensTheProfileWithTheSectionsThatHaveText()
         {
             LaunchSignedIn();
-            Do("menu Delegates", "wait list MainListView: 13 rows", "row MainListView " + Row("Amina Bello"));
+            Do("menu Delegates", "wait list MainListView: 13 rows");
+            Do("row MainListView " + Row("Amina Bello"));
             See("page: DELEGATE PROFILE (DelegateProfilePage)");
             See("label: Amina Bello\nlabel: Head of Investments\nlabel: Sahel Industrial Holdings\nlabel: Nigeria\nlabel: +234 805 555 0103");
             See("label IndustryLabel: Mining");
@@ -215,9 +200,10 @@ namespace ConclaveApp.Tests
         {
             LaunchSignedIn();
             Do("menu Delegates", "wait list MainListView: 13 rows");
-            Touch(e => (e as Label)?.Text == "2", Row("Amina Bello"));
-            See("Project Opportunities");
-            System.Console.WriteLine(Output);
+            Do("tap 2 " + Row("Amina Bello"));
+            See("page: Projects (ProjectsPage)");
+            See("label Totlecount: Total Projects (2)");
+            See("Gas-to-power plant at the Kaduna");
         }
 
         [Fact]
@@ -225,7 +211,7 @@ namespace ConclaveApp.Tests
         {
             LaunchSignedIn();
             Do("menu Delegates", "wait list MainListView: 13 rows");
-            Touch(e => e is Image image && (image.Source as FileImageSource)?.File.EndsWith("flag.png") == true, Row("Wanjiru Kamau"));
+            Do("tap flag.png " + Row("Wanjiru Kamau"));
             See("popup: (DelegateMeetingList)");
             See("label: 10 March 2025 | label: Entry 09:05 AM");
             See("label: 10 March 2025 | label: Exit 05:40 PM");
@@ -245,22 +231,29 @@ namespace ConclaveApp.Tests
             See("Download Profiles");
             Do("tap btnProfile");
             See("alert: Please select delegates to download the list.");
-            Do("answer ok", "tap chkSelect " + Row("Amina Bello"), "tap chkSelect " + Row("Chinedu Okeke"), "tap btnProfile");
+            Do("answer ok");
+            Do("tap chkSelect " + Row("Amina Bello"), "tap chkSelect " + Row("Chinedu Okeke"), "tap btnProfile");
             See("alert: File is downloaded.");
             var list = LastPdf("DelegateList");
             Assert.Contains("Delegates - list - ", list);
-            Assert.Contains("(2)", list);
+            Assert.Contains("\\(2\\)", list);
             Assert.Contains("Amina Bello", list);
             Assert.Contains("Chinedu Okeke", list);
 
-            Do("answer Cancel", "tap chkSelectAll", "tap chkSelect " + Row("Amina Bello"));
+            // A search kept through a visit to a profile limits "All" as it limits the list.
+            Do("answer Cancel", "type MainSearchBar nigeria", "enter MainSearchBar", "wait list MainListView: 2 rows", "row MainListView 0", "wait DELEGATE PROFILE", "back");
+            See("tabs: *Delegates* [Government] [Speakers]" + Environment.NewLine);
+            Do("wait list MainListView: 2 rows", "tap chkSelectAll");
+            Do("tap chkSelect " + Row("Amina Bello"));
             See("checkbox chkSelectAll: off");
             Do("tap btnList");
             See("alert: File is downloaded.");
             var profiles = LastPdf("DelegateProfiles");
-            Assert.Contains("(12)", profiles);
+            Assert.Contains("Delegates - profiles - ", profiles);
+            Assert.Contains("\\(1\\)", profiles);
+            Assert.Contains("Chinedu Okeke", profiles);
             Assert.DoesNotContain("Amina Bello", profiles);
-            Assert.Contains("Wanjiru Kamau", profiles);
+            Do("answer Cancel");
         }
 
         [Fact]
@@ -295,8 +288,7 @@ namespace ConclaveApp.Tests
         public void AttendanceTileListsThatDaysAttendeesWithoutTheBookmarkFilter()
         {
             LaunchSignedIn();
-            Do("menu Attendance", "wait Day 1");
-            Touch(e => (e as Label)?.Text == "Day 1");
+            Do("menu Attendance", "wait Day 1", "tap Day 1");
             See("page: Delegates (DelegatesPage)");
             See("Wanjiru Kamau");
             See("Chinedu Okeke");

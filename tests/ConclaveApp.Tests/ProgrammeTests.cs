@@ -61,14 +61,14 @@ namespace ConclaveApp.Tests
             See("Inaugural session");
             See("Wednesday");
 
-            TapShown("Tuesday");
+            Do("tap Tuesday");
             See("Country session: Kenya");
             Assert.DoesNotContain("Inaugural session", Phone.Screen());
-            Assert.Equal(Application.Current.Resources["MainColor"], Phone.OnMain(() => ((Label)Shown("Tuesday").Element).TextColor));
-            Assert.Equal(Color.Black, Phone.OnMain(() => ((Label)Shown("Monday").Element).TextColor));
+            Assert.Equal(Application.Current.Resources["MainColor"], Phone.OnMain(() => ((Label)ScreenReader.FindText("Tuesday").Element).TextColor));
+            Assert.Equal(Color.Black, Phone.OnMain(() => ((Label)ScreenReader.FindText("Monday").Element).TextColor));
 
-            TapShown("Wednesday");
-            Assert.Equal("No session found", Footer());
+            Do("tap Wednesday");
+            See("No session found");
         }
 
         [Fact]
@@ -114,17 +114,17 @@ namespace ConclaveApp.Tests
             OpenMenu("kwame@example.com", "secret2", "Programme");
             See("Energy transition in Africa");
 
-            TapShown("unfav.png", 2);
+            Do("tap unfav.png 2");
             Assert.Equal("fav.png", Star(2));
             Do("tap checkBoxStack");
             See("Showing favourite sessions");
             Assert.Equal(1, Rows());
             See("Energy transition in Africa");
-            TapShown("Wednesday");
-            Assert.Equal("No favourite session found.", Footer());
+            Do("tap Wednesday");
+            See("No favourite session found.");
 
-            TapShown("Monday");
-            TapShown("fav.png", 0);
+            Do("tap Monday");
+            Do("tap fav.png 0");
             Assert.Equal("unfav.png", Star(0));
             Do("tap checkBoxStack");
             See("Tap here for favourite sessions");
@@ -153,9 +153,10 @@ namespace ConclaveApp.Tests
                 Server(data => data["Programme"]["PSLists"][0]["ProgramScheduleListModels"][0]["Title"] = "Registration and welcome tea");
             }
 
-            TapShown("DOWNLOAD DETAILED PROGRAMME");
+            Do("tap DOWNLOAD DETAILED PROGRAMME");
             See("File is downloaded.");
             Assert.True(File.Exists(file));
+            Do("answer Cancel");
         }
 
         // Job 6, and the offline check of the tiles.
@@ -194,14 +195,14 @@ namespace ConclaveApp.Tests
         {
             OpenMenu("asha@example.com", "secret1", "Attendance");
 
-            TapShown("Scan QR");
+            Do("tap Scan QR");
             See("Scaning QR Code");
             Do("scan not-a-number");
             See("Invalid QR!: Unable to read QR code.");
             Assert.Contains("(AttendancePage)", Phone.Screen());
 
             Do("answer OK");
-            TapShown("Scan QR");
+            Do("tap Scan QR");
             Do("scan 104");
             See("Kofi Asante");
             Assert.Contains("(AttendanceDelegate)", Phone.Screen());
@@ -255,6 +256,7 @@ namespace ConclaveApp.Tests
             AttendanceLog.For(Fixture.Server.Store).Add(114, "Grace Wambui", true, 1, DateTime.Now);
             Do("tap btnApproved");
             See("alert: Somthing went wrong");
+            Do("answer Ok");
         }
 
         // Job 9: the delegates with an entry on 10 Mar 2025 (data.json): Wanjiru Kamau and Chinedu Okeke.
@@ -263,7 +265,7 @@ namespace ConclaveApp.Tests
         {
             OpenMenu("asha@example.com", "secret1", "Attendance");
 
-            TapShown("Day 1");
+            Do("tap Day 1");
             See("(DelegatesPage)");
             See("Wanjiru Kamau");
             See("Chinedu Okeke");
@@ -294,8 +296,7 @@ namespace ConclaveApp.Tests
 
         void Scan(string code)
         {
-            TapShown("Scan QR");
-            Do("scan " + code);
+            Do("tap Scan QR", "scan " + code);
         }
 
         // Changes the server's data.json state (restore it in a finally).
@@ -310,30 +311,6 @@ namespace ConclaveApp.Tests
             return ScreenReader.Nodes(ScreenReader.Leaf(Platform.ShownPages().Last(), out _, out _, out _));
         }
 
-        // What a person sees but the host cannot name: a label by its text, an image by its file name.
-        Node Shown(string text, int row = -1)
-        {
-            return Nodes().FirstOrDefault(n => (row < 0 || n.Row == row)
-                && ((n.Element as Label)?.Text == text || Path.GetFileName(((n.Element as Image)?.Source as FileImageSource)?.File ?? "") == text));
-        }
-
-        void TapShown(string text, int row = -1)
-        {
-            Assert.True(Phone.OnMain(() =>
-            {
-                for (var e = Shown(text, row)?.Element; e != null; e = e.Parent)
-                {
-                    if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
-                    {
-                        tap.SendTapped(v);
-                        return true;
-                    }
-                }
-                return false;
-            }), "cannot tap " + text + "\n" + Phone.Screen());
-            Phone.WaitIdle();
-        }
-
         // The session's star in that row: fav.png or unfav.png.
         string Star(int row)
         {
@@ -344,12 +321,6 @@ namespace ConclaveApp.Tests
         int Rows()
         {
             return Phone.OnMain(() => ((ListView)ScreenReader.Find("MainList").Element).TemplatedItems.Count);
-        }
-
-        // The list's footer (the no-record view), which the host does not print yet.
-        string Footer()
-        {
-            return Phone.OnMain(() => Texts(((IListViewController)ScreenReader.Find("MainList").Element).FooterElement));
         }
 
         static string Texts(Element element)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using AndroidHost;
 using Xamarin.Forms;
@@ -33,11 +32,11 @@ namespace ConclaveApp.Tests
 
             Do("tap OpenClose 1");
             See("No. of Projects   3 | label: Country   Ethiopia, Kenya, Nigeria");
-            Touch("Energy");
+            Do("tap Energy 1");
             See("tabs: [Sector Summary] *Projects*");
             See("list MainList: 3 rows");
-            Assert.Contains("Total Projects (3)", Texts());
-            Assert.Equal("Energy", Header("Sectortxt"));
+            See("label Totlecount: Total Projects (3)");
+            See("label Sectortxt: Energy\n");
         }
 
         // Job 3: the count, ten rows then the next page, "No Records Found", and pull-to-refresh clearing the filter.
@@ -47,15 +46,15 @@ namespace ConclaveApp.Tests
             OpenProjects("asha@example.com", "secret1");
 
             See("list MainList: 12 rows");
-            Assert.Contains("Total Projects (12)", Texts());
-            Touch("CountryText");
-            Do("row popuplist 2");
+            Assert.Contains("list MainList: 10 rows", Output.ToString());
+            See("label Totlecount: Total Projects (12)");
+            Do("tap CountryText", "row popuplist 2");
             See("list MainList: 0 rows");
-            Assert.Contains("No Records Found", Texts());
-            Assert.DoesNotContain("Total Projects", Texts());
+            See("No Records Found");
+            Assert.DoesNotContain("Totlecount", Phone.Screen());
             Do("refresh MainList");
             See("list MainList: 12 rows");
-            Assert.Equal("Select country", Header("CountryText"));
+            See("label CountryText: Select country");
         }
 
         // Job 4: the country popup, its search, a country filter and the cross.
@@ -64,17 +63,16 @@ namespace ConclaveApp.Tests
         {
             OpenProjects("asha@example.com", "secret1");
 
-            Touch("CountryText");
-            Do("tap imgSearchCountry", "type EntSearchCountry zz");
+            Do("tap CountryText", "tap imgSearchCountry", "type EntSearchCountry zz");
             See("No record found.");
             Do("type EntSearchCountry KEN");
             See("list popuplist: 1 rows");
             Do("row popuplist 0");
             See("list MainList: 3 rows");
-            Assert.Equal("Kenya", Header("CountryText"));
+            See("label CountryText: Kenya");
             Do("tap CrossImgCoun");
             See("list MainList: 12 rows");
-            Assert.Equal("Select country", Header("CountryText"));
+            See("label CountryText: Select country");
         }
 
         // Job 5: ticked sectors filter on OK, "N Selected" past two, Close keeps the filter, the cross clears it.
@@ -83,24 +81,18 @@ namespace ConclaveApp.Tests
         {
             OpenProjects("asha@example.com", "secret1");
 
-            Touch("Sectortxt");
-            Do("tap SelectAllCheckBox_Sector 0", "tap SelectAllCheckBox_Sector 1");
-            Touch("OK");
+            Do("tap Sectortxt", "tap SelectAllCheckBox_Sector 0", "tap SelectAllCheckBox_Sector 1", "tap OK");
             See("list MainList: 6 rows");
-            Assert.Equal("Agriculture,Energy", Header("Sectortxt"));
-            Touch("Sectortxt");
-            Do("tap SelectAllCheckBox_Sector 6");
-            Touch("Close");
-            See("list MainList: 6 rows");
-            Assert.Equal("Agriculture,Energy", Header("Sectortxt"));
-            Touch("Sectortxt");
-            Do("tap SelectAllCheckBox_Sector 2");
-            Touch("OK");
+            See("label Sectortxt: Agriculture,Energy\n");
+            Do("tap Sectortxt", "tap SelectAllCheckBox_Sector 6", "tap Close");
+            See("label Sectortxt: Agriculture,Energy\n");
+            Assert.Contains("list MainList: 6 rows", Phone.Screen());
+            Do("tap Sectortxt", "tap SelectAllCheckBox_Sector 2", "tap OK");
             See("list MainList: 7 rows");
-            Assert.Equal("3 Selected", Header("Sectortxt"));
+            See("label Sectortxt: 3 Selected");
             Do("tap CrossImgSec");
             See("list MainList: 12 rows");
-            Assert.Equal("Select sector", Header("Sectortxt"));
+            See("label Sectortxt: Select sector");
         }
 
         // Job 5: Select All, then a search narrows the popup and one sector is unticked.
@@ -109,14 +101,13 @@ namespace ConclaveApp.Tests
         {
             OpenProjects("asha@example.com", "secret1");
 
-            Touch("Sectortxt");
-            Touch("SelectAllCheckBox_Sector");
-            Do("tap imgSearchSector", "type EntSearchSector ict");
+            Do("tap Sectortxt", "tap SelectAllCheckBox_Sector", "tap imgSearchSector", "type EntSearchSector zz");
+            See("No record found.");
+            Do("type EntSearchSector ict");
             See("list popuplists: 1 rows");
-            Do("tap SelectAllCheckBox_Sector 0");
-            Touch("OK");
+            Do("tap SelectAllCheckBox_Sector 0", "tap OK");
             See("list MainList: 11 rows");
-            Assert.Equal("6 Selected", Header("Sectortxt"));
+            See("label Sectortxt: 6 Selected");
         }
 
         // Job 6: only the user's bookmarked projects, then all again.
@@ -129,10 +120,10 @@ namespace ConclaveApp.Tests
             {
                 OpenProjects("kwame@example.com", "secret2");
 
-                Touch("BookmarkCheckBox");
+                Do("tap BookmarkCheckBox");
+                See("list MainList: 1 rows");
                 See("Accra peri-urban water supply");
-                Assert.DoesNotContain("bookmark2.png", Phone.Screen());
-                Touch("BookmarkCheckBox");
+                Do("tap BookmarkCheckBox");
                 See("list MainList: 12 rows");
             }
             finally
@@ -176,7 +167,7 @@ namespace ConclaveApp.Tests
         {
             OpenProjects("asha@example.com", "secret1");
 
-            Touch("Read More", 0);
+            Do("tap Read More 0");
             See("page: Project Details (ProjectsDetailsPage)");
             See("label CountryLabel: Ethiopia");
             See("label ValueLabel: 160.0");
@@ -194,7 +185,7 @@ namespace ConclaveApp.Tests
             {
                 OpenProjects("asha@example.com", "secret1");
 
-                Touch("Read More", 0);
+                Do("tap Read More 0");
                 See("label DescriptionLabel: Adama wind farm");
                 Assert.DoesNotContain("ContactPersonLabel", Phone.Screen());
             }
@@ -214,8 +205,8 @@ namespace ConclaveApp.Tests
             Do("tap Downloabtn");
             See("alert: Please select at least 1 item");
             Do("answer ok");
-            Touch("checkbox", 3);
-            Touch("checkbox", 4);
+            Tick(3);
+            Tick(4);
             Do("tap Downloabtn", "wait File is downloaded.", "answer Cancel");
             var pdf = NewestDownload();
             Assert.Contains("Project opportunities - ", pdf);
@@ -229,8 +220,8 @@ namespace ConclaveApp.Tests
         {
             OpenProjects("asha@example.com", "secret1");
 
-            Touch("chkSelectAll");
-            Touch("checkbox", 0);
+            Do("tap chkSelectAll");
+            Tick(0);
             Do("tap Downloabtn", "wait File is downloaded.", "answer Cancel");
             var pdf = NewestDownload();
             Assert.Contains(@"\(11\)", pdf);
@@ -244,10 +235,10 @@ namespace ConclaveApp.Tests
         {
             LaunchSignedIn();
             Do("menu Delegates", "wait Wanjiru Kamau");
-            Touch("3", 12);
+            Do("tap 3 12");
             See("tabs: [Sector Summary] *Projects*");
             See("list MainList: 3 rows");
-            Assert.Contains("Total Projects (3)", Texts());
+            See("label Totlecount: Total Projects (3)");
             Assert.Equal(3, Phone.Screen().Split("Kenya").Length - 1);
         }
 
@@ -260,11 +251,6 @@ namespace ConclaveApp.Tests
                 Do("tab Projects", "wait Sr.No.");
         }
 
-        string Header(string name)
-        {
-            return Phone.OnMain(() => Shown().Select(x => x.Element).OfType<Label>().First(l => l.StyleId == name).Text);
-        }
-
         string NewestDownload()
         {
             var folder = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "Download");
@@ -272,66 +258,16 @@ namespace ConclaveApp.Tests
             return System.IO.File.ReadAllText(file.FullName);
         }
 
-        // Until the host shows ListView headers/footers and taps by text (requests-host.md), Touch and Texts reach
-        // them on the main thread: Touch taps the element named (StyleId) or the label showing the text, as the host would.
-        void Touch(string nameOrText, int row = -1)
+        // Ticks the row's unnamed checkbox on the main thread, as a person would, until the host can (requests-host.md).
+        void Tick(int row)
         {
-            var tapped = Phone.OnMain(() =>
+            Phone.OnMain(() =>
             {
-                var target = Shown().FirstOrDefault(x => (row < 0 || x.Row == row)
-                    && (x.Element.StyleId == nameOrText || (x.Element as Label)?.Text == nameOrText
-                        || nameOrText == "checkbox" && x.Element is Xamarin.Forms.CheckBox)).Element;
-                for (var element = target; element != null && !(element is Page); element = element.Parent)
-                {
-                    if (element is Xamarin.Forms.CheckBox check)
-                    {
-                        check.IsChecked = !check.IsChecked;
-                        return true;
-                    }
-                    if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is var taps && taps.Count > 0)
-                    {
-                        taps.ForEach(t => t.SendTapped(view));
-                        return true;
-                    }
-                }
-                return false;
+                var page = ScreenReader.Leaf(Platform.ShownPages().Last(), out _, out _, out _);
+                var check = (Xamarin.Forms.CheckBox)ScreenReader.Nodes(page).First(n => n.List?.StyleId == "MainList" && n.Row == row && n.Element is Xamarin.Forms.CheckBox).Element;
+                return check.IsChecked = !check.IsChecked;
             });
-            Assert.True(tapped, "nothing to tap: " + nameOrText + "\n" + Phone.Screen());
             Do("screen");
-        }
-
-        // The texts of the shown labels, list headers and footers included, one a line.
-        string Texts()
-        {
-            return Phone.OnMain(() => string.Join("\n", Shown().Select(x => x.Element).OfType<Label>().Select(l => l.Text)));
-        }
-
-        List<(Element Element, int Row)> Shown()
-        {
-            var found = new List<(Element, int)>();
-            void Walk(Element element, int row)
-            {
-                if (element == null || element is VisualElement visual && !visual.IsVisible)
-                    return;
-                found.Add((element, row));
-                if (element is ListView list)
-                {
-                    Walk(list.HeaderElement, row);
-                    for (var i = 0; i < list.TemplatedItems.Count; i++)
-                        Walk(list.TemplatedItems[i], i);
-                    Walk(list.FooterElement, row);
-                    return;
-                }
-                if (element is ViewCell cell)
-                {
-                    Walk(cell.View, row);
-                    return;
-                }
-                foreach (var child in element.LogicalChildren.ToList())
-                    Walk(child, row);
-            }
-            Walk(ScreenReader.Leaf(Platform.ShownPages().Last(), out _, out _, out _), -1);
-            return found;
         }
     }
 }

@@ -147,7 +147,7 @@ namespace ConclaveApp.Views
                 }
                 else
                 {
-                    uri = "olacabs://app/launch?lat=12.935&lng=77.614&category=luxury_sedan&utm_source=12343&drop_lat=12.979&drop_lng=77.590";
+                    uri = $"olacabs://app/launch?lat=12.935&lng=77.614&category=luxury_sedan&utm_source=12343&drop_lat={destinationLatitude}&drop_lng={destinationLongitude}";
                 }
                  
                 Device.OpenUri(new Uri(uri));

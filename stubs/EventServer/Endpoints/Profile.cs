@@ -34,13 +34,13 @@ namespace EventServer.Endpoints
                 var contact = ChatContact(store, ContactId);
                 if (contact != null)
                 {
-                    return Results.Json(Answer(contact["Name"]?.ToString(), contact["Photo"]?.ToString(), contact["Designation"]?.ToString(),
+                    return Results.Json(Answer(contact["Name"]?.ToString(), Event.MediaLink(request, contact["Photo"]?.ToString()), contact["Designation"]?.ToString(),
                         contact["OrgName"]?.ToString(), contact["Email"]?.ToString(), null));
                 }
                 var person = Attendance.FindDelegate(store, ContactId);
                 if (person == null)
                     return Results.NotFound();
-                return Results.Json(Answer(person["Name"]?.ToString(), person["FullPathPhoto"]?.ToString(), person["Designation"]?.ToString(),
+                return Results.Json(Answer(person["Name"]?.ToString(), Event.MediaLink(request, person["FullPathPhoto"]?.ToString()), person["Designation"]?.ToString(),
                     person["CompanyName"]?.ToString(), person["Email"]?.ToString(), null));
             });
         }
