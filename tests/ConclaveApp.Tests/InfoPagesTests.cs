@@ -95,7 +95,8 @@ namespace ConclaveApp.Tests
             Assert.Contains("brings together ministers", Phone.OnMain(() => ((HtmlWebViewSource)((WebView)ScreenReader.Find("Description").Element).Source).Html));
 
             var about = Copy("About");
-            about["IsBanner"] = about["IsTitle"] = about["IsDescription"] = false;
+            foreach (var flag in new[] { "IsBanner", "IsTitle", "IsDescription" })
+                about[flag] = false;
             Data("About", about);
             Do("menu Home", "menu The Conclave", "wait About the Conclave");
             Assert.DoesNotContain("10-12 March 2025", Phone.Screen());
