@@ -31,20 +31,22 @@ namespace ConclaveApp
             AppCenterMethods.Init();
             GeneralMethods.Init();
 
-            MainPage = new SplashScreenPage(notificationData);
-            MainPage.SetAppWidthWithProperty();
-
-            InternetConnectivity.Init();
-            NotificationHandler.Init();
-
             // After every login the device details go to the server and the chat wallpaper is
-            // fetched once.
+            // fetched once. Set before the splash starts the auto-login, so that login
+            // (and GeneralAPIs' topic subscription on login) is not missed.
             GeneralAPIs.FuntionToCallWhenUserLoggedIn(() => Task.Run(() =>
             {
                 var generalAPIs = new GeneralAPIs();
                 generalAPIs.InsertDeviceDetail();
                 generalAPIs.GetDefaultImage();
             }));
+
+            MainPage = new SplashScreenPage(notificationData);
+            MainPage.SetAppWidthWithProperty();
+
+            InternetConnectivity.Init();
+            NotificationHandler.Init();
+
             new GeneralAPIs().SetDefaultFontSize();
         }
 

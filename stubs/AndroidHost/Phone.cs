@@ -36,6 +36,8 @@ namespace AndroidHost
         static Phone current;
         string lastScreen;
         InputView focused;
+        bool missing;
+        bool waiting;
 
         /// <summary>
         /// The head assembly, read as Android reads the app's manifest.
@@ -124,17 +126,29 @@ namespace AndroidHost
             }
             else
             {
-                try
+                // What is not on screen yet (still loading) is waited for, as a person waits.
+                var deadline = DateTime.UtcNow + IdleTimeout;
+                while (true)
                 {
-                    done = MainLoop.Invoke(() => Run(verb, rest));
+                    missing = false;
+                    waiting = DateTime.UtcNow < deadline;
+                    try
+                    {
+                        done = MainLoop.Invoke(() => Run(verb, rest));
+                    }
+                    catch (Exception e)
+                    {
+                        lock (MainLoop.Errors)
+                            MainLoop.Errors.Add(e);
+                        Console.Error.WriteLine("[crash] " + e);
+                        done = false;
+                    }
+                    if (done || !missing || !waiting)
+                        break;
+                    Thread.Sleep(50);
+                    WaitIdle();
                 }
-                catch (Exception e)
-                {
-                    lock (MainLoop.Errors)
-                        MainLoop.Errors.Add(e);
-                    Console.Error.WriteLine("[crash] " + e);
-                    done = false;
-                }
+                waiting = false;
             }
             WaitIdle();
             MainLoop.Invoke(PrintIfChanged);
@@ -182,7 +196,7 @@ namespace AndroidHost
             {
                 case "outside":
                     if (!(Platform.ShownPages().LastOrDefault() is PopupPage popup))
-                        return Fail("no popup");
+                        return Missing("no popup");
                     popup.SendBackgroundClick();
                     return true;
                 case "tap":
@@ -209,7 +223,7 @@ namespace AndroidHost
                     Activity.Current?.OnBackPressed();
                     return true;
                 case "answer":
-                    return Platform.Answer(rest) || Fail("no dialog button " + rest);
+                    return Platform.Answer(rest) || Missing("no dialog button " + rest);
                 case "push":
                     return Push(Pairs(rest));
                 case "open":
@@ -255,7 +269,7 @@ namespace AndroidHost
                     return true;
                 case "scan":
                     if (!(ShownLeaf(out _, out _) is ZXingScannerPage scanner))
-                        return Fail("no scanner on screen");
+                        return Missing("no scanner on screen");
                     MainLoop.Context.OperationStarted();
                     scanner.RaiseScanResult(new Result(rest, null, null, BarcodeFormat.QR_CODE)).ContinueWith(t => MainLoop.Context.OperationCompleted());
                     return true;
@@ -278,7 +292,7 @@ namespace AndroidHost
             // "Day 2" outside lists: the number belongs to the text.
             if (node == null && byText && row >= 0)
                 node = ScreenReader.FindText(string.Join(" ", words));
-            return node == null ? Fail("not on screen: " + string.Join(" ", words)) : action(node);
+            return node == null ? Missing("not on screen: " + string.Join(" ", words)) : action(node);
         }
 
         bool Tap(Node node)
@@ -374,7 +388,7 @@ namespace AndroidHost
                 return Fail(node.Name + " is not a picker");
             var index = picker.Items.ToList().FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
             if (index < 0)
-                return Fail("no item " + item + " in " + node.Name);
+                return Missing("no item " + item + " in " + node.Name);
             picker.SelectedIndex = index;
             return true;
         }
@@ -382,7 +396,7 @@ namespace AndroidHost
         bool TapRow(ListView list, int row)
         {
             if (list == null || row < 0 || row >= list.TemplatedItems.Count)
-                return Fail("no such row " + row);
+                return Missing("no such row " + row);
             ((IListViewController)list).NotifyRowTapped(row, list.TemplatedItems[row]);
             return true;
         }
@@ -409,7 +423,7 @@ namespace AndroidHost
             ShownLeaf(out var toolbar, out _);
             var item = toolbar.FirstOrDefault(t => Same(ScreenReader.ItemText(t), text) || Same(Path.GetFileNameWithoutExtension(ScreenReader.ItemText(t)), text));
             if (item == null)
-                return Fail("no toolbar item " + text);
+                return Missing("no toolbar item " + text);
             ((IMenuItemController)item).Activate();
             return true;
         }
@@ -419,7 +433,7 @@ namespace AndroidHost
             ShownLeaf(out _, out var tabs);
             var page = tabs?.Children.FirstOrDefault(c => Same(c.Title, title));
             if (page == null)
-                return Fail("no tab " + title);
+                return Missing("no tab " + title);
             tabs.CurrentPage = page;
             return true;
         }
@@ -429,7 +443,7 @@ namespace AndroidHost
         {
             var flyout = Platform.ShownPages().OfType<FlyoutPage>().LastOrDefault();
             if (flyout?.Flyout == null)
-                return Fail("no drawer");
+                return Missing("no drawer");
             var nodes = ScreenReader.Nodes(flyout.Flyout);
             foreach (var list in nodes.Select(n => n.Element).OfType<ListView>())
             {
@@ -442,7 +456,7 @@ namespace AndroidHost
                         return TapRow(list, i);
                 }
             }
-            return Fail("no menu item " + title);
+            return Missing("no menu item " + title);
         }
 
         // A push message as Firebase delivers it: to the head's messaging service, on a worker thread.
@@ -550,6 +564,13 @@ namespace AndroidHost
             HasQuit = true;
             Say("[host] the app closed");
             Closed?.Invoke(this, EventArgs.Empty);
+        }
+
+        // A failure because the target is not there (yet): Execute tries again for a while.
+        bool Missing(string message)
+        {
+            missing = true;
+            return waiting ? false : Fail(message);
         }
 
         bool Fail(string message)

@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -63,8 +64,18 @@ namespace EventServer
                 o.SerializerOptions.DictionaryKeyPolicy = null;
             });
             builder.Services.AddSingleton(new DataStore(dataDir));
+            var outage = new Outage();
+            builder.Services.AddSingleton(outage);
 
             var app = builder.Build();
+            // Test hook: while Down is set every call answers 503, as a server that is down.
+            app.Use((context, next) =>
+            {
+                if (!outage.Down)
+                    return next(context);
+                context.Response.StatusCode = StatusCodes.Status503ServiceUnavailable;
+                return Task.CompletedTask;
+            });
             MapEndpoints(app);
             return app;
         }
@@ -103,6 +114,12 @@ namespace EventServer
         }
     }
 
+    // The switch behind RunningServer.Down.
+    public sealed class Outage
+    {
+        public volatile bool Down;
+    }
+
     /// <summary>
     /// A started server: its base address (with trailing slash, as the app's base URL) and its store.
     /// </summary>
@@ -111,6 +128,15 @@ namespace EventServer
         public WebApplication App { get; }
         public DataStore Store { get; }
         public string BaseAddress { get; }
+
+        /// <summary>
+        /// Test hook: while true every call answers 503 (the server seems down to the app).
+        /// </summary>
+        public bool Down
+        {
+            get => App.Services.GetRequiredService<Outage>().Down;
+            set => App.Services.GetRequiredService<Outage>().Down = value;
+        }
 
         internal RunningServer(WebApplication app)
         {

@@ -74,8 +74,10 @@ namespace ConclaveApp.Tests
             // A new launch is a new process on a phone: nobody is signed in until the app signs in.
             Android.OS.MainLoop.Start();
             Android.OS.MainLoop.Invoke(() => ConclaveApp.Helpers.LoginHelper.SetUserDetails(null, ""));
-            Phone = new Phone { Output = Output };
+            // The first launch of a run downloads the assets while everything is still cold.
+            Phone = new Phone { Output = Output, IdleTimeout = TimeSpan.FromSeconds(60) };
             Phone.Start(extras);
+            Phone.IdleTimeout = TimeSpan.FromSeconds(15);
             return Phone;
         }
 

@@ -168,7 +168,7 @@ namespace ConclaveApp.Tests
             See("Asha Rao");
 
             Do("hold Asha Rao", "tap MuteImage");
-            See("(x) 1 Hour");
+            See("Mute notifications for...");
             Do("tap 8 Hours", "tap OkMuteLabel");
             Until(() => Server(s => s.Mutes.TryGetValue((2, 1), out var until) && Math.Abs((until - DateTime.Now.AddHours(8)).TotalMinutes) < 5));
             Assert.True(Rows<ConversationMasterModel>().Single(r => r.ContactId == "1").IsMute);

@@ -136,7 +136,7 @@ namespace ConclaveApp.Tests
                 See("list MainListView: 1 rows");
                 See("Selam Tesfaye");
                 Do("row MainListView 0", "wait DELEGATE PROFILE", "back");
-                try { See("tabs: *Delegates* [Government] [Speakers]" + Environment.NewLine); } catch { File.WriteAllText("/tmp/dbg.txt", Output.ToString()); throw; }
+                See("tabs: *Delegates* [Government] [Speakers]" + Environment.NewLine);
                 See("label BookmarkCheckBox: Showing bookmarked delegate");
                 Do("tap BookmarkCheckBox");
                 See("list MainListView: 13 rows");

@@ -67,7 +67,9 @@ namespace ConclaveApp.Tests
         public void ChatMessageForTheOpenConversationIsShownInPlace()
         {
             LaunchSignedIn();
-            Do("menu Chat", "tap Wanjiru Kamau");
+            Do("menu Chat");
+            See("Wanjiru Kamau");
+            Do("tap Wanjiru Kamau");
 
             Do("push notification=Wanjiru body=Pushed GroupId=101 JsonMainBody={\"MessageID\":9901,\"Message\":\"Pushed while open\",\"MessageType\":1}");
 
@@ -168,9 +170,13 @@ namespace ConclaveApp.Tests
         public void ChatRowsTakeTapAndHoldAndTheMuteRadiosFollowBothWays()
         {
             LaunchSignedIn();
-            Do("menu Chat", "tap Wanjiru Kamau");
+            Do("menu Chat");
+            See("Wanjiru Kamau");
+            Do("tap Wanjiru Kamau");
             See("(ConversationPage)");
-            Do("back", "hold Wanjiru Kamau", "tap MuteImage", "tap 8 Hours");
+            Do("back");
+            See("Wanjiru Kamau");
+            Do("hold Wanjiru Kamau", "tap MuteImage", "tap 8 Hours");
 
             See("(x) 8 Hours");
             Assert.Contains("( ) 1 Hour", Phone.Screen());

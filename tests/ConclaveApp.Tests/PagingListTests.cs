@@ -7,8 +7,12 @@ using Xunit;
 
 namespace ConclaveApp.Tests
 {
-    public class PagingListTests
+    public class PagingListTests : AppTest
     {
+        public PagingListTests(AppFixture fixture) : base(fixture)
+        {
+        }
+
         class Row : IIndexedItemsSource
         {
             public int Index { get; set; }
@@ -17,8 +21,7 @@ namespace ConclaveApp.Tests
         [Fact]
         public void AsksForTheNextPageWhenTheLastRowAppearsAndStopsAtNull()
         {
-            MainLoop.Start();
-            MainLoop.Invoke(() => Forms.Init(null, null));
+            Launch();
             var asked = new List<int>();
             var list = MainLoop.Invoke(() => new IndexedListView { ItemTemplate = new DataTemplate(typeof(TextCell)) });
             list.ItemSourceFunc = (page, token) =>

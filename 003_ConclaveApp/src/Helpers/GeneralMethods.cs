@@ -23,6 +23,7 @@ using Plugin.Permissions.Abstractions;
 using Plugin.SimpleAudioPlayer;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using ElraLix.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -171,8 +172,11 @@ namespace ConclaveApp.Helpers
                         Application.Current.PageAppearing += (s, e) =>
                         {
                             // Container pages and the prompt itself are skipped. Without this, the
-                            // prompt's own appearance would push another copy of itself.
-                            if (e is NavigationPage || e is NewVersionAvailable || e is MasterDetailPage)
+                            // prompt's own appearance would push another copy of itself. So are pages
+                            // other than the one on top (the drawer's menu, popups) and a prompt still
+                            // shown, so one prompt is on screen, not one more per page.
+                            if (e is NavigationPage || e is NewVersionAvailable || e is MasterDetailPage
+                                || e != DrawerPage.GetCurrentPage() || PopupNavigation.PopupStack.OfType<NewVersionAvailable>().Any())
                                 return;
 
                             ShowPageInPopupIfPossible(DrawerPage.GetCurrentPage(), () => new NewVersionAvailable(versionDetails));

@@ -21,6 +21,7 @@ namespace ConclaveApp.Views
     public partial class LandingPage : BaseContentPage
     {
 
+        static LandingPage latest;
         DashBordData dashBordData;
         int i = 0;
         public LandingPage()
@@ -42,7 +43,14 @@ namespace ConclaveApp.Views
                     ResetNotifcationCount(data);
                 });
             };
-            NotificationHandler.OnNotificationReceived += (data) => Task.Run(() => IncreaseNotifcationCount(data));
+            // Every visit of Home builds a new LandingPage and the counts live in the shared
+            // sections, so only the newest page counts a message (once, not once per page built).
+            latest = this;
+            NotificationHandler.OnNotificationReceived += (data) =>
+            {
+                if (latest == this)
+                    Task.Run(() => IncreaseNotifcationCount(data));
+            };
             OnResumeChanged += (s, e) =>
             {
                 Task.Run(() =>

@@ -147,7 +147,8 @@ namespace ConclaveApp.Delegates.Views
             // non-empty tab list.
             Indicator.IsVisible = true;
             result = await ApiCalls.GetDelegateData(CommonData.EventId);
-            _TabDetail(result);
+            // Posted, so the answer is handled after this tab was added even when the call finished at once.
+            Device.BeginInvokeOnMainThread(() => _TabDetail(result));
         }
     }
 }

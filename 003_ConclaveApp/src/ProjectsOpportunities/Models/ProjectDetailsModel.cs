@@ -73,7 +73,7 @@ namespace ConclaveApp.ProjectsOpportunities.Models
         /// </summary>
         public string BookmarkedImage { get { if (!IsBookmarked)  { return "bookmark2.png"; } return "bookmark3.png"; } }
         /// <summary>
-        /// Mail1.png once a request has been sent, Mail2.png otherwise.
+        /// Mail1.png while a meeting request may be sent (IsSended), Mail2.png otherwise.
         /// </summary>
         public string SendImage { get { if (!IsSended) { return "Mail2.png"; } return "Mail1.png"; } }
         public bool IsNotAvailableForMeeting { get; set; }
