@@ -284,7 +284,7 @@ namespace AndroidHost
                 case Picker picker:
                     return "picker" + name + ": " + (picker.SelectedItem ?? picker.Title) + " [" + string.Join("|", picker.Items) + "]";
                 case WebView web:
-                    return "webview" + name + ": " + (web.Source as UrlWebViewSource)?.Url;
+                    return "webview" + name + ": " + (web.Source is HtmlWebViewSource html ? HtmlText(html.Html) : (web.Source as UrlWebViewSource)?.Url);
                 case ActivityIndicator busy:
                     return busy.IsRunning ? "busy" + name : null;
                 case ListView list:
@@ -342,6 +342,13 @@ namespace AndroidHost
                 default:
                     return source.GetType().Name;
             }
+        }
+
+        // The text an HTML page shows, its first 200 characters.
+        static string HtmlText(string html)
+        {
+            var text = Flat(Android.Text.Html.FromHtml(html).ToString());
+            return text.Length > 200 ? text.Substring(0, 200) + "…" : text;
         }
 
         static string Flat(string text)

@@ -30,7 +30,7 @@ namespace ConclaveApp.Views
         {
             InitializeComponent();
             _notificationParamaters = notificationParamaters;
-            //MUT
+            OtherTask = GetAppInitTask();
         }
 
         protected override async void OnAppearing()
@@ -73,7 +73,7 @@ namespace ConclaveApp.Views
                 {
                     await Task.Delay(250 * retry);
                     // A retry runs auto-login and the styles again rather than re-awaiting the first run.
-                    //MUT
+                    OtherTask = GetAppInitTask();
                     await StartUpTaskAsync(++retry);
                 }
                 else
@@ -90,7 +90,7 @@ namespace ConclaveApp.Views
             try
             {
                 RetryButton.IsVisible = false;
-                //MUT
+                OtherTask = GetAppInitTask();
                 await StartUpTaskAsync().ConfigureAwait(false);
             }
             catch (Exception ex)

@@ -25,6 +25,7 @@ namespace Xamarin.Forms
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
         {
             Context = activity;
+            RegisterDependencies();
             if (IsInitialized)
                 return;
             IsInitialized = true;
@@ -34,6 +35,18 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             Ticker.SetDefault(new InstantTicker());
             Platform.Android.Platform.Init();
+        }
+
+        // The [assembly: Dependency] types of the loaded assemblies (the head's among them), also when
+        // DependencyService already scanned before the head was loaded.
+        static void RegisterDependencies()
+        {
+            var register = typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.Register) && m.GetGenericArguments().Length == 1);
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+            {
+                foreach (var attribute in assembly.GetCustomAttributesData().Where(a => a.AttributeType == typeof(DependencyAttribute)))
+                    register.MakeGenericMethod((Type)attribute.ConstructorArguments[0].Value).Invoke(null, null);
+            }
         }
     }
 }
