@@ -77,6 +77,9 @@ namespace ConclaveApp.Tests
             // The first launch of a run downloads the assets while everything is still cold.
             Phone = new Phone { Output = Output, IdleTimeout = TimeSpan.FromSeconds(60) };
             Phone.Start(extras);
+            Android.OS.MainLoop.RunUntil(() => !(Xamarin.Forms.Application.Current?.MainPage is ConclaveApp.Views.SplashScreenPage splash)
+                || splash.FindByName<Xamarin.Forms.Button>("RetryButton").IsVisible, TimeSpan.FromSeconds(60));
+            Phone.WaitIdle();
             Phone.IdleTimeout = TimeSpan.FromSeconds(15);
             return Phone;
         }
