@@ -78,7 +78,7 @@ namespace ConclaveApp.Tests
             Phone = new Phone { Output = Output, IdleTimeout = TimeSpan.FromSeconds(60) };
             Phone.Start(extras);
             Android.OS.MainLoop.RunUntil(() => !(Xamarin.Forms.Application.Current?.MainPage is ConclaveApp.Views.SplashScreenPage splash)
-                || splash.FindByName<Xamarin.Forms.Button>("RetryButton").IsVisible, TimeSpan.FromSeconds(60));
+                || ((Xamarin.Forms.Button)splash.FindByName("RetryButton")).IsVisible, TimeSpan.FromSeconds(60));
             Phone.WaitIdle();
             Phone.IdleTimeout = TimeSpan.FromSeconds(15);
             return Phone;
