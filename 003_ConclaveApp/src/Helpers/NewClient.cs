@@ -16,6 +16,8 @@ namespace ConclaveApp.Helpers
     {
         static BaseClient Client;
         static HttpClient httpClient;
+        // The API base address from CONCLAVE_API_URL; when it is not set, the address below.
+        static readonly string ApiUrl = Environment.GetEnvironmentVariable("CONCLAVE_API_URL");
         public static void Init()
         {
             httpClient = new HttpClient();
@@ -51,8 +53,8 @@ namespace ConclaveApp.Helpers
                 AppCenterMethods.TrackError(x);
             }
         }
-        public static Task<TResult> GetDataAsync<TResult>(string Url,string BaseUrl=null) => Client.GetDataAsync<TResult>((BaseUrl??CommonUtilities.Config.ConnectionString)  + Url);
-        public static Task<TResult> PostDataAsync<TSender,TResult>(TSender sender,string Url, string BaseUrl = null) => Client.PostDataAsync<TSender,TResult>(sender,(BaseUrl ?? CommonUtilities.Config.ConnectionString)  + Url);
+        public static Task<TResult> GetDataAsync<TResult>(string Url,string BaseUrl=null) => Client.GetDataAsync<TResult>((BaseUrl??ApiUrl ?? "https://api.eventhub.example/")  + Url);
+        public static Task<TResult> PostDataAsync<TSender,TResult>(TSender sender,string Url, string BaseUrl = null) => Client.PostDataAsync<TSender,TResult>(sender,(BaseUrl ?? ApiUrl ?? "https://api.eventhub.example/")  + Url);
 
         public static async Task<(TResult, string)> PostDataWithHeaderAsync<TSender, TResult>(TSender sender, string Url,string HeaderKey, string BaseUrl = null)
         {
@@ -61,7 +63,7 @@ namespace ConclaveApp.Helpers
             HttpResponseMessage response=null;
             try
             {
-                response = await Client.PostAndGetHttpResponseMessageAsync<TSender>(sender, (BaseUrl ?? CommonUtilities.Config.ConnectionString) + Url).ConfigureAwait(false);
+                response = await Client.PostAndGetHttpResponseMessageAsync<TSender>(sender, (BaseUrl ?? ApiUrl ?? "https://api.eventhub.example/") + Url).ConfigureAwait(false);
 
                 response.EnsureSuccessStatusCode();
 
