@@ -1,5 +1,6 @@
-// Stand-in for Plugin.Permissions (not served here): every permission is granted. The Android-typed
-// PermissionsImplementation lives in the Android stand-in.
+// Stand-in for Plugin.Permissions (not served here): each permission has the person's last answer in
+// the system's dialog, granted until the host says otherwise. The Android-typed PermissionsImplementation
+// lives in the Android stand-in and hands those answers over.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,14 +31,31 @@ namespace Plugin.Permissions
 
     public class PermissionsStandIn
     {
+        readonly Dictionary<Permission, PermissionStatus> answers = new Dictionary<Permission, PermissionStatus>();
+
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
         {
-            return Task.FromResult(PermissionStatus.Granted);
+            return Task.FromResult(Answer(permission));
         }
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
-            return Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => PermissionStatus.Granted));
+            return Task.FromResult(permissions.Distinct().ToDictionary(p => p, Answer));
+        }
+
+        /// <summary>
+        /// The person's answer in the system's permission dialog.
+        /// </summary>
+        public void SetAnswer(Permission permission, PermissionStatus status)
+        {
+            lock (answers)
+                answers[permission] = status;
+        }
+
+        PermissionStatus Answer(Permission permission)
+        {
+            lock (answers)
+                return answers.TryGetValue(permission, out var status) ? status : PermissionStatus.Granted;
         }
 
         public bool OpenAppSettings()

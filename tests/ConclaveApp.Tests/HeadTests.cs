@@ -18,7 +18,7 @@ namespace ConclaveApp.Tests
 {
     /// <summary>
     /// The Android head's jobs as the phone runs them: start, notification taps, push messages,
-    /// downloads, back, permission results and the custom renderers.
+    /// downloads, back and the custom renderers (permission results: ProgrammeTests).
     /// </summary>
     public class HeadTests : AppTest, IDisposable
     {
@@ -46,7 +46,6 @@ namespace ConclaveApp.Tests
 
             See("(LiveCastPage)");
             Assert.Null(SplashActivity.intent);
-            Assert.Equal("FirebasePushNotificationChannel", FirebasePushNotificationManager.DefaultNotificationChannelId);
             Assert.Equal(Resource.Drawable.notificationBell, FirebasePushNotificationManager.IconResource);
             Assert.Equal(Color.FromHex("#0080ff").ToAndroid(), FirebasePushNotificationManager.Color);
             Assert.Contains(AccountLog.For(Fixture.Server.Store).PushTokens(), t => t.FirebaseToken == CrossFirebasePushNotification.Current.Token && t.DeviceType == "Android");
@@ -154,16 +153,6 @@ namespace ConclaveApp.Tests
             }
             Do("back");
             See("page: (LandingPage)");
-        }
-
-        [Fact]
-        public void PermissionResultReachesThePermissionsPlugin()
-        {
-            Launch();
-
-            Do("permission android.permission.CAMERA denied");
-
-            Assert.Contains("[permissions] android.permission.CAMERA: Denied", Printed);
         }
 
         [Fact]

@@ -208,6 +208,27 @@ namespace ConclaveApp.Tests
             Assert.Contains("(AttendanceDelegate)", Phone.Screen());
         }
 
+        // The person's answer in the camera dialog reaches the tile through MainActivity.
+        [Fact]
+        public void RefusedCameraShowsThePermissionMessageOnTheQrTile()
+        {
+            OpenMenu("asha@example.com", "secret1", "Attendance");
+            Do("permission android.permission.CAMERA denied");
+            try
+            {
+                Do("tap Scan QR");
+                See("Permission is required for scan QR.");
+                Do("answer OK");
+                Assert.DoesNotContain("Scaning QR Code", Phone.Screen());
+            }
+            finally
+            {
+                Do("permission android.permission.CAMERA granted");
+            }
+            Do("tap Scan QR");
+            See("Scaning QR Code");
+        }
+
         // Job 8: entry, then exit, then nothing left to mark (delegate 113, used by no other test).
         [Fact]
         public void YesMarksEntryThenExitAndNoGoesBack()
