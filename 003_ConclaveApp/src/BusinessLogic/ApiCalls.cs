@@ -1,7 +1,9 @@
+using ConclaveApp.CommonUtilities;
 using ConclaveApp.Helpers;
 using ConclaveApp.Models;
 using ConclaveApp.ProjectsOpportunities.Models;
 using ConclaveApp.TCFModal;
+using ElraLix.Models;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -106,38 +108,32 @@ namespace ConclaveApp.BusinessLogic
             return NewClient.PostDataAsync<ProjectOpportunityDetailsINPut, ProjectOpportunitie>(input, "ProjectOpportunities/GetProjectOpportunitieData");
         }
 
-        // ---- other areas append their methods below, each in its own block ----
-
-        #region projects area (ProjectsOpportunities, ProgramSchedule, ElraLix)
-
         /// <summary>
         /// The link of a PDF of the projects asked for (ProjectId: ids, or "All" and the ids left out).
         /// </summary>
-        public static System.Threading.Tasks.Task<string> GetProjectOpportunitieDetailPdf(ConclaveApp.ProjectsOpportunities.Models.ProjectOpportunityDetailsINPut input)
+        public static Task<string> GetProjectOpportunitieDetailPdf(ProjectOpportunityDetailsINPut input)
         {
-            return ConclaveApp.Helpers.NewClient.PostDataAsync<ConclaveApp.ProjectsOpportunities.Models.ProjectOpportunityDetailsINPut, string>(input, "ProjectOpportunities/GetProjectOpportunitieDetailPdf");
+            return NewClient.PostDataAsync<ProjectOpportunityDetailsINPut, string>(input, "ProjectOpportunities/GetProjectOpportunitieDetailPdf");
         }
 
-        public static System.Threading.Tasks.Task<System.Collections.Generic.List<ElraLix.Models.ButtonDetail>> GetAttendanceButtonDetails(long EventId, int Type)
+        public static Task<List<ButtonDetail>> GetAttendanceButtonDetails(long EventId, int Type)
         {
-            return ConclaveApp.Helpers.NewClient.GetDataAsync<System.Collections.Generic.List<ElraLix.Models.ButtonDetail>>($"Attendance/GetAttendanceButtonDetails?EventId={EventId}&Type={Type}");
+            return NewClient.GetDataAsync<List<ButtonDetail>>($"Attendance/GetAttendanceButtonDetails?EventId={EventId}&Type={Type}");
         }
 
-        public static System.Threading.Tasks.Task<ElraLix.Models.DelegateAttendanceProfile> GetDelegateAttendanceProfile(int UserId, int ScanFor)
+        public static Task<DelegateAttendanceProfile> GetDelegateAttendanceProfile(int UserId, int ScanFor)
         {
-            return ConclaveApp.Helpers.NewClient.GetDataAsync<ElraLix.Models.DelegateAttendanceProfile>($"Attendance/GetDelegateAttendanceProfile?EventId={ConclaveApp.CommonUtilities.CommonData.EventId}&UserId={UserId}&ScanFor={ScanFor}");
+            return NewClient.GetDataAsync<DelegateAttendanceProfile>($"Attendance/GetDelegateAttendanceProfile?EventId={CommonData.EventId}&UserId={UserId}&ScanFor={ScanFor}");
         }
 
-        public static System.Threading.Tasks.Task<ElraLix.Models.AttendanceOutPut> SaveAttendance(int UserId, bool AttendanceStatus, int ScanFor)
+        public static Task<AttendanceOutPut> SaveAttendance(int UserId, bool AttendanceStatus, int ScanFor)
         {
-            return ConclaveApp.Helpers.NewClient.PostDataAsync<object, ElraLix.Models.AttendanceOutPut>(new { ConclaveApp.CommonUtilities.CommonData.EventId, UserId, AttendanceStatus, ScanFor }, "Attendance/SaveAttendance");
+            return NewClient.PostDataAsync<object, AttendanceOutPut>(new { CommonData.EventId, UserId, AttendanceStatus, ScanFor }, "Attendance/SaveAttendance");
         }
 
-        public static System.Threading.Tasks.Task<System.Collections.Generic.List<ElraLix.Models.MeetingAttendance>> GetMeetingAttendance(int PageIndex, int PageSize)
+        public static Task<List<MeetingAttendance>> GetMeetingAttendance(int PageIndex, int PageSize)
         {
-            return ConclaveApp.Helpers.NewClient.GetDataAsync<System.Collections.Generic.List<ElraLix.Models.MeetingAttendance>>($"Attendance/GetMeetingAttendanceList?EventId={ConclaveApp.CommonUtilities.CommonData.EventId}&PageIndex={PageIndex}&PageSize={PageSize}");
+            return NewClient.GetDataAsync<List<MeetingAttendance>>($"Attendance/GetMeetingAttendanceList?EventId={CommonData.EventId}&PageIndex={PageIndex}&PageSize={PageSize}");
         }
-
-        #endregion projects area
     }
 }
