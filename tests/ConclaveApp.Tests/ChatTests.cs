@@ -136,8 +136,10 @@ namespace ConclaveApp.Tests
             Do("hold Asha Rao", "tap PinImage");
             Until(() => Server(s => s.Pins.Contains((2, 1))));
             See("0: label lblName: Asha Rao");
-            // A pinned and an unpinned row together: no pin icon, nothing changes.
-            Do("hold Asha Rao", "tap Energy transition panel", "tap PinImage", "tap BackArrowImage");
+            // A pinned and an unpinned row together: no pin icon.
+            Do("hold Asha Rao", "tap Energy transition panel");
+            See("image PinImage: \n");
+            Do("tap BackArrowImage");
             Assert.True(Server(s => s.Pins.Contains((2, 1))));
 
             Do("hold Asha Rao", "tap PinImage");

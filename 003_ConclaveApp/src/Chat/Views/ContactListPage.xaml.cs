@@ -134,7 +134,7 @@ namespace ConclaveApp.Chat.Views
             );
             // Carries on from the page the source list had reached: if it had loaded 3 pages, the
             // next empty-text load here requests page 4.
-            PageIndex = contactSearch?.PageIndex ?? 0;
+            PageIndex = contactSearch.PageIndex;
             // A non-empty copy is shown as it is; only an empty one triggers a first load.
             IsFirstTime = !Items.Any();
         }

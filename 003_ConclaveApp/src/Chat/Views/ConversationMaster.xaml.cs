@@ -612,8 +612,6 @@ namespace ConclaveApp.Chat.Views
 
         private void PinClicked(object sender, EventArgs e)
         {
-            // A mixed selection shows no pin icon: nothing to pin or unpin.
-            if (CurrentPinStatus == PinStatus.NoAction) { return; }
             TaskAdder(Task.Run(() =>
             {
                 List<ConversationMasterModel> conversations;
@@ -663,7 +661,6 @@ namespace ConclaveApp.Chat.Views
         /// </summary>
         private void MuteClicked(object sender, EventArgs e)
         {
-            if (CurrentMuteStatus == MuteStatus.NoAction) { return; }
             if (CurrentMuteStatus == MuteStatus.Mute)
             {
                 if (MutePopup.IsVisible != true)

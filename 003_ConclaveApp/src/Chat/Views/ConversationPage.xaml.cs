@@ -388,8 +388,6 @@ namespace ConclaveApp.Chat.Views
 			DoNotReferesh = true;
 			GeneralMethods.OpenForAttachment().ContinueWith(t =>
 			{
-				if (t.Result == null)
-					return;
 				SendMessageModel model = new SendMessageModel
 				{
 					ContactId = ChatModel.ToContactId,
@@ -451,7 +449,7 @@ namespace ConclaveApp.Chat.Views
 			(Camera ? GeneralMethods.OpenCamera() : GeneralMethods.OpenGallery())
 			.ContinueWith(t =>
 			{
-				if (t.Result?.Item1 == null)
+				if (t.Result.Item1 == null)
 					return;
 
 				ImageSource source = ImageSource.FromStream(() => new MemoryStream(t.Result.Item1));
