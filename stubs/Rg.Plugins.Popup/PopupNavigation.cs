@@ -52,14 +52,6 @@ namespace Rg.Plugins.Popup.Services
             return true;
         }
 
-        /// <summary>
-        /// The popups pushed on this navigation, bottom first.
-        /// </summary>
-        public static IReadOnlyList<PopupPage> StackOf(INavigation navigation)
-        {
-            return Entries.Where(e => e.Navigation == navigation).Select(e => e.Page).ToList();
-        }
-
         internal static void Push(INavigation navigation, PopupPage page)
         {
             if (page == null)

@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Essentials AppInfo and VersionTracking: the app version is set by the host
-// (default 1.0.0, build 1); the versions seen are kept in <LocalApplicationData>/.essentials.
+// Stand-in for Xamarin.Essentials AppInfo and VersionTracking: the app version is 1.0.0, build 1;
+// the versions seen are kept in <LocalApplicationData>/.essentials.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,16 +8,9 @@ namespace Xamarin.Essentials
 {
     public static class AppInfo
     {
-        public static string VersionString { get; private set; } = "1.0.0";
+        public static string VersionString { get; } = "1.0.0";
         public static Version Version => new Version(VersionString);
-        public static string BuildString { get; private set; } = "1";
-
-        // Host hook: the installed app's version and build.
-        public static void SetVersion(string version, string build = "1")
-        {
-            VersionString = version;
-            BuildString = build;
-        }
+        public static string BuildString { get; } = "1";
     }
 
     public static class VersionTracking

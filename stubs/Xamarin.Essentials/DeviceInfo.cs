@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials DeviceInfo and DeviceDisplay: facts of this machine, reported as the
-// Android phone it stands in for; the display density is 1 unless the host sets it.
+// Android phone it stands in for; the display density is 1.
 using System;
 using System.IO;
 
@@ -50,12 +50,6 @@ namespace Xamarin.Essentials
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo { get; private set; } = new DisplayInfo(1);
-
-        // Host hook: the screen density the phone reports.
-        public static void SetDensity(double density)
-        {
-            MainDisplayInfo = new DisplayInfo(density);
-        }
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1);
     }
 }

@@ -62,11 +62,6 @@ namespace Android.Content
         /// <summary>
         /// Delivers the intent on the main thread to every receiver registered for its action.
         /// </summary>
-        public void SendBroadcast(Intent intent)
-        {
-            Broadcast(intent);
-        }
-
         internal static void Broadcast(Intent intent)
         {
             MainLoop.Post(() =>

@@ -63,22 +63,10 @@ namespace Android.Content
             return this;
         }
 
-        public Intent PutExtras(Bundle bundle)
-        {
-            foreach (var key in bundle.KeySet())
-                extras.Put(key, bundle.Get(key));
-            return this;
-        }
-
         public long GetLongExtra(string name, long defaultValue)
         {
             var value = extras.Get(name);
             return value == null ? defaultValue : Convert.ToInt64(value);
-        }
-
-        public string GetStringExtra(string name)
-        {
-            return extras.GetString(name);
         }
 
         public Intent SetDataAndType(Android.Net.Uri data, string type)

@@ -29,11 +29,6 @@ namespace Android.OS
             values[key] = value;
         }
 
-        public void PutString(string key, string value)
-        {
-            values[key] = value;
-        }
-
         public string GetString(string key)
         {
             return Get(key)?.ToString();
