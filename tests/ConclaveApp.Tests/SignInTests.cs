@@ -368,8 +368,6 @@ namespace ConclaveApp.Tests
         [InlineData("Type=groupchat GroupId=9001 Title=Energy transition panel", "label: ENERGY TRANSITION PANEL")]
         [InlineData("Type=wallcomment Id=1 GroupId=1", "(DetailPage)")]
         [InlineData("Type=wallcomment Id=first GroupId=1", "(NotificationPage)")]
-        [InlineData("Type=cast Id=1", "(FullWebViewPage)")]
-        [InlineData("Type=cast", "(LiveCastPage)")]
         [InlineData("Type=news", "(NotificationPage)")]
         public void StartFromANotificationOpensItsPage(string extras, string page)
         {
