@@ -18,7 +18,7 @@ namespace ConclaveApp.Tests
 {
     /// <summary>
     /// The Android head's jobs as the phone runs them: start, notification taps, push messages,
-    /// downloads, back and the custom renderers (permission results: ProgrammeTests).
+    /// downloads, back, permission results and the custom renderers.
     /// </summary>
     public class HeadTests : AppTest, IDisposable
     {
@@ -153,6 +153,17 @@ namespace ConclaveApp.Tests
             }
             Do("back");
             See("page: (LandingPage)");
+        }
+
+        [Fact]
+        public void PermissionResultReachesThePermissionsPlugin()
+        {
+            Launch();
+
+            // Granted again: the answer stays with the phone for later tests.
+            Do("permission android.permission.CAMERA denied", "permission android.permission.CAMERA granted");
+
+            Assert.Contains("[permissions] android.permission.CAMERA: Denied", Printed);
         }
 
         [Fact]
