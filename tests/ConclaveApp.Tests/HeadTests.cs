@@ -202,6 +202,11 @@ namespace ConclaveApp.Tests
             Phone.WaitIdle();
 
             See("label: Hello & welcome / World");
+            // A label whose text comes after it is shown.
+            var later = new HTMLFormatLabel();
+            Phone.OnMain(() => { ((StackLayout)((ContentPage)Application.Current.MainPage.Navigation.ModalStack.Last()).Content).Children.Add(later); return 0; });
+            Phone.OnMain(() => later.Text = "<i>Later</i> text");
+            See("label: Later text");
             Do("tap Agree");
             Assert.True(radio.Checked);
             Phone.OnMain(() => { radio.Checked = false; radio.Text = "Disagree"; return 0; });

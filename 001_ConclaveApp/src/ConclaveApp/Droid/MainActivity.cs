@@ -54,9 +54,8 @@ namespace ConclaveApp.Droid
                 {
                     var bundle = Intent.Extras;
 
-                    // Every extra becomes a string. A null value makes ToString throw, and the
-                    // finally block then loads an App with no data.
-                    app = new App(bundle.KeySet().ToDictionary(key => key, key => bundle.Get(key).ToString()));
+                    // Every extra becomes a string; a null value stays null.
+                    app = new App(bundle.KeySet().ToDictionary(key => key, key => bundle.Get(key)?.ToString()));
                 }
                 else
                 {
@@ -75,7 +74,7 @@ namespace ConclaveApp.Droid
                 }
                 catch (Exception ex)
                 {
-
+                    ex.TrackError();
                 }
                 // Cleared so a later launch cannot reuse the stored splash intent.
                 SplashActivity.intent = null;

@@ -23,8 +23,16 @@ namespace ConclaveApp.Droid.CustomRenderers
                 return;
             if (Control != null)
             {
-                Control.SetText(Android.Text.Html.FromHtml(label.Text.ToString()), TextView.BufferType.Spannable);
+                Control.SetText(Android.Text.Html.FromHtml(label.Text ?? string.Empty), TextView.BufferType.Spannable);
             }
+        }
+
+        // A text set or bound after the label was shown is formatted too.
+        protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Label.TextProperty.PropertyName && Control != null)
+                Control.SetText(Android.Text.Html.FromHtml(Element.Text ?? string.Empty), TextView.BufferType.Spannable);
         }
     }
 }

@@ -49,6 +49,8 @@ namespace ConclaveApp.Droid.CustomRenderers
                 SetNativeControl(radioButton);
             }
 
+            if (e.NewElement == null)
+                return;
             Control.Text = e.NewElement.Text;
             Control.Checked = e.NewElement.Checked;
             Control.SetTextColor(e.NewElement.TextColor.ToAndroid());

@@ -30,6 +30,10 @@ namespace ConclaveApp.Droid.CustomRenderers
 
                 Control.Text = e.NewElement.Text;
                 Control.Checked = e.NewElement.Checked;
+                // A renderer given a new element drops the old element's handlers first.
+                if (e.OldElement != null)
+                    e.OldElement.CheckedChanged -= Element_CheckedChanged;
+                Control.CheckedChange -= Control_CheckedChange;
                 Control.CheckedChange += Control_CheckedChange;
                 Element.CheckedChanged += Element_CheckedChanged;
             }
