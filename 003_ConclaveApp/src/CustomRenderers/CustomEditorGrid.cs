@@ -100,7 +100,7 @@ namespace ConclaveApp.CustomRenderers
             Children.Add(PlaceHolderLabel);
             PlaceHolderLabel.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => editor.Focus()) });
             editor.Unfocused += (s, e) => { PlaceHolderLabel.IsVisible = string.IsNullOrEmpty(editor.Text); };
-            editor.TextChanged += (s, e) => { PlaceHolderLabel.IsVisible = string.IsNullOrEmpty(editor.Text); };
+            editor.TextChanged += (s, e) => { PlaceHolderLabel.IsVisible = string.IsNullOrEmpty(editor.Text) && !editor.IsFocused; };
 
             editor.Focused += (sender, e) =>
             {

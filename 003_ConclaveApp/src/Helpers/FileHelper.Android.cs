@@ -15,7 +15,11 @@ namespace ConclaveApp.Helpers
         }
         public static Task<string> SaveFileAsync(string fileName, Func<Stream> inputStream)
         {
-            return Task.Run(() => SaveFile(fileName, inputStream.Invoke()));
+            return Task.Run(() =>
+            {
+                using var stream = inputStream.Invoke();
+                return SaveFile(fileName, stream);
+            });
         }
         public static string SaveFile(string fileName, Stream inputStream)
         {

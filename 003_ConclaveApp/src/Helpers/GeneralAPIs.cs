@@ -48,8 +48,9 @@ namespace ConclaveApp.Helpers
                     {
                         action();
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        e.TrackError();
                     }
                 }
             }
@@ -64,8 +65,9 @@ namespace ConclaveApp.Helpers
                             action();
                         }
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        e.TrackError();
                     }
                 };
             }

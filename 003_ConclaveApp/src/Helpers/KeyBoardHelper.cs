@@ -32,6 +32,7 @@ namespace ConclaveApp.Helpers
             {
                 keyboardNotifications.KeyboardShowing -= KeyboardNotifications_KeyboardShowing;
                 keyboardNotifications.StopListening();
+                _View.TranslationY = 0;
             }
 
             Xamarin.Forms.Application.Current.On<Android>().UseWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Pan);

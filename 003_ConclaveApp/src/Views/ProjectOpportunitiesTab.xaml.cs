@@ -55,8 +55,8 @@ namespace ConclaveApp.Views
 				// Opens on the projects tab instead of the first one.
 				if(isSequenceReversed)
 				{
-					var firstPage = OpportunitiesTab.Children[1] as ProjectsPage;
-					OpportunitiesTab.CurrentPage = firstPage;
+					var firstPage = Children[1] as ProjectsPage;
+					CurrentPage = firstPage;
 				}
 			}
 		}

@@ -133,8 +133,8 @@ namespace ConclaveApp.Chat.Views
                 0
             );
             // Carries on from the page the source list had reached: if it had loaded 3 pages, the
-            // next empty-text load here requests page 4.
-            PageIndex = contactSearch.PageIndex;
+            // next empty-text load here requests page 4. Before its first load there is none yet.
+            PageIndex = contactSearch?.PageIndex ?? 0;
             // A non-empty copy is shown as it is; only an empty one triggers a first load.
             IsFirstTime = !Items.Any();
         }

@@ -162,11 +162,11 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                             IsBookMarked = IsBookMarked
                         }).GetAwaiter().GetResult();
 
-                    TotleCount = data.count.DetailCount;
                     if (data?.ProjectDetail == null)
                     {
                         return null;
                     }
+                    TotleCount = data.count.DetailCount;
 
                     foreach (ProjectDetail item in data.ProjectDetail)
                     {
