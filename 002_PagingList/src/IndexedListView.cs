@@ -51,6 +51,8 @@ namespace PagingList
             {
                 return;
             }
+            // A binding sets the value without the property setter, so the list is shown here.
+            ((ListView)CurrentObj).ItemsSource = CurrentObj.IndexedItemsSource;
             CurrentObj.IndexedItemsSource.CollectionChanged += (s, e) =>
             {
                 var index = 0;
@@ -58,6 +60,7 @@ namespace PagingList
                 {
                     item.Index = index++;
                 }
+                CurrentObj.TotalItems = index;
             };
         }
 

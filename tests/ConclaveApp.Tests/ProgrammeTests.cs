@@ -69,6 +69,21 @@ namespace ConclaveApp.Tests
 
             Do("tap Wednesday");
             See("No session found");
+
+            // Favourites asked for while on the last day, and the reply has one day less.
+            JsonNode days = null;
+            Server(data => { days = data["Programme"]["PSLists"].DeepClone(); data["Programme"]["PSLists"].AsArray().RemoveAt(2); });
+            try
+            {
+                Do("tap checkBoxStack");
+                See("Showing favourite sessions");
+                Assert.DoesNotContain("No session found", Phone.Screen());
+                Assert.Equal(Application.Current.Resources["MainColor"], Phone.OnMain(() => ((Label)ScreenReader.FindText("Monday").Element).TextColor));
+            }
+            finally
+            {
+                Server(data => data["Programme"]["PSLists"] = days);
+            }
         }
 
         [Fact]
@@ -203,9 +218,13 @@ namespace ConclaveApp.Tests
 
             Do("answer OK");
             Do("tap Scan QR");
-            Do("scan 104");
+            // A code held in view is read once, and the camera stops.
+            var scanner = Phone.OnMain(() => (ZXing.Net.Mobile.Forms.ZXingScannerPage)ConclaveApp.Views.DrawerPage.GetCurrentPage());
+            scanner.RaiseScanResult(new ZXing.Result("104", null, null, ZXing.BarcodeFormat.QR_CODE)).Wait();
+            scanner.RaiseScanResult(new ZXing.Result("104", null, null, ZXing.BarcodeFormat.QR_CODE)).Wait();
             See("Kofi Asante");
             Assert.Contains("(AttendanceDelegate)", Phone.Screen());
+            Assert.False(scanner.IsScanning);
         }
 
         // The person's answer in the camera dialog reaches the tile through MainActivity.

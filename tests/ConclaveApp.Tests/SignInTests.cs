@@ -56,6 +56,23 @@ namespace ConclaveApp.Tests
             return printed.ToString();
         }
 
+        // What the app writes on Console.Error ([appcenter]) while the action runs.
+        static string Logged(Action action)
+        {
+            var old = Console.Error;
+            var logged = new StringWriter();
+            Console.SetError(TextWriter.Synchronized(logged));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetError(old);
+            }
+            return logged.ToString();
+        }
+
         // Changes one value of the server's data until disposed.
         IDisposable ServerValue(string path, JsonNode value)
         {
@@ -119,10 +136,16 @@ namespace ConclaveApp.Tests
         public void StartWithSavedCredentialsLogsInByItselfButNotWithStaleOnes()
         {
             Log.SetLoginStatus(1, 0);
-            LaunchSignedIn();
-            See("page: (LandingPage)");
+            var logged = Logged(() =>
+            {
+                LaunchSignedIn();
+                See("page: (LandingPage)");
+            });
             See("image logout:");
             Assert.True(Soon(() => Log.LoginStatus(1) == 1));
+            // Telemetry learns who is signed in, not their token.
+            Assert.Contains("[appcenter] properties {UserId=1}", logged);
+            Assert.DoesNotContain("token-asha-1", logged);
             Do("quit");
 
             LaunchSignedIn(Asha, "an-old-password");
@@ -166,6 +189,20 @@ namespace ConclaveApp.Tests
             var requests = Log.PasswordRequests();
             Assert.Equal(before + 1, requests.Count);
             Assert.Equal(2, requests.Last().RegId);
+
+            // A top-level domain longer than three letters.
+            var kwame = Fixture.Server.Store.Users.Single(u => u.UserId == 2);
+            kwame.Email = "kwame@example.africa";
+            try
+            {
+                Do("answer ok", "tap Forgot password?", "type ResetEmail kwame@example.africa", "tap SUBMIT");
+                See("alert: Your password has been sent on your registered email id.");
+                Assert.Equal(before + 2, Log.PasswordRequests().Count);
+            }
+            finally
+            {
+                kwame.Email = Kwame;
+            }
         }
 
         // Job 5.
@@ -205,6 +242,19 @@ namespace ConclaveApp.Tests
             Do("tap VENUE");
             See("page: Venue (VenuePage)");
             Assert.True(Phone.OnMain(() => Application.Current.MainPage is DrawerPage));
+
+            // A dashboard the server does not give leaves no busy indicator behind.
+            Fixture.Server.Down = true;
+            try
+            {
+                Do("toolbar Home1");
+                See("page: (LandingPage)");
+                Assert.True(Soon(() => !Phone.OnMain(() => ((View)((Page)DrawerPage.GetCurrentPage()).FindByName("Indicator")).IsVisible)));
+            }
+            finally
+            {
+                Fixture.Server.Down = false;
+            }
         }
 
         // Job 7.
@@ -403,6 +453,13 @@ namespace ConclaveApp.Tests
             Do("toolbar Home1");
             See("label: NOTIFICATIONS");
             Assert.DoesNotContain("label: 2\n", Phone.Screen());
+
+            // A message for a section whose page shows again, back from a page it opened, is read there.
+            Do("menu Live Cast", "tap BannerMessage", "push Type=cast", "back");
+            See("(LiveCastPage)");
+            Do("toolbar Home1");
+            See("label: LIVE CAST");
+            Assert.DoesNotContain("label: 1\nlabel: LIVE CAST", Phone.Screen());
         }
 
         // Job 15.

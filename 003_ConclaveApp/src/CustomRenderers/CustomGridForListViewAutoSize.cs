@@ -42,17 +42,18 @@ namespace ConclaveApp.CustomRenderers
                     if (item.IsVisible)
                     {
                         // A row is restored only if it is currently collapsed. The lists make sure
-                        // each row is handled once per pass.
+                        // each row is handled once per pass, and a row with a visible child is
+                        // never collapsed, whatever the order of its children.
                         if (RowDefinitions[rowOfChild].Height.Value == 0 && !visibleRows.Contains(rowOfChild))
                         {
 
-                            visibleRows.Add(rowOfChild);
                             RowDefinitions[rowOfChild].Height = ActualRowDefinitions[rowOfChild].Height;
                         }
+                        visibleRows.Add(rowOfChild);
                     }
                     else
                     {
-                        if (!hiddenRows.Contains(rowOfChild))
+                        if (!hiddenRows.Contains(rowOfChild) && !visibleRows.Contains(rowOfChild))
                         {
                             hiddenRows.Add(rowOfChild);
                             RowDefinitions[rowOfChild].Height = 0;

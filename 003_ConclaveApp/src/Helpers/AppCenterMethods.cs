@@ -20,9 +20,9 @@ namespace ConclaveApp.Helpers
 
                 Crashes.GetErrorAttachments += (ErrorReport report) =>
                 {
-                    // Each crash report carries the current user token, or a placeholder when
-                    // nobody is logged in.
-                    ErrorAttachmentLog text_attachment = ErrorAttachmentLog.AttachmentWithText("Token", LoginHelper.LogInModel?.UserToken ?? "Not logged in");
+                    // Each crash report carries the current user's id, never the token, or a
+                    // placeholder when nobody is logged in.
+                    ErrorAttachmentLog text_attachment = ErrorAttachmentLog.AttachmentWithText("UserId", LoginHelper.LogInModel?.UserId.ToString() ?? "Not logged in");
 
                     ErrorAttachmentLog[] attachments = { text_attachment };
                     return attachments;
@@ -31,10 +31,10 @@ namespace ConclaveApp.Helpers
                 AppCenter.LogLevel = Microsoft.AppCenter.LogLevel.Verbose;
                 LoginHelper.LoginDetailChanged += (userdetails) =>
                 {
-                    // Runs on every login change, so the Token property always reflects the latest
+                    // Runs on every login change, so the UserId property always reflects the latest
                     // user.
-                    AppCenter.SetCustomProperties(new CustomProperties().Clear("Token"));
-                    AppCenter.SetCustomProperties(new CustomProperties().Set("Token", userdetails?.UserToken ?? "Not logged in"));
+                    AppCenter.SetCustomProperties(new CustomProperties().Clear("UserId"));
+                    AppCenter.SetCustomProperties(new CustomProperties().Set("UserId", userdetails?.UserId.ToString() ?? "Not logged in"));
                 };
                 Application.Current.PageAppearing += (s, e) =>
                 {

@@ -8,7 +8,7 @@ namespace ConclaveApp.Helpers
     using ConclaveApp.Views;
     /// <summary>
     /// Adds a home button to every page except LandingPage, loads data on first appearance and
-    /// signals appear and disappear.
+    /// signals every appear and disappear.
     /// </summary>
     public abstract class BaseContentPage : ContentPage
     {
@@ -42,12 +42,13 @@ namespace ConclaveApp.Helpers
 
         internal void SetAppearing()
         {
+            // Raised on every appearance, as the disappear signal is. The sender is the root page
+            // of the navigation stack, not this page.
+            OnResumeChanged?.Invoke(Navigation?.NavigationStack?.FirstOrDefault(), true);
             if (IsFirstTime == true)
             {
-                // The sender is the root page of the navigation stack, not this page.
-                OnResumeChanged?.Invoke(Navigation?.NavigationStack?.FirstOrDefault(), true);
                 // IsFirstTime clears only after a successful load. A faulted or cancelled load, or
-                // a null task, repeats the signal and the load on the next appearance.
+                // a null task, repeats the load on the next appearance.
                 LoadDataAsync()?.ContinueWith(_=> {
                     Device.BeginInvokeOnMainThread(()=> {
                         IsFirstTime = false;

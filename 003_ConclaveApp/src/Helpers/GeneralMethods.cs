@@ -120,15 +120,19 @@ namespace ConclaveApp.Helpers
                 if (IsResume)
                 {
                     // Unsubscribes for the length of the download so another resume during it does
-                    // not start a second check, then subscribes again.
+                    // not start a second check, then subscribes again, even when the check threw.
                     App.OnResumeChanged -= SetupAssetCheck;
                     await DownloadAssestAsync(null);
-                    App.OnResumeChanged += SetupAssetCheck;
                 }
             }
             catch (Exception e)
             {
                 AppCenterMethods.TrackError(e);
+            }
+            finally
+            {
+                if (IsResume)
+                    App.OnResumeChanged += SetupAssetCheck;
             }
         }
 
@@ -489,7 +493,7 @@ namespace ConclaveApp.Helpers
             {
                 try
                 {
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
                     // Returns (base64 content, name), the reverse order of OpenForAttachment. Any
                     // failure gives null.
                     return new Tuple<string, string>(Convert.ToBase64String(client.GetByteArrayAsync(uri).Result), name);
@@ -507,7 +511,7 @@ namespace ConclaveApp.Helpers
             {
                 try
                 {
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
                     return client.GetByteArrayAsync(uri).Result;
                 }
                 catch (Exception)
@@ -614,8 +618,8 @@ namespace ConclaveApp.Helpers
             {
                 if (await CrossMedia.Current.Initialize())
                 {
-                    // Gives up only when there is neither a camera nor photo support.
-                    if (!CrossMedia.Current.IsCameraAvailable && !CrossMedia.Current.IsTakePhotoSupported)
+                    // Gives up when there is no camera or no photo support.
+                    if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                     {
                         AlertMessages.ShowAlert("Camera is not available");
                         return null;

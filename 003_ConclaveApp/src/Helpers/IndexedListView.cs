@@ -42,7 +42,7 @@ namespace ConclaveApp.Helpers
             }
         }
 
-        public bool IsBusy => GetItemsSourcesTask.Status == TaskStatus.Running;
+        public bool IsBusy => !GetItemsSourcesTask.IsCompleted;
 
         public IndexedListView()
         {
@@ -81,11 +81,14 @@ namespace ConclaveApp.Helpers
 
             if (CurrentObj?.IndexedItemsSource == null)
                 return;
+            // A binding sets the value without the property setter, so the list is shown here.
+            CurrentObj.ItemsSource = CurrentObj.IndexedItemsSource;
             CurrentObj.IndexedItemsSource.CollectionChanged += (s, e) =>
             {
                 int i = 0;
                 foreach (var item in CurrentObj.IndexedItemsSource)
                     item.Index = i++;
+                CurrentObj.TotalItems = i;
             };
         }
 
@@ -100,6 +103,7 @@ namespace ConclaveApp.Helpers
               return;
             }
                
+            CurrentObj.RemoveHandlers();
             CurrentObj.ItemAppearing += CurrentObj.CurrentObj_ItemAppearing;
 
         }
@@ -144,6 +148,8 @@ namespace ConclaveApp.Helpers
 
             GetItemsSourcesTask.ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                    AppCenterMethods.TrackError(t.Exception);
                 Device.BeginInvokeOnMainThread(() => LoadingChanged?.Invoke(false));
             });
            
@@ -166,10 +172,8 @@ namespace ConclaveApp.Helpers
                 {
                     AppCenterMethods.TrackError(e);
                 }
-                  
+                CollectionAdded?.Invoke(this, Items);
             });
-
-            CollectionAdded?.Invoke(this, Items);
         }
     }
 }

@@ -39,9 +39,9 @@ namespace ConclaveApp.PagingLists
         public event EventHandler<bool> LoadingChanged;
         public event EventHandler<IList<IIndexedItemsSource>> CollectionAdded;
         /// <summary>
-        /// True only while the load task is in the Running state.
+        /// True from the start of a load until its task has finished, queued or running.
         /// </summary>
-        public bool IsBusy => GetItemsSourcesTask.Status == TaskStatus.Running;
+        public bool IsBusy => !GetItemsSourcesTask.IsCompleted;
         private int TotalItems;
         public int PageIndex = 1;
         public IndexedListView()
@@ -72,9 +72,11 @@ namespace ConclaveApp.PagingLists
                 {
                     return;
                 }
+                // A binding sets the value without the property setter, so the list is shown here.
+                CurrentObj.ItemsSource = CurrentObj.IndexedItemsSource;
 
-                // Renumbers every item after any change so Index matches position. After removing
-                // the third of five items, the rest become 0..3.
+                // Renumbers every item after any change so Index matches position, and the count
+                // follows. After removing the third of five items, the rest become 0..3.
                 CurrentObj.IndexedItemsSource.CollectionChanged += (s, e) =>
                 {
                     int i = 0;
@@ -82,6 +84,7 @@ namespace ConclaveApp.PagingLists
                     {
                         item.Index = i++;
                     }
+                    CurrentObj.TotalItems = i;
                 };
             }
             catch (Exception ex)
@@ -100,7 +103,8 @@ namespace ConclaveApp.PagingLists
                     return;
                 }
                 // Paging is driven by ItemAppearing, so it is hooked only while a page function is
-                // set.
+                // set, and once however often it is set.
+                CurrentObj.RemoveHandlers();
                 CurrentObj.ItemAppearing += CurrentObj.CurrentObj_ItemAppearing;
             }
             catch (Exception ex)
@@ -145,8 +149,9 @@ namespace ConclaveApp.PagingLists
                 AddCollection(AuditTimingList);
             });
             LoadingChanged?.Invoke(null, true);
-            // The false signal is raised on the main thread whether the task succeeded or faulted.
-            GetItemsSourcesTask.ContinueWith(t => { Device.BeginInvokeOnMainThread(() => { LoadingChanged?.Invoke(null, false); }); });
+            // The false signal is raised on the main thread whether the task succeeded or faulted;
+            // a fault is reported first.
+            GetItemsSourcesTask.ContinueWith(t => { Device.BeginInvokeOnMainThread(() => { if (t.IsFaulted) ExceptionOcured?.Invoke(this, t.Exception); LoadingChanged?.Invoke(null, false); }); });
         }
         private void AddCollection(List<IIndexedItemsSource> Items)
         {

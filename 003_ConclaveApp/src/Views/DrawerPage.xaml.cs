@@ -307,9 +307,9 @@ namespace ConclaveApp.Views
             try
             {
                 var GetCurrentType = GetCurrentPage();
-                // Does nothing unless a replace is forced, or when the current page already has
-                // the requested type.
-                if (!ForcedReplace || GetCurrentType?.GetType().Equals(PushedPageType) == true)
+                // Does nothing when the current page already has the requested type, unless a
+                // replace is forced.
+                if (!ForcedReplace && GetCurrentType?.GetType().Equals(PushedPageType) == true)
                 {
                     return;
                 }

@@ -151,9 +151,13 @@ namespace ConclaveApp.Views
                     BindSectionView();
                     BindTopBannerSection();
                 }
+                else
+                    Indicator.IsVisible = false;
             }
             catch (Exception ex)
             {
+                // No image finishes after a failed load, so the indicator is hidden here.
+                Indicator.IsVisible = false;
                 AppCenterMethods.TrackError(ex);
             }
         }

@@ -130,7 +130,7 @@ namespace ConclaveApp.Views
 
                 if (!string.IsNullOrWhiteSpace(ResetEmail.Text))
                 {
-                    var isMatch = Regex.Match(ResetEmail.Text, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$").Success;
+                    var isMatch = Regex.Match(ResetEmail.Text, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$").Success;
 
                     if (isMatch)
                     {

@@ -57,6 +57,7 @@ namespace ConclaveApp.Chat.Views
             InitializeComponent();
             CurrentTask = new List<Task>();
             Items = new System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel>();
+            SearchResultPosts = new System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel>();
             MainList.RefreshCommand = new Command(() =>
             {
                 RefreshData();

@@ -289,8 +289,7 @@ namespace ConclaveApp.Chat.Views
 						IsBlocked = status;
 						if (Device.RuntimePlatform == Device.iOS)
 						{
-							ToolbarItems.Remove(toolbarItem);
-							SetupToolBarForBlock();
+							BlockButton.Text = status ? "Unblock" : "Block";
 						}
 						else
 						{

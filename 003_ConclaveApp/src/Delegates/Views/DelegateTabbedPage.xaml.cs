@@ -46,6 +46,7 @@ namespace ConclaveApp.Delegates.Views
 
         public DelegateTabbedPage(bool v, string eventDate, bool BookmarkOption = true)
         {
+            InitializeComponent();
             AttenType = v;
             _BookmarkOption = BookmarkOption;
             this.eventDate = eventDate;

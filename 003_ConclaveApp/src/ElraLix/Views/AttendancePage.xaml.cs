@@ -22,8 +22,8 @@ namespace ElraLix.Views
     public partial class AttendancePage : ConclaveApp.Helpers.BaseContentPage
     {
         /// <summary>
-        /// Set to true in the finally block even when the load fails or the device is offline, so
-        /// later calls to LoadDataAsync never rebuild or retry the tiles for this page instance.
+        /// Set to true once the tiles were fetched, so later calls to LoadDataAsync do not rebuild
+        /// them; a load that was offline, failed or threw leaves it false for a retry.
         /// </summary>
         public bool IsbtnCreated = false;
         public AttendancePage()
@@ -281,11 +281,12 @@ namespace ElraLix.Views
                         // Empties the list, so none of the fetched buttons are left over.
                         lstDynamicButton.RemoveRange(0, 1);
                     }
+                    IsbtnCreated = lstDynamicButton != null;
                 }
                 else
                 {
-                    // IsbtnCreated is still set in finally, so this page does not try again after
-                    // the network returns.
+                    // IsbtnCreated stays false, so this page tries again after the network
+                    // returns.
                     await DisplayAlert("", CommonData.commonData.NetworkMessage, "Ok");
                 }
             }
@@ -298,7 +299,6 @@ namespace ElraLix.Views
                 // Runs on every path, including offline and exceptions, so the indicator never
                 // stays up.
                 Indicator.IsVisible = false;
-                IsbtnCreated = true;
             }
         }
         private async Task SendPage(long ButtonId, string EventDate)
@@ -330,6 +330,8 @@ namespace ElraLix.Views
                         // The handler is attached after the scanner page has been pushed.
                         Scanner.OnScanResult += (result) =>
                         {
+                            // One code is handled once: a code held in view is not read again.
+                            Scanner.IsScanning = false;
                             // Navigation from the scan callback is sent to the main thread because
                             // it changes the UI.
                             Device.BeginInvokeOnMainThread(async () =>

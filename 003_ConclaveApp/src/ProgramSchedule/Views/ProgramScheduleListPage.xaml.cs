@@ -74,6 +74,9 @@ namespace ConclaveApp.ProgramSchedule.Views
                 {
                     checkBoxStack.IsVisible = true;
                     horizontalListView.IsVisible = true;
+                    // A reply with fewer days than before starts again on the first day.
+                    if (selectedIndex >= ScheduleModel.PSLists.Count)
+                        selectedIndex = 0;
                     await Task.Run(() =>
                     {
                         ProgramScheduleListViews?.Clear();
