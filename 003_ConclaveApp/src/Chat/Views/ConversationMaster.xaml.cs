@@ -364,7 +364,8 @@ namespace ConclaveApp.Chat.Views
             ToReplaceWith.OnPropertyChanged("PendingMessageVisible");
             ToReplaceWith.OnPropertyChanged("BadgeWidth");
             Items.RemoveAt(index);
-            int GeneralIndex = 0;
+            // With every other row pinned, an unpinned one goes after them.
+            int GeneralIndex = ToReplaceWith.IsPin ? 0 : Items.Count;
             if (!ToReplaceWith.IsPin)
             {
                 for (var i = 0; i < Items.Count; i++)

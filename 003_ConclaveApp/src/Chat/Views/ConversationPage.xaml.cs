@@ -360,7 +360,11 @@ namespace ConclaveApp.Chat.Views
 
 
 			if (result == null)
+			{
+				// Older messages can still be asked for on the next scroll.
+				Device.BeginInvokeOnMainThread(() => MainList.ItemAppearing += MainList_ItemAppearing);
 				return;
+			}
 
 			var temp1 = result.ChatDetail;
 			TitleGrid.BindingContext = new { ImageLink = result.UserProfile, Name = PersonName };
