@@ -34,7 +34,7 @@ namespace ConclaveApp
             // After every login the device details go to the server and the chat wallpaper is
             // fetched once. Set before the splash starts the auto-login, so that login
             // (and GeneralAPIs' topic subscription on login) is not missed.
-            GeneralAPIs.FuntionToCallWhenUserLoggedIn(() => Task.Run(() =>
+            GeneralAPIs.FunctionToCallWhenUserLoggedIn(() => Task.Run(() =>
             {
                 var generalAPIs = new GeneralAPIs();
                 generalAPIs.InsertDeviceDetail();

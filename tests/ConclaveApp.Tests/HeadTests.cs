@@ -128,7 +128,7 @@ namespace ConclaveApp.Tests
 
         void Download(string link)
         {
-            Phone.OnMain(() => GeneralMethods.DownloadFileUsingNatve(link));
+            Phone.OnMain(() => GeneralMethods.DownloadFileUsingNative(link));
             Phone.WaitIdle();
         }
 

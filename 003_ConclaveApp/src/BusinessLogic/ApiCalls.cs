@@ -12,7 +12,7 @@ namespace ConclaveApp.BusinessLogic
 {
     public static class ApiCalls
     {
-        // ---- core: login, start, menu ----
+        // ---- login, start, menu ----
 
         public static Task<UserDetails> LogIn(string Email, string Password)
         {
@@ -61,12 +61,12 @@ namespace ConclaveApp.BusinessLogic
             return NewClient.GetDataAsync<VersionCheckModel>($"Common/GetAppVersion?Platform={Platform}");
         }
 
-        public static Task<bool> InsertDeviceDetails(DeviceInformaition deviceInformaition)
+        public static Task<bool> InsertDeviceDetails(DeviceInformation deviceInformation)
         {
-            return NewClient.PostDataAsync<DeviceInformaition, bool>(deviceInformaition, "Common/InsertDeviceDetails");
+            return NewClient.PostDataAsync<DeviceInformation, bool>(deviceInformation, "Common/InsertDeviceDetails");
         }
 
-        // ---- core: event information ----
+        // ---- event information ----
 
         public static Task<EventDetail> GetEventDetails(long EventId)
         {

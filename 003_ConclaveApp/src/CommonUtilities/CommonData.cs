@@ -35,7 +35,7 @@ namespace ConclaveApp.CommonUtilities
         /// <summary>
         /// Computed once, when the type is first initialized.
         /// </summary>
-        internal static readonly string AssestFolderFullName = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "asset");
+        internal static readonly string AssetFolderFullName = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "asset");
         public static string AppVersion;
     }
 }

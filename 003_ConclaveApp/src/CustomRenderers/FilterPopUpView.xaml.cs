@@ -80,12 +80,12 @@ namespace ConclaveApp.CustomRenderers
             // check all & unchek one
             if (!e.Value)
             {
-                GeneralMethods.ChangeCheckbox_wihtout_RaisingEvent(SelctedAllCheckBox, SelctedAllCheckBox_CheckedChanged, e.Value);
+                GeneralMethods.ChangeCheckboxWithoutRaisingEvent(SelctedAllCheckBox, SelctedAllCheckBox_CheckedChanged, e.Value);
                 return;
             }
 
             // one checked if all items check check all
-            GeneralMethods.ChangeCheckbox_wihtout_RaisingEvent(SelctedAllCheckBox, SelctedAllCheckBox_CheckedChanged, BindedFilterPopUpItems.All(x => x.IsSelected));
+            GeneralMethods.ChangeCheckboxWithoutRaisingEvent(SelctedAllCheckBox, SelctedAllCheckBox_CheckedChanged, BindedFilterPopUpItems.All(x => x.IsSelected));
         }
     }
 }

@@ -5,25 +5,25 @@ using Xamarin.Forms;
 namespace ConclaveApp.CustomRenderers
 {
     /// <summary>
-    /// Raises ForceUpdateReSeize on request; with no subscribers the call does nothing.
+    /// Raises ForceUpdateReSize on request; with no subscribers the call does nothing.
     /// IndexedViewCellReSizeListView repeats this for IndexedListView.
     /// </summary>
     public class ViewCellReSizeListView : ListView
     {
-        public event Action ForceUpdateReSeize;
-        public void InvokeForceUpdateReSeizeEvent()
+        public event Action ForceUpdateReSize;
+        public void InvokeForceUpdateReSizeEvent()
         {
-            ForceUpdateReSeize?.Invoke();
+            ForceUpdateReSize?.Invoke();
         }
     }
 
     public class IndexedViewCellReSizeListView : IndexedListView
     {
-        public event Action ForceUpdateReSeize;
+        public event Action ForceUpdateReSize;
 
-        public void InvokeForceUpdateReSeizeEvent()
+        public void InvokeForceUpdateReSizeEvent()
         {
-            ForceUpdateReSeize?.Invoke();
+            ForceUpdateReSize?.Invoke();
         }
     }
 }

@@ -7,11 +7,11 @@ namespace ConclaveApp.Helpers
 {
     public class DeviceDetailHelper
     {
-        public DeviceInformaition DeviceDetail()
+        public DeviceInformation DeviceDetail()
         {
             try
             {
-                return new DeviceInformaition()
+                return new DeviceInformation()
                 {
                     Id = DependencyService.Get<ElraLix.Interfaces.IDeviceId>()?.GetDeviceId(),
                     DeviceName = DeviceInfo.Name.ToString(),

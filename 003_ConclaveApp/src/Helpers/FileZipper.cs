@@ -56,13 +56,13 @@ namespace ConclaveApp.Helpers
                 AppCenterMethods.TrackError(ex);
             }
         }
-        public static bool IsFolderExits(string fullName)
+        public static bool IsFolderExists(string fullName)
         {
             return Directory.Exists(fullName);
         }
         public static int? TotalNumberFilesInFolder(string path)
         {
-            if (!IsFolderExits(path))
+            if (!IsFolderExists(path))
             {
                 Directory.CreateDirectory(path);
 

@@ -29,7 +29,7 @@ namespace ConclaveApp.Helpers
         }
 
 
-        public static void FuntionToCallWhenUserLoggedIn(Action action, ActionType actionType = ActionType.Run)
+        public static void FunctionToCallWhenUserLoggedIn(Action action, ActionType actionType = ActionType.Run)
         {
             if (action is null)
             {
@@ -73,7 +73,7 @@ namespace ConclaveApp.Helpers
             }
         }
 
-        public void FireBaseTokenRegistration(string Token)
+        public void FirebaseTokenRegistration(string Token)
         {
             var deviceId = GeneralMethods.GetDeviceId();
             NewClient.PostDataAsync<object, object>(new
@@ -91,10 +91,10 @@ namespace ConclaveApp.Helpers
         {
             if (string.IsNullOrEmpty(Settings.BackgroundImage))
             {
-                var backgoundLink = NewClient.GetDataAsync<string>("Chat/GetWallpaperChat").GetAwaiter().GetResult();
-                if (Uri.TryCreate(backgoundLink, UriKind.Absolute, out var _))
+                var backgroundLink = NewClient.GetDataAsync<string>("Chat/GetWallpaperChat").GetAwaiter().GetResult();
+                if (Uri.TryCreate(backgroundLink, UriKind.Absolute, out var _))
                 {
-                    Settings.BackgroundImage = backgoundLink;
+                    Settings.BackgroundImage = backgroundLink;
                 }
                 else
                 {
@@ -129,15 +129,15 @@ namespace ConclaveApp.Helpers
         {
             return NewClient.GetDataAsync<Images>($"Common/GetImages?Density={Density}");
         }
-        internal static Task DownloadFileAsync(string link, IProgress<string> progressReport, Action<bool> OnCompetionAction)
+        internal static Task DownloadFileAsync(string link, IProgress<string> progressReport, Action<bool> onCompletion)
         {
-            var task = FileZipper.UnZipFileAsync(NewClient.GetStreamAsync(link), CommonData.AssestFolderFullName, progressReport);
+            var task = FileZipper.UnZipFileAsync(NewClient.GetStreamAsync(link), CommonData.AssetFolderFullName, progressReport);
 
-            if (OnCompetionAction != null)
+            if (onCompletion != null)
             {
                 task.ContinueWith((_) =>
                 {
-                    OnCompetionAction(true);
+                    onCompletion(true);
                 }, TaskContinuationOptions.OnlyOnRanToCompletion);
             }
             return task;

@@ -52,7 +52,7 @@ namespace ConclaveApp.Helpers
             // The asset check is tied to resume only. Startup does not trigger it from here.
             App.OnResumeChanged += SetupAssetCheck;
             // A delegate rather than a copied value, so every call reads the current folder name.
-            ImagesExtensions.GetFolderName = () => CommonData.AssestFolderFullName;
+            ImagesExtensions.GetFolderName = () => CommonData.AssetFolderFullName;
         }
 
         /// <summary>
@@ -70,8 +70,8 @@ namespace ConclaveApp.Helpers
 
         private static async Task SetupStylesAsync()
         {
-            var cutomsStyles = await BusinessLogic.ApiCalls.GetCustomStyles(CommonData.EventId).ConfigureAwait(false);
-            if (cutomsStyles == null)
+            var customStyles = await BusinessLogic.ApiCalls.GetCustomStyles(CommonData.EventId).ConfigureAwait(false);
+            if (customStyles == null)
                 return;
 
             // Resource colours drive the visible UI, so they are changed on the main thread.
@@ -81,15 +81,15 @@ namespace ConclaveApp.Helpers
                 // applied.
                 try
                 {
-                    ModifyStyle("MainColor", (old) => !string.IsNullOrEmpty(cutomsStyles.MainColor) ? Color.FromHex(cutomsStyles.MainColor) : old);
-                    ModifyStyle("TitleColor", (old) => !string.IsNullOrEmpty(cutomsStyles.TitleColor) ? Color.FromHex(cutomsStyles.TitleColor) : old);
-                    ModifyStyle("ButtonColor", (old) => !string.IsNullOrEmpty(cutomsStyles.ButtonColor) ? Color.FromHex(cutomsStyles.ButtonColor) : old);
-                    ModifyStyle("ButtonTextColor", (old) => !string.IsNullOrEmpty(cutomsStyles.ButtonTextColor) ? Color.FromHex(cutomsStyles.ButtonTextColor) : old);
-                    ModifyStyle("MediumMainColor", (old) => !string.IsNullOrEmpty(cutomsStyles.MediumMainColor) ? Color.FromHex(cutomsStyles.MediumMainColor) : old);
-                    ModifyStyle("LightMainColor", (old) => !string.IsNullOrEmpty(cutomsStyles.LightMainColor) ? Color.FromHex(cutomsStyles.LightMainColor) : old);
-                    ModifyStyle("LandingTextColor", (old) => !string.IsNullOrEmpty(cutomsStyles.LandingPageTextColor) ? Color.FromHex(cutomsStyles.LandingPageTextColor) : old);
-                    ModifyStyle("LandingBannerColor", (old) => !string.IsNullOrEmpty(cutomsStyles.LandingPageBannerColor) ? Color.FromHex(cutomsStyles.LandingPageBannerColor) : old);
-                    ModifyStyle("LandingBackGroundColor", (old) => !string.IsNullOrEmpty(cutomsStyles.LandingPageBackGroundColor) ? Color.FromHex(cutomsStyles.LandingPageBackGroundColor) : old);
+                    ModifyStyle("MainColor", (old) => !string.IsNullOrEmpty(customStyles.MainColor) ? Color.FromHex(customStyles.MainColor) : old);
+                    ModifyStyle("TitleColor", (old) => !string.IsNullOrEmpty(customStyles.TitleColor) ? Color.FromHex(customStyles.TitleColor) : old);
+                    ModifyStyle("ButtonColor", (old) => !string.IsNullOrEmpty(customStyles.ButtonColor) ? Color.FromHex(customStyles.ButtonColor) : old);
+                    ModifyStyle("ButtonTextColor", (old) => !string.IsNullOrEmpty(customStyles.ButtonTextColor) ? Color.FromHex(customStyles.ButtonTextColor) : old);
+                    ModifyStyle("MediumMainColor", (old) => !string.IsNullOrEmpty(customStyles.MediumMainColor) ? Color.FromHex(customStyles.MediumMainColor) : old);
+                    ModifyStyle("LightMainColor", (old) => !string.IsNullOrEmpty(customStyles.LightMainColor) ? Color.FromHex(customStyles.LightMainColor) : old);
+                    ModifyStyle("LandingTextColor", (old) => !string.IsNullOrEmpty(customStyles.LandingPageTextColor) ? Color.FromHex(customStyles.LandingPageTextColor) : old);
+                    ModifyStyle("LandingBannerColor", (old) => !string.IsNullOrEmpty(customStyles.LandingPageBannerColor) ? Color.FromHex(customStyles.LandingPageBannerColor) : old);
+                    ModifyStyle("LandingBackGroundColor", (old) => !string.IsNullOrEmpty(customStyles.LandingPageBackGroundColor) ? Color.FromHex(customStyles.LandingPageBackGroundColor) : old);
 
                     // This runs after all assignments, so the iOS tab bar gets the final MainColor
                     // and LightMainColor.
@@ -122,7 +122,7 @@ namespace ConclaveApp.Helpers
                     // Unsubscribes for the length of the download so another resume during it does
                     // not start a second check, then subscribes again, even when the check threw.
                     App.OnResumeChanged -= SetupAssetCheck;
-                    await DownloadAssestAsync(null);
+                    await DownloadAssetAsync(null);
                 }
             }
             catch (Exception e)
@@ -215,7 +215,7 @@ namespace ConclaveApp.Helpers
         }
 
 
-        public static async Task DownloadFileUsingNatve(string link, string fileName = null)
+        public static async Task DownloadFileUsingNative(string link, string fileName = null)
         {
             // RelativeOrAbsolute accepts almost any text, so this rejects only strings that cannot
             // form a URI at all.
@@ -731,32 +731,32 @@ namespace ConclaveApp.Helpers
             return MenuItemType.Notifications;
         }
 
-        public static (Type, Func<NavigationPage>) NavigationConditions(NotificationParamaters notificationParamaters, string Title = null)
+        public static (Type, Func<NavigationPage>) NavigationConditions(NotificationParameters notificationParameters, string Title = null)
         {
             // A null parameter set or type, or an unknown type, falls through to the notifications
             // page. The page type is returned with a factory so a caller can compare types before
             // building anything.
-            switch (notificationParamaters?.Type?.Trim().ToLower())
+            switch (notificationParameters?.Type?.Trim().ToLower())
             {
                 case "chat":
                     {
                         return (typeof(ConversationPage), () =>
                         {
-                            return new NavigationPage(new ConversationPage(Title, "", notificationParamaters.GroupId));
+                            return new NavigationPage(new ConversationPage(Title, "", notificationParameters.GroupId));
                         });
                     }
                 case "groupchat":
                     {
                         return (typeof(ConversationPage), () =>
                         {
-                            return new NavigationPage(new ConversationPage(Title, "", notificationParamaters.GroupId, true));
+                            return new NavigationPage(new ConversationPage(Title, "", notificationParameters.GroupId, true));
                         });
                     }
                 case "wallcomment":
                     {
                         // Both ids must parse as integers. GroupId carries the comment id here. If
                         // either fails, the notifications page is used.
-                        if (int.TryParse(notificationParamaters.Id, out var actualId) && int.TryParse(notificationParamaters.GroupId, out var actualCommentId))
+                        if (int.TryParse(notificationParameters.Id, out var actualId) && int.TryParse(notificationParameters.GroupId, out var actualCommentId))
                             return (typeof(DetailPage), () =>
                             new NavigationPage(new DetailPage(actualId, actualCommentId)));
                         break;
@@ -764,7 +764,7 @@ namespace ConclaveApp.Helpers
 
                 case "cast":
                     {
-                        if (int.TryParse(notificationParamaters.Id, out var actualCastId))
+                        if (int.TryParse(notificationParameters.Id, out var actualCastId))
                             return (typeof(FullWebViewPage), () =>
                             new NavigationPage(new FullWebViewPage(actualCastId)));
 
@@ -834,13 +834,13 @@ namespace ConclaveApp.Helpers
             if (Indicator != null)
                 Indicator.IsVisible = true;
 
-            var chatBolckIModel = new ChatBlockSend
+            var chatBlockModel = new ChatBlockSend
             {
                 BlockUser = new List<string> { personId },
                 IsBlock = IsBlock
             };
 
-            await Chat.ApiCalls.BlockOrUnBlockChat(chatBolckIModel).ConfigureAwait(false);
+            await Chat.ApiCalls.BlockOrUnBlockChat(chatBlockModel).ConfigureAwait(false);
 
             // Returns the resulting block state. The indicator is shown here but never hidden.
             return IsBlock;
@@ -873,18 +873,18 @@ namespace ConclaveApp.Helpers
         #endregion Navigation Stack REmove
 
         #region AppCenter
-        public static void TrackEvent(string data, Dictionary<string, string> eventDicit = null)
+        public static void TrackEvent(string data, Dictionary<string, string> eventProperties = null)
         {
-            if (eventDicit == null)
-                eventDicit = new Dictionary<string, string> { { "Message", data } };
+            if (eventProperties == null)
+                eventProperties = new Dictionary<string, string> { { "Message", data } };
             // All events share the name "Event". When a dictionary is passed, data is ignored.
-            Analytics.TrackEvent("Event", eventDicit);
+            Analytics.TrackEvent("Event", eventProperties);
         }
         #endregion AppCenter
 
         #region Checkbox
 
-        public static void ChangeCheckbox_wihtout_RaisingEvent(this CustomRenderers.CustomCheckBox.CheckBox checkBox, EventHandler<EventArgs<bool>> @event, bool value)
+        public static void ChangeCheckboxWithoutRaisingEvent(this CustomRenderers.CustomCheckBox.CheckBox checkBox, EventHandler<EventArgs<bool>> @event, bool value)
         {
             // Detaching first stops this handler from firing for a change made in code. Other
             // subscribers still fire.
@@ -893,7 +893,7 @@ namespace ConclaveApp.Helpers
             checkBox.CheckedChanged += @event;
         }
 
-        public static void ChangeCheckbox_wihtout_RaisingEvent(this Xamarin.Forms.CheckBox checkbox, EventHandler<CheckedChangedEventArgs> @event, bool value)
+        public static void ChangeCheckboxWithoutRaisingEvent(this Xamarin.Forms.CheckBox checkbox, EventHandler<CheckedChangedEventArgs> @event, bool value)
         {
             checkbox.CheckedChanged -= @event;
             checkbox.IsChecked = value;
@@ -964,45 +964,45 @@ namespace ConclaveApp.Helpers
         #endregion OpenLink
 
         #region DownloadFile
-        private static TaskCompletionSource<bool> DownloadAssestTaskCompletion;
+        private static TaskCompletionSource<bool> DownloadAssetTaskCompletion;
         /// <summary>
         /// Only one asset check should run at a time. Callers that arrive while one is in progress
         /// await the shared completion source instead of starting another. Each new run replaces
         /// the source, and the finally block always completes it.
         /// </summary>
-        public static async Task DownloadAssestAsync(IProgress<string> progress)
+        public static async Task DownloadAssetAsync(IProgress<string> progress)
         {
-            if (DownloadAssestTaskCompletion?.Task.IsCompleted == false)
+            if (DownloadAssetTaskCompletion?.Task.IsCompleted == false)
             {
-                await DownloadAssestTaskCompletion.Task.ConfigureAwait(false);
+                await DownloadAssetTaskCompletion.Task.ConfigureAwait(false);
                 return;
             }
 
-            var completion = DownloadAssestTaskCompletion = new TaskCompletionSource<bool>();
+            var completion = DownloadAssetTaskCompletion = new TaskCompletionSource<bool>();
             try
             {
                 // The screen density is sent so the server can return assets matching this
                 // display.
-                var percentage = DeviceDisplay.MainDisplayInfo.Density;
+                var density = DeviceDisplay.MainDisplayInfo.Density;
                 var downloadAssetDate = Settings.DownloadAssestDate.ToUniversalTime();
                 // Captured before the download starts, so the saved date marks when the check
                 // began, not when the download finished.
                 var currentDate = DateTime.Now.ToUniversalTime();
                 progress?.Report("Checking any changes in assets...");
-                var ImageFromSever = await GeneralAPIs.ChangedAssestDateTimeWithLink(percentage).ConfigureAwait(false);
+                var imagesFromServer = await GeneralAPIs.ChangedAssestDateTimeWithLink(density).ConfigureAwait(false);
 
-                if (ImageFromSever == null)
+                if (imagesFromServer == null)
                 {
                     throw new Exception("ChangedAssestDateTimeWithLink return null");
                 }
 
                 //The assest is not downloaded or it is got udpated on the server.
-                if (ImageFromSever.LastUpdatedDateTime.ToUniversalTime() > downloadAssetDate || FileZipper.TotalNumberFilesInFolder(CommonData.AssestFolderFullName) != ImageFromSever.FileCount)
+                if (imagesFromServer.LastUpdatedDateTime.ToUniversalTime() > downloadAssetDate || FileZipper.TotalNumberFilesInFolder(CommonData.AssetFolderFullName) != imagesFromServer.FileCount)
                 {
                     // Downloads when the server copy is newer than the last check, or when the
                     // local file count differs from the server's count in either direction.
                     progress?.Report("Downloading the new assets...");
-                    await GeneralAPIs.DownloadFileAsync(ImageFromSever.Link, progress, (IsDownloaded) =>
+                    await GeneralAPIs.DownloadFileAsync(imagesFromServer.Link, progress, (IsDownloaded) =>
                     {
                         // The check date is saved whether or not the download succeeded. Cached
                         // image sources are cleared only on success, so images reload from the new

@@ -10,8 +10,8 @@ namespace ConclaveApp.Helpers
 {
     public class IndexedListView : ListView
     {
-        public delegate void LaoadingChangedDelegate(bool IsBusy);
-        public event LaoadingChangedDelegate LoadingChanged;
+        public delegate void LoadingChangedDelegate(bool IsBusy);
+        public event LoadingChangedDelegate LoadingChanged;
         public event EventHandler<IList<PostListModel>> CollectionAdded;
 
         Task GetItemsSourcesTask;
@@ -57,7 +57,7 @@ namespace ConclaveApp.Helpers
             TotalItems = 0;
             IndexedItemsSource?.Clear();
         }
-        public void RelaodList(ObservableCollection<PostListModel> Items, int PageIndex)
+        public void ReloadList(ObservableCollection<PostListModel> Items, int PageIndex)
         {
             this.PageIndex = PageIndex;
             if(Items!=null)
@@ -77,46 +77,46 @@ namespace ConclaveApp.Helpers
 
         static void IndexedItemsSourceChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var CurrentObj = bindable as IndexedListView;
+            var listView = bindable as IndexedListView;
 
-            if (CurrentObj?.IndexedItemsSource == null)
+            if (listView?.IndexedItemsSource == null)
                 return;
             // A binding sets the value without the property setter, so the list is shown here.
-            CurrentObj.ItemsSource = CurrentObj.IndexedItemsSource;
-            CurrentObj.IndexedItemsSource.CollectionChanged += (s, e) =>
+            listView.ItemsSource = listView.IndexedItemsSource;
+            listView.IndexedItemsSource.CollectionChanged += (s, e) =>
             {
                 int i = 0;
-                foreach (var item in CurrentObj.IndexedItemsSource)
+                foreach (var item in listView.IndexedItemsSource)
                     item.Index = i++;
-                CurrentObj.TotalItems = i;
+                listView.TotalItems = i;
             };
         }
 
         static void ItemSourceFuncChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var CurrentObj = bindable as IndexedListView;
+            var listView = bindable as IndexedListView;
 
             
-            if (CurrentObj?.ItemSourceFunc == null)
+            if (listView?.ItemSourceFunc == null)
             {
-                CurrentObj.RemoveHandlers();
+                listView.RemoveHandlers();
               return;
             }
                
-            CurrentObj.RemoveHandlers();
-            CurrentObj.ItemAppearing += CurrentObj.CurrentObj_ItemAppearing;
+            listView.RemoveHandlers();
+            listView.ItemAppearing += listView.ListView_ItemAppearing;
 
         }
 
         void RemoveHandlers()
         {
-            this.ItemAppearing -= CurrentObj_ItemAppearing;
+            this.ItemAppearing -= ListView_ItemAppearing;
         }
 
         public int PageIndex = 1;
 
 
-        void CurrentObj_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        void ListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             var totalItems = (sender as IndexedListView).IndexedItemsSource.Count();
             var currentLastItemIndex = (e.Item as PostListModel).Index;
@@ -134,14 +134,14 @@ namespace ConclaveApp.Helpers
         {
             this.GetItemsSourcesTask = Task.Run(() =>
             {
-                var Task = ItemSourceFunc?.Invoke(PageIndex);
-                if (Task == null || !Task.Any())
+                var items = ItemSourceFunc?.Invoke(PageIndex);
+                if (items == null || !items.Any())
                     return;
 
                 PageIndex++;
 
                 
-                AddCollection(Task.ToList());
+                AddCollection(items.ToList());
             });
 
             LoadingChanged?.Invoke(true);

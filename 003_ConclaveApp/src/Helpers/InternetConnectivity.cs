@@ -8,7 +8,7 @@ namespace ConclaveApp.Helpers
 {
     public static class InternetConnectivity
     {
-        static bool IsMainPageInterntPage = false;
+        static bool IsNoInternetPageShown = false;
         public static bool IsNetworkConnected => Connectivity.NetworkAccess == NetworkAccess.Internet;
 
         public static void Init()
@@ -42,9 +42,9 @@ namespace ConclaveApp.Helpers
              {
                  try
                  {
-                     if (IsMainPageInterntPage)
+                     if (IsNoInternetPageShown)
                          return;
-                     IsMainPageInterntPage = true;
+                     IsNoInternetPageShown = true;
                      await Application.Current.MainPage.Navigation.PushPopupAsync(new NoInternet());
                  }
                  catch (Exception e)
@@ -57,9 +57,9 @@ namespace ConclaveApp.Helpers
         }
         static void PopInternetPage()
         {
-            if (IsMainPageInterntPage)
+            if (IsNoInternetPageShown)
             {
-                IsMainPageInterntPage = false;
+                IsNoInternetPageShown = false;
                 Device.BeginInvokeOnMainThread(async () => 
                 {
                     try

@@ -52,10 +52,10 @@ namespace ConclaveApp.Helpers
 
         private void KeyboardNotifications_KeyboardShowing(object sender, System.EventArgs e)
         {
-            var KeyBoardHeight = (e as KeyboardHeightEventArgs);
+            var keyboardArgs = (e as KeyboardHeightEventArgs);
             Device.BeginInvokeOnMainThread(() =>
             {
-                _View.TranslationY = -KeyBoardHeight.Height;
+                _View.TranslationY = -keyboardArgs.Height;
             });
         }
     }

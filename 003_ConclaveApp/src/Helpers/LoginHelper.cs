@@ -37,8 +37,7 @@ namespace ConclaveApp.Helpers
 
         public static async Task AutoLogInAsync()
         {
-          var  GetTasks = Task.WhenAll(GetValue(UserValues.Email), GetValue(UserValues.Password)).ConfigureAwait(false);
-            var result = await GetTasks;
+            var result = await Task.WhenAll(GetValue(UserValues.Email), GetValue(UserValues.Password)).ConfigureAwait(false);
             try
             {
                 var Email = result[0];
@@ -69,9 +68,6 @@ namespace ConclaveApp.Helpers
             LoginHelper.RemoveAllData();
             SetUserDetails(null, "");
 
-            HomeMenuItem loginItem = new HomeMenuItem();
-            loginItem.Id = MenuItemType.LogIn;
-            loginItem.LoginRequired = true;
             ApiCalls.updateLoginStatus(UserId, 0);
 
             DrawerPage.SetMainPageAsLandingPage(false);

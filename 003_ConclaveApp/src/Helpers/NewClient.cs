@@ -32,21 +32,20 @@ namespace ConclaveApp.Helpers
             };
 
 
-            Client.OnErrorOccured += CatchError;
+            Client.OnErrorOccurred += CatchError;
 
         }
 
-        static void CatchError(Exception ee, string Url, HttpResponseMessage response)
+        static void CatchError(Exception exception, string Url, HttpResponseMessage response)
         {
             try
             {
                 if (response == null || response.StatusCode == HttpStatusCode.RequestTimeout)
                     return;
 
-                var e = ee;
                 var dict = new Dictionary<string, string> { { "URL", Url } };
                 dict.Add("Content", response.RequestMessage?.Content?.ReadAsStringAsync().Result);
-                AppCenterMethods.TrackError(e, dict);
+                AppCenterMethods.TrackError(exception, dict);
             }
             catch (Exception x)
             {
@@ -91,9 +90,9 @@ namespace ConclaveApp.Helpers
         {
             private readonly HttpClient httpClient;
 
-            public delegate void OnErrorOccuredDelegate(Exception exception, string Url, HttpResponseMessage responseMessage);
+            public delegate void OnErrorOccurredDelegate(Exception exception, string Url, HttpResponseMessage responseMessage);
 
-            public event OnErrorOccuredDelegate OnErrorOccured;
+            public event OnErrorOccurredDelegate OnErrorOccurred;
 
             public BaseClient(HttpClient client)
             {
@@ -125,7 +124,7 @@ namespace ConclaveApp.Helpers
                 }
                 catch (Exception e)
                 {
-                   OnErrorOccured?.Invoke(e, Url, response);
+                   OnErrorOccurred?.Invoke(e, Url, response);
                 }
                 finally
                 {
@@ -145,13 +144,13 @@ namespace ConclaveApp.Helpers
 
                     response.EnsureSuccessStatusCode();
 
-                    var Tcontent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    result = JsonConvert.DeserializeObject<TResult>(Tcontent);
+                    var responseText = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    result = JsonConvert.DeserializeObject<TResult>(responseText);
 
                 }
                 catch (Exception e)
                 {
-                    OnErrorOccured?.Invoke(e, Url, response);
+                    OnErrorOccurred?.Invoke(e, Url, response);
                 }
                 finally
                 {
@@ -174,7 +173,7 @@ namespace ConclaveApp.Helpers
                 }
                 catch (Exception e)
                 {
-                    OnErrorOccured?.Invoke(e, Url, response);
+                    OnErrorOccurred?.Invoke(e, Url, response);
                 }
                 return response;
             }
@@ -189,7 +188,7 @@ namespace ConclaveApp.Helpers
                 }
                 catch (Exception e)
                 {
-                    OnErrorOccured?.Invoke(e, Url, response);
+                    OnErrorOccurred?.Invoke(e, Url, response);
                 }
                 return response;
             }
@@ -205,7 +204,7 @@ namespace ConclaveApp.Helpers
                 }
                 catch (Exception e)
                 {
-                    OnErrorOccured?.Invoke(e, Url, response);
+                    OnErrorOccurred?.Invoke(e, Url, response);
                 }
                 return response;
             }

@@ -32,7 +32,7 @@ namespace ConclaveApp.Helpers
             initialized = true;
 
             var push = CrossFirebasePushNotification.Current;
-            push.OnTokenRefresh += (s, e) => new GeneralAPIs().FireBaseTokenRegistration(e.Token);
+            push.OnTokenRefresh += (s, e) => new GeneralAPIs().FirebaseTokenRegistration(e.Token);
             push.OnNotificationOpened += (s, e) =>
             {
                 try
@@ -48,7 +48,7 @@ namespace ConclaveApp.Helpers
             };
             // A token handed out before this point is registered now.
             if (!string.IsNullOrEmpty(push.Token))
-                new GeneralAPIs().FireBaseTokenRegistration(push.Token);
+                new GeneralAPIs().FirebaseTokenRegistration(push.Token);
         }
 
         /// <summary>
@@ -63,12 +63,12 @@ namespace ConclaveApp.Helpers
         /// <summary>
         /// A data-only push message.
         /// </summary>
-        public static void NotitiificationRecived(IDictionary<string, string> data)
+        public static void NotificationReceived(IDictionary<string, string> data)
         {
             OnNotificationReceived?.Invoke(data);
         }
 
-        public static void ClearAllNotiication()
+        public static void ClearAllNotifications()
         {
             CrossFirebasePushNotification.Current.ClearAllNotifications();
         }
@@ -80,14 +80,14 @@ namespace ConclaveApp.Helpers
                 DrawerPage.SetMainPageAsLandingPage();
                 return;
             }
-            var paramaters = new NotificationParamaters
+            var parameters = new NotificationParameters
             {
                 Id = data.GetValue("Id"),
                 Type = data.GetValue("Type"),
                 GroupId = data.GetValue("GroupId"),
                 Title = data.GetValue("Title")
             };
-            var (pageType, getPage) = GeneralMethods.NavigationConditions(paramaters, paramaters.Title);
+            var (pageType, getPage) = GeneralMethods.NavigationConditions(parameters, parameters.Title);
             DrawerPage.SetDetailOrMainPage(pageType, getPage, true);
         }
     }

@@ -2,6 +2,6 @@ namespace ConclaveApp.Interfaces
 {
     public interface ISubscribeNotification
     {
-        void ManageSubscribe(string topic, bool IsSubsribe);
+        void ManageSubscribe(string topic, bool isSubscribe);
     }
 }

@@ -14,7 +14,7 @@ namespace ConclaveApp.PagingLists
     /// </summary>
     public class IndexedListView : ListView
     {
-        public EventHandler<Exception> ExceptionOcured;
+        public EventHandler<Exception> ExceptionOccurred;
         private Task GetItemsSourcesTask;
 
         public Func<int, IEnumerable<IIndexedItemsSource>> ItemSourceFunc
@@ -65,58 +65,58 @@ namespace ConclaveApp.PagingLists
         #region Methods
         private static void IndexedItemsSourceChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var CurrentObj = bindable as IndexedListView;
+            var listView = bindable as IndexedListView;
             try
             {
-                if (CurrentObj?.IndexedItemsSource == null)
+                if (listView?.IndexedItemsSource == null)
                 {
                     return;
                 }
                 // A binding sets the value without the property setter, so the list is shown here.
-                CurrentObj.ItemsSource = CurrentObj.IndexedItemsSource;
+                listView.ItemsSource = listView.IndexedItemsSource;
 
                 // Renumbers every item after any change so Index matches position, and the count
                 // follows. After removing the third of five items, the rest become 0..3.
-                CurrentObj.IndexedItemsSource.CollectionChanged += (s, e) =>
+                listView.IndexedItemsSource.CollectionChanged += (s, e) =>
                 {
                     int i = 0;
-                    foreach (var item in CurrentObj.IndexedItemsSource)
+                    foreach (var item in listView.IndexedItemsSource)
                     {
                         item.Index = i++;
                     }
-                    CurrentObj.TotalItems = i;
+                    listView.TotalItems = i;
                 };
             }
             catch (Exception ex)
             {
-                CurrentObj?.ExceptionOcured?.Invoke(bindable, ex);
+                listView?.ExceptionOccurred?.Invoke(bindable, ex);
             }
         }
         private static void ItemSourceFuncChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var CurrentObj = bindable as IndexedListView;
+            var listView = bindable as IndexedListView;
             try
             {
-                if (CurrentObj?.ItemSourceFunc == null)
+                if (listView?.ItemSourceFunc == null)
                 {
-                    CurrentObj.RemoveHandlers();
+                    listView.RemoveHandlers();
                     return;
                 }
                 // Paging is driven by ItemAppearing, so it is hooked only while a page function is
                 // set, and once however often it is set.
-                CurrentObj.RemoveHandlers();
-                CurrentObj.ItemAppearing += CurrentObj.CurrentObj_ItemAppearing;
+                listView.RemoveHandlers();
+                listView.ItemAppearing += listView.ListView_ItemAppearing;
             }
             catch (Exception ex)
             {
-                CurrentObj?.ExceptionOcured?.Invoke(bindable, ex);
+                listView?.ExceptionOccurred?.Invoke(bindable, ex);
             }
         }
         private void RemoveHandlers()
         {
-            ItemAppearing -= CurrentObj_ItemAppearing;
+            ItemAppearing -= ListView_ItemAppearing;
         }
-        void CurrentObj_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        void ListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             try
             {
@@ -130,7 +130,7 @@ namespace ConclaveApp.PagingLists
             }
             catch (Exception ex)
             {
-                ExceptionOcured?.Invoke(this, ex);
+                ExceptionOccurred?.Invoke(this, ex);
             }
         }
         private void LoadData()
@@ -139,19 +139,18 @@ namespace ConclaveApp.PagingLists
             {
                 // Runs on a thread-pool thread, so ItemSourceFunc must not touch UI. A null result
                 // leaves PageIndex unchanged, so the same page is requested next time.
-                var Items = ItemSourceFunc?.Invoke(PageIndex);
-                if (Items == null)
+                var items = ItemSourceFunc?.Invoke(PageIndex);
+                if (items == null)
                 {
                     return;
                 }
                 PageIndex++;
-                var AuditTimingList = Items.ToList();
-                AddCollection(AuditTimingList);
+                AddCollection(items.ToList());
             });
             LoadingChanged?.Invoke(null, true);
             // The false signal is raised on the main thread whether the task succeeded or faulted;
             // a fault is reported first.
-            GetItemsSourcesTask.ContinueWith(t => { Device.BeginInvokeOnMainThread(() => { if (t.IsFaulted) ExceptionOcured?.Invoke(this, t.Exception); LoadingChanged?.Invoke(null, false); }); });
+            GetItemsSourcesTask.ContinueWith(t => { Device.BeginInvokeOnMainThread(() => { if (t.IsFaulted) ExceptionOccurred?.Invoke(this, t.Exception); LoadingChanged?.Invoke(null, false); }); });
         }
         private void AddCollection(List<IIndexedItemsSource> Items)
         {
@@ -169,7 +168,7 @@ namespace ConclaveApp.PagingLists
                 }
                 catch (Exception ex)
                 {
-                    ExceptionOcured?.Invoke(this, ex);
+                    ExceptionOccurred?.Invoke(this, ex);
                 }
             });
             // Raised as soon as the add is queued, so the items may not be in IndexedItemsSource

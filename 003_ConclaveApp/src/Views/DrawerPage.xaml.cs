@@ -198,7 +198,7 @@ namespace ConclaveApp.Views
                 {
                     if (menuItem.Id == MenuItemType.Programme)
                     {
-                        if (!ProgramScheduleListPage.IsPageNavigationConditonMet())
+                        if (!ProgramScheduleListPage.IsPageNavigationConditionMet())
                         {
                             return null;
                         }

@@ -95,7 +95,7 @@ namespace ConclaveApp.Views
                 test.IsVisible = !test.IsVisible;
                 // Rows have uneven heights, so the list must re-measure after the details grid
                 // shows or hides.
-                ProjectSummaryList.InvokeForceUpdateReSeizeEvent();
+                ProjectSummaryList.InvokeForceUpdateReSizeEvent();
                 OpenClose.Source = test.IsVisible ? "Minus.png" : "Add.png";
             }
             catch (Exception ex)

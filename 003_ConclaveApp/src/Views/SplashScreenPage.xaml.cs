@@ -24,12 +24,12 @@ namespace ConclaveApp.Views
         }
 
         Task OtherTask;
-        readonly System.Collections.Generic.IDictionary<string, string> _notificationParamaters;
+        readonly System.Collections.Generic.IDictionary<string, string> _notificationParameters;
 
-        public SplashScreenPage(System.Collections.Generic.IDictionary<string, string> notificationParamaters)
+        public SplashScreenPage(System.Collections.Generic.IDictionary<string, string> notificationParameters)
         {
             InitializeComponent();
-            _notificationParamaters = notificationParamaters;
+            _notificationParameters = notificationParameters;
             OtherTask = GetAppInitTask();
         }
 
@@ -56,11 +56,11 @@ namespace ConclaveApp.Views
             };
             try
             {
-                await DownloadAssestAsync(el);
+                await DownloadAssetAsync(el);
                 await OtherTask;
-                if (_notificationParamaters?.Count > 0)
+                if (_notificationParameters?.Count > 0)
                 {
-                    NotificationHandler.SetPageForNotificationWhenAppIsClosed(_notificationParamaters);
+                    NotificationHandler.SetPageForNotificationWhenAppIsClosed(_notificationParameters);
                 }
                 else
                 {

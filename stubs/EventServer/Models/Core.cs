@@ -241,7 +241,7 @@ namespace EventServer.Models.Core
         public bool IsPersonalProfile { get; set; }
     }
 
-    // Body of Common/InsertDeviceDetails (the app's DeviceInformaition; Id is the device id).
+    // Body of Common/InsertDeviceDetails (the app's DeviceInformation; Id is the device id).
     public class DeviceDetails
     {
         public string Id { get; set; }

@@ -80,7 +80,7 @@ namespace EventServer.Models
         public string ProjectCount { get; set; }
     }
 
-    // Body of B2BDelegate/GetB2BDelegateList (the app's ApiParamaterModel).
+    // Body of B2BDelegate/GetB2BDelegateList (the app's ApiParameterModel).
     public class DelegateListInput
     {
         public long EventId { get; set; }

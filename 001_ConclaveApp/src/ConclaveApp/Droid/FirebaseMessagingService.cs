@@ -25,7 +25,7 @@ namespace ConclaveApp.Droid
                       }
                         else
                       {
-                    NotificationHandler.NotitiificationRecived(message.Data);
+                    NotificationHandler.NotificationReceived(message.Data);
                         }
             }
            

@@ -10,9 +10,9 @@ namespace ConclaveApp.Delegates
         {
             return NewClient.GetDataAsync<TabModel>("Delegate/GetDelegateTabDetail?EventId=" + EventId, null).GetAwaiter().GetResult();
         }
-        public static DelegatesListModel GetDelegatesListModel(ApiParamaterModel apiParamater)
+        public static DelegatesListModel GetDelegatesListModel(ApiParameterModel apiParameter)
         {
-            return NewClient.PostDataAsync<ApiParamaterModel, DelegatesListModel>(apiParamater, "B2BDelegate/GetB2BDelegateList", null).GetAwaiter().GetResult();
+            return NewClient.PostDataAsync<ApiParameterModel, DelegatesListModel>(apiParameter, "B2BDelegate/GetB2BDelegateList", null).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -26,9 +26,9 @@ namespace ConclaveApp.Delegates
         /// <summary>
         /// One page of a tab's delegates. Blocks: the paged list calls it on its worker thread.
         /// </summary>
-        public static Models.DelegateMainModelApp GetDelegateData(ApiParamaterModel apiParamater)
+        public static Models.DelegateMainModelApp GetDelegateData(ApiParameterModel apiParameter)
         {
-            return NewClient.PostDataAsync<ApiParamaterModel, Models.DelegateMainModelApp>(apiParamater, "B2BDelegate/GetB2BDelegateList").GetAwaiter().GetResult();
+            return NewClient.PostDataAsync<ApiParameterModel, Models.DelegateMainModelApp>(apiParameter, "B2BDelegate/GetB2BDelegateList").GetAwaiter().GetResult();
         }
 
         public static Task<Models.DelegatesModel> GetDelegateProfile(long EventId, int RegId)

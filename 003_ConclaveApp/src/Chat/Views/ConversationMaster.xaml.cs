@@ -295,7 +295,7 @@ namespace ConclaveApp.Chat.Views
                 App_NotificationReceived(null, item);
             });
             MainList.ItemAppearing += MainList_ItemAppearing;
-            NotificationHandler.ClearAllNotiication();
+            NotificationHandler.ClearAllNotifications();
         }
         protected override void OnDisappearing()
         {

@@ -310,7 +310,7 @@ namespace ConclaveApp.Chat.Views
 				RefreshData();
 			}
 			DoNotReferesh = false;
-			NotificationHandler.ClearAllNotiication();
+			NotificationHandler.ClearAllNotifications();
 		}
 
 		private async void SendButtonWhenPersonBlockedClicked()

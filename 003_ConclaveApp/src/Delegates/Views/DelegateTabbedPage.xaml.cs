@@ -18,11 +18,11 @@ namespace ConclaveApp.Delegates.Views
         private bool _IsBookMask;
         /// <summary>
         /// Static, so it is shared by every instance. -1 means no saved tab. Every constructor
-        /// resets it to -1 and clears ApiParamaters.
+        /// resets it to -1 and clears ApiParameters.
         /// </summary>
         public static int SelectedTabIndex;
         private bool _BookmarkOption = true;
-        public static List<ApiParamaterModel> ApiParamaters;
+        public static List<ApiParameterModel> ApiParameters;
         private bool? AttenType;
         private string eventDate;
 
@@ -31,7 +31,7 @@ namespace ConclaveApp.Delegates.Views
             InitializeComponent();
             FirstTime = true;
             Title = "Delegates List";
-            ApiParamaters = null;
+            ApiParameters = null;
             SelectedTabIndex = -1;
         }
 
@@ -40,7 +40,7 @@ namespace ConclaveApp.Delegates.Views
             InitializeComponent();
             _IsBookMask = IsBookMask;
             FirstTime = true;
-            ApiParamaters = null;
+            ApiParameters = null;
             SelectedTabIndex = -1;
         }
 
@@ -51,7 +51,7 @@ namespace ConclaveApp.Delegates.Views
             _BookmarkOption = BookmarkOption;
             this.eventDate = eventDate;
             FirstTime = true;
-            ApiParamaters = null;
+            ApiParameters = null;
             SelectedTabIndex = -1;
         }
 
@@ -82,12 +82,12 @@ namespace ConclaveApp.Delegates.Views
                     // The old list is reused only when its count matches the tab count, so each
                     // tab keeps its parameter object. Otherwise one object per tab is built from
                     // the current event.
-                    if (ApiParamaters == null || ApiParamaters.Count != tabList.tabList.Count)
+                    if (ApiParameters == null || ApiParameters.Count != tabList.tabList.Count)
                     {
-                        ApiParamaters = new List<ApiParamaterModel>();
+                        ApiParameters = new List<ApiParameterModel>();
                         for (int i = 0; i < tabList.tabList.Count; i++)
                         {
-                            ApiParamaters.Add(new ApiParamaterModel()
+                            ApiParameters.Add(new ApiParameterModel()
                             {
                                 EventId = CommonData.EventId,
                                 IsShortList = _IsBookMask
@@ -95,10 +95,10 @@ namespace ConclaveApp.Delegates.Views
                         }
                     }
                                        
-                    // Tab i uses ApiParamaters[i], so both lists depend on the order of tabList.
+                    // Tab i uses ApiParameters[i], so both lists depend on the order of tabList.
                     for (int i = 0; i < tabList.tabList.Count; i++)
                     {
-                        Children.Add(new DelegatesPage(tabList.tabList[i].TabId, tabList.buttonList, ApiParamaters[i], ApiParamaters[i].IsShortList, AttenType, eventDate, _BookmarkOption) { Title = tabList.tabList[i].DisplayName });
+                        Children.Add(new DelegatesPage(tabList.tabList[i].TabId, tabList.buttonList, ApiParameters[i], ApiParameters[i].IsShortList, AttenType, eventDate, _BookmarkOption) { Title = tabList.tabList[i].DisplayName });
                     }
                 }
                 // A saved index is restored only if it is still in range. For example, a saved 3

@@ -38,7 +38,7 @@ namespace ConclaveApp.Delegates.Views
 
         bool _IsMeetingBookmarkVisiable = true;
 
-        public DelegatesPage(int tabId, List<BtnList> btnLists, ApiParamaterModel apiParamaterModel, bool _IsBookMask = false, bool? AttedanceType = null, string EventDate = null, bool _BookmarkOption = true)
+        public DelegatesPage(int tabId, List<BtnList> btnLists, ApiParameterModel apiParameterModel, bool _IsBookMask = false, bool? AttedanceType = null, string EventDate = null, bool _BookmarkOption = true)
         {
             InitializeComponent();
          
@@ -46,24 +46,24 @@ namespace ConclaveApp.Delegates.Views
 
             _IsMeetingBookmarkVisiable = BookmarkedCheckBox.IsVisible = _BookmarkOption;
 
-            _apiParamater = apiParamaterModel;
+            _apiParameter = apiParameterModel;
 
             _MainbtnLists = btnLists;
 
-            ApiParamater.ParticipantTypeId = tabId;
+            ApiParameter.ParticipantTypeId = tabId;
 
-            ApiParamater.EventDate = EventDate;
+            ApiParameter.EventDate = EventDate;
 
-            ApiParamater.AttedanceType = AttedanceType;
+            ApiParameter.AttedanceType = AttedanceType;
 
-            IsBookMask = BookmarkedCheck = ApiParamater.IsShortList = _IsBookMask;
+            IsBookMask = BookmarkedCheck = ApiParameter.IsShortList = _IsBookMask;
 
             BookMarkChecBox.Source = _IsBookMask ? "bookmark3.png" : "bookmark2.png";
 
             if (_IsBookMask)
                 BookmarkCheckBox.Text = "Showing bookmarked delegate\n(Tap again for all delegate)";
 
-            MainSearchBar.Text = SearchFor = ApiParamater.Name;
+            MainSearchBar.Text = SearchFor = ApiParameter.Name;
 
             SendMeetingRequestCommand = new Command<DelegatesModel>(async id => await SendMeetingRequest(id));
 
@@ -147,16 +147,16 @@ namespace ConclaveApp.Delegates.Views
 
 
 
-        ApiParamaterModel _apiParamater { get; set; }
-        public ApiParamaterModel ApiParamater
+        ApiParameterModel _apiParameter { get; set; }
+        public ApiParameterModel ApiParameter
         {
             get
             {
-                return _apiParamater ?? (_apiParamater = new ApiParamaterModel { EventId = CommonData.EventId });
+                return _apiParameter ?? (_apiParameter = new ApiParameterModel { EventId = CommonData.EventId });
             }
             set
             {
-                _apiParamater = value;
+                _apiParameter = value;
             }
         }
 
@@ -164,7 +164,7 @@ namespace ConclaveApp.Delegates.Views
         public string SearchFor
         {
             get => searchFor;
-            set => ApiParamater.Name = ApiParamater.Country = ApiParamater.Sector = searchFor = value;
+            set => ApiParameter.Name = ApiParameter.Country = ApiParameter.Sector = searchFor = value;
         }
 
         int TotleCount;
@@ -249,11 +249,11 @@ namespace ConclaveApp.Delegates.Views
             {
                 if (DelegateList != null && DelegateList.Count > 0)
                 {
-                    var _Path = await ApiCalls.DownloadDelegateDataPdf(CommonData.EventId, ApiParamater.ParticipantTypeId.ToString(), DelegateList.ToArray(), CallFor, "app", SearchFor);
+                    var _Path = await ApiCalls.DownloadDelegateDataPdf(CommonData.EventId, ApiParameter.ParticipantTypeId.ToString(), DelegateList.ToArray(), CallFor, "app", SearchFor);
 
                     if (!string.IsNullOrEmpty(_Path))
                     {
-                        await GeneralMethods.DownloadFileUsingNatve(_Path, Path.GetFileName(DateTime.Now.Millisecond + _Path));
+                        await GeneralMethods.DownloadFileUsingNative(_Path, Path.GetFileName(DateTime.Now.Millisecond + _Path));
                     }
                 }
                 else
@@ -273,9 +273,9 @@ namespace ConclaveApp.Delegates.Views
         {
             if (LastPageIndex != pageIndex)
             {
-                ApiParamater.PageIndex = LastPageIndex = pageIndex;
+                ApiParameter.PageIndex = LastPageIndex = pageIndex;
 
-                DelegateMainModelApp ItemModel = ApiCalls.GetDelegateData(ApiParamater);
+                DelegateMainModelApp ItemModel = ApiCalls.GetDelegateData(ApiParameter);
 
                 if (IsSelectedForAll)
                 {
@@ -330,7 +330,7 @@ namespace ConclaveApp.Delegates.Views
             {
                 if (!e.Value)
                 {
-                    chkSelectAll.ChangeCheckbox_wihtout_RaisingEvent(SelectAllCheckChanged, false);
+                    chkSelectAll.ChangeCheckboxWithoutRaisingEvent(SelectAllCheckChanged, false);
                 }
             }
             catch (Exception ex)
@@ -438,9 +438,9 @@ namespace ConclaveApp.Delegates.Views
             {
                 LastPageIndex = 0;
 
-                BookmarkedCheck = ApiParamater.IsShortList = !BookmarkedCheck;
+                BookmarkedCheck = ApiParameter.IsShortList = !BookmarkedCheck;
 
-                BookMarkChecBox.Source = ApiParamater.IsShortList ? "bookmark3.png" : "bookmark2.png";
+                BookMarkChecBox.Source = ApiParameter.IsShortList ? "bookmark3.png" : "bookmark2.png";
 
                 BookmarkCheckBox.Text = BookmarkedCheck ? "Showing bookmarked delegate\n(Tap again for all delegate)" : "Tap here for bookmarked delegate";
 
@@ -483,8 +483,8 @@ namespace ConclaveApp.Delegates.Views
         {
             //Resources
             Resources = new ResourceDictionary();
-            Resources.Add("stringToBoolenConverter", new StringToBoolenConverter());
-            Resources.Add("invertBoolenConverter", new InvertBoolenConverter());
+            Resources.Add("stringToBoolenConverter", new StringToBooleanConverter());
+            Resources.Add("invertBoolenConverter", new InvertBooleanConverter());
             Resources.Add("texttoUpperConverter", new TextToUpperCaseConverter());
             Resources.Add("trueToBindConverter", new TrueToBindConverter());
 

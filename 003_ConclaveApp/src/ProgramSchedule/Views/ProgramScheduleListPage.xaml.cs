@@ -153,7 +153,7 @@ namespace ConclaveApp.ProgramSchedule.Views
         {
             try
             {
-                await GeneralMethods.DownloadFileUsingNatve(AttachmentUrl, Path.GetFileName(AttachmentUrl));
+                await GeneralMethods.DownloadFileUsingNative(AttachmentUrl, Path.GetFileName(AttachmentUrl));
             }
             catch (Exception ex)
             {
@@ -161,7 +161,7 @@ namespace ConclaveApp.ProgramSchedule.Views
             }
         }
 
-        public static bool IsPageNavigationConditonMet()
+        public static bool IsPageNavigationConditionMet()
         {
             string url = ApiCalls.GetFinalScheuduleLink(CommonData.EventId);
             if (string.IsNullOrEmpty(url))
@@ -170,7 +170,7 @@ namespace ConclaveApp.ProgramSchedule.Views
             }
             else
             {
-                GeneralMethods.DownloadFileUsingNatve(url, Path.GetFileName(url));
+                GeneralMethods.DownloadFileUsingNative(url, Path.GetFileName(url));
                 return false;
             }
         }

@@ -33,7 +33,7 @@ namespace ConclaveApp.ProgramSchedule.Views
                 var contView = x.FindByName<ContentView>("contentView");
                 descLabel.IsVisible = string.IsNullOrEmpty(descLabel.Text) ? false :  !descLabel.IsVisible;
                 contView.IsVisible = !contView.IsVisible;
-                MainList.InvokeForceUpdateReSeizeEvent();
+                MainList.InvokeForceUpdateReSizeEvent();
                 await Task.CompletedTask;
             });
             CurrentIndex = PageIndex;

@@ -374,7 +374,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             dilog_popup_sector.IsVisible = false;
             // Close drops the ticks not applied with OK, so the filter and its label stay as they were.
             sectors.ForEach(s => s.IsSelected = Selected_SectorList?.Contains(s.SectorName) == true);
-            GeneralMethods.ChangeCheckbox_wihtout_RaisingEvent(SelectAllCheckBox_Sector, SelectAllCheckBox_Sector_CheckedChanged, sectors.Count > 0 && sectors.All(s => s.IsSelected));
+            GeneralMethods.ChangeCheckboxWithoutRaisingEvent(SelectAllCheckBox_Sector, SelectAllCheckBox_Sector_CheckedChanged, sectors.Count > 0 && sectors.All(s => s.IsSelected));
             popuplists.ItemsSource = null;
             popuplists.ItemsSource = sectors;
             ChangeLabelSelectedText();
@@ -497,7 +497,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                     });
                     if (!string.IsNullOrEmpty(mileurl))
                     {
-                        GeneralMethods.DownloadFileUsingNatve(mileurl, Convert.ToString(DateTime.Now.Millisecond) + System.IO.Path.GetFileName(mileurl));
+                        GeneralMethods.DownloadFileUsingNative(mileurl, Convert.ToString(DateTime.Now.Millisecond) + System.IO.Path.GetFileName(mileurl));
                     }
                 }
                 else
@@ -536,7 +536,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
             else
             {
-                GeneralMethods.ChangeCheckbox_wihtout_RaisingEvent(chkSelectAll, SelectAllCheckChanged, false);
+                GeneralMethods.ChangeCheckboxWithoutRaisingEvent(chkSelectAll, SelectAllCheckChanged, false);
             }
         }
 
@@ -600,7 +600,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 }
                 else
                 {
-                    GeneralMethods.ChangeCheckbox_wihtout_RaisingEvent(SelectAllCheckBox_Sector, SelectAllCheckBox_Sector_CheckedChanged, false);
+                    GeneralMethods.ChangeCheckboxWithoutRaisingEvent(SelectAllCheckBox_Sector, SelectAllCheckBox_Sector_CheckedChanged, false);
                 }
             }
             catch (Exception ex)
@@ -708,7 +708,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
         private void InitializeComponent()
         {
             Resources = new ResourceDictionary();
-            Resources.Add("invertBoolenConverter", new InvertBoolenConverter());
+            Resources.Add("invertBoolenConverter", new InvertBooleanConverter());
 
             var gray = (Color)Application.Current.Resources["gray"];
             var mainColor = (Color)Application.Current.Resources["MainColor"];

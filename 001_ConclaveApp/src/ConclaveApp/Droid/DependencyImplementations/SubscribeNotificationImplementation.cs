@@ -11,9 +11,9 @@ namespace ConclaveApp.Droid.DependencyImplementations
     /// </summary>
     public class SubscribeNotificationImplementation : ISubscribeNotification
     {
-        public void ManageSubscribe(string topic, bool IsSubsribe)
+        public void ManageSubscribe(string topic, bool isSubscribe)
         {
-            if (IsSubsribe)
+            if (isSubscribe)
                 CrossFirebasePushNotification.Current.Subscribe(topic);
             else
                 CrossFirebasePushNotification.Current.Unsubscribe(topic);

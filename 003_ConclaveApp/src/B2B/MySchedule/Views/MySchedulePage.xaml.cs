@@ -133,7 +133,7 @@ namespace ConclaveApp.B2B.MySchedule.Views
                     AlertMessages.ShowAlertFromTask("No schedule available for download.");
                     return;
                 }
-                GeneralMethods.DownloadFileUsingNatve(AttachmentURl, "MySchedule.pdf").GetAwaiter().GetResult();
+                GeneralMethods.DownloadFileUsingNative(AttachmentURl, "MySchedule.pdf").GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {

@@ -2,11 +2,11 @@ using System;
 
 namespace ConclaveApp.Helpers
 {
-    public class NotificationParamaters
+    public class NotificationParameters
     {
         public string Id, Type, GroupId, Title;
 
-        public NotificationParamaters()
+        public NotificationParameters()
         {
         }
     }

@@ -7,7 +7,7 @@ namespace ConclaveApp.Helpers.Converters
     /// <summary>
     /// true ⇄ false.
     /// </summary>
-    public class InvertBoolenConverter : IValueConverter
+    public class InvertBooleanConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => !(value is bool b && b);
 

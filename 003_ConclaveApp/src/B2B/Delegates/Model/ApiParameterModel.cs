@@ -1,6 +1,6 @@
 namespace ConclaveApp.B2B.Delegates.Model
 {
-    public class ApiParamaterModel
+    public class ApiParameterModel
     {
         public long EventId { get; set; }
         public long ParticipantTypeId { get; set; }

@@ -3,7 +3,7 @@ namespace ConclaveApp.Models
     /// <summary>
     /// Device facts sent to the server after login (InsertDeviceDetails).
     /// </summary>
-    public class DeviceInformaition
+    public class DeviceInformation
     {
         public string Id { get; set; }
         public string DeviceName { get; set; }
