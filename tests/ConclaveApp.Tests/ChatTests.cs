@@ -400,7 +400,7 @@ namespace ConclaveApp.Tests
             See("switch AvailableSwitch: off");
             Do("tap AvailableSwitch", "tap DefaultWallpaperButton", "answer OK");
             Until(() => Server(s => s.IsAvailable(2) && s.Wallpapers[2] == null));
-            Assert.True(Chat.Views.ChatSettings.IsAvailabeForChat);
+            Assert.True(Chat.Views.ChatSettings.IsAvailableForChat);
             Assert.Null(Helpers.Settings.BackgroundImage);
         }
 

@@ -26,7 +26,7 @@ namespace ConclaveApp.Chat
         public static Task<(ChatDetails chatDetails, bool IsAllowed)> GetMessages(GetChatModel model)
         {
 
-            var task = Task.Run(() =>
+            return Task.Run(() =>
             {
                 // Item1 is the body; Item2 is the raw IsAllowed header value.
                 var response = NewClient.PostDataWithHeaderAsync<GetChatModel, ChatDetails>(model, "Chat/GetChatDetailData", "IsAllowed").Result;
@@ -35,7 +35,6 @@ namespace ConclaveApp.Chat
 
                 return (chatDetails, isAllowed);
             });
-            return task;
         }
 
         public static Task<ChatDetail> SendMessage(SendMessageModel messageModel)
@@ -82,9 +81,9 @@ namespace ConclaveApp.Chat
             return NewClient.PostDataAsync<dynamic, bool>("", string.Format("Chat/UpdateDownloadChatMediaSetting?DownloadChatMedia={0}", DownloadChatMedia));
         }
 
-        public static Task<IschatAvailable[]> GetAvailableforChat()
+        public static Task<ChatAvailability[]> GetAvailableForChat()
         {
-            return NewClient.PostDataAsync<dynamic, IschatAvailable[]>("", "Chat/GetAvailableForChat");
+            return NewClient.PostDataAsync<dynamic, ChatAvailability[]>("", "Chat/GetAvailableForChat");
         }
 
         public static Task<ProfileInfo> GetProfileDetails(string ContactId)
@@ -97,9 +96,9 @@ namespace ConclaveApp.Chat
             return NewClient.GetDataAsync<int>("Chat/Chat_UnreadMsgCount");
         }
 
-        public static Task<Wallpaper[]> UploadBackGroundImage(SetWallpaperMessageCentre SetWallpaper)
+        public static Task<Wallpaper[]> UploadBackgroundImage(SetWallpaperMessageCentre wallpaper)
         {
-            return NewClient.PostDataAsync<SetWallpaperMessageCentre, Wallpaper[]>(SetWallpaper, "Chat/UpdateWallpaperForChat");
+            return NewClient.PostDataAsync<SetWallpaperMessageCentre, Wallpaper[]>(wallpaper, "Chat/UpdateWallpaperForChat");
         }
 
         public static Task<SectorList> GetSectorList()
@@ -108,10 +107,10 @@ namespace ConclaveApp.Chat
         }
 
 
-        public static Task<Organistion> GetOrganisationsList()
+        public static Task<Organisation> GetOrganisationsList()
         {
             // All filters are sent empty.
-            return NewClient.PostDataAsync<dynamic, Organistion>(new { UserBy = "", SearchText="", SectorId = "", Nationality =""},  "SignUp/Organisations") ;
+            return NewClient.PostDataAsync<dynamic, Organisation>(new { UserBy = "", SearchText="", SectorId = "", Nationality =""},  "SignUp/Organisations") ;
         }
 
         /// <summary>
@@ -163,7 +162,7 @@ namespace ConclaveApp.Chat
         /// <summary>
         /// This overload posts to the group image endpoint and returns the service's string.
         /// </summary>
-        public static Task<string> UpdateGroupName(UpdateGroupImageIP obj)
+        public static Task<string> UpdateGroupImage(UpdateGroupImageIP obj)
         {
             return NewClient.PostDataAsync<UpdateGroupImageIP, string>(obj, "Chat/UpdateGroupImage");
         }

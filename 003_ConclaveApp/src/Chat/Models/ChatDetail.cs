@@ -59,7 +59,7 @@ namespace ConclaveApp.Chat.Models
         public string MediaSourceLink
         {
             get { return _MediaSourceLink; }
-            set { _MediaSourceLink = value; OnPropertyChanged(nameof(MediaSourceLink)); OnPropertyChanged(nameof(DisplayMediaSoource)); }
+            set { _MediaSourceLink = value; OnPropertyChanged(nameof(MediaSourceLink)); OnPropertyChanged(nameof(DisplayMediaSource)); }
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace ConclaveApp.Chat.Models
         public ImageSource MediaSourceActual
         {
             get { return _MediaSourceActual; }
-            set { _MediaSourceActual = value; OnPropertyChanged(nameof(MediaSourceActual)); OnPropertyChanged(nameof(DisplayMediaSoource)); }
+            set { _MediaSourceActual = value; OnPropertyChanged(nameof(MediaSourceActual)); OnPropertyChanged(nameof(DisplayMediaSource)); }
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace ConclaveApp.Chat.Models
         /// hidden (not downloaded until tapped).
         /// </summary>
         [JsonIgnore]
-        public ImageSource DisplayMediaSoource
+        public ImageSource DisplayMediaSource
         {
             get
             {
@@ -102,7 +102,7 @@ namespace ConclaveApp.Chat.Models
         public bool HideMedia
         {
             get { return _HideMedia; }
-            set { _HideMedia = value; OnPropertyChanged(nameof(HideMedia)); OnPropertyChanged(nameof(DisplayMediaSoource)); }
+            set { _HideMedia = value; OnPropertyChanged(nameof(HideMedia)); OnPropertyChanged(nameof(DisplayMediaSource)); }
         }
 
         public string AttachmentName

@@ -7,7 +7,7 @@ namespace ConclaveApp.Chat.Models
     /// The user's chat settings (Chat/GetAvailableForChat), with the values the update calls send:
     /// AvailabeChat 1/0 (personal messaging on/off), DownloadChatMedia 1/0 (automatic media download).
     /// </summary>
-    public class IschatAvailable
+    public class ChatAvailability
     {
         public int AvailabeChat { get; set; }
         public int DownloadChatMedia { get; set; }

@@ -86,7 +86,7 @@ namespace ConclaveApp.Chat.Models
     }
 
     //class to hold organisation types
-    public class Organistion
+    public class Organisation
     {
         [JsonProperty("OrganisationsList")]
         public List<OrganisationsList> OrganisationsList { get; set; }

@@ -6,7 +6,7 @@ namespace ConclaveApp.Chat.Models
    public class GroupInfoModel
     {
         [JsonProperty("MemberDeatilLists")]
-        public List<MemberDeatilList> MemberDetailLists { get; set; }
+        public List<MemberDetail> MemberDetailLists { get; set; }
         [JsonProperty("groupMedias")]
         public List<GroupMedia> groupMedias {get;set;}
         [JsonProperty("GroupName")]
@@ -20,7 +20,7 @@ namespace ConclaveApp.Chat.Models
         [JsonProperty("GroupId")]
         public string GroupId { get; set; }
     }
-    public class MemberDeatilList
+    public class MemberDetail
     {
         [JsonProperty("MemberId")]
         public string MemberId { get; set; }

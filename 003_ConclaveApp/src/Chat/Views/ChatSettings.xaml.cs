@@ -18,24 +18,24 @@ namespace ConclaveApp.Chat.Views
         /// Personal messaging as last read or set; null until known. Conversations read it to
         /// show or hide their editor.
         /// </summary>
-        public static bool? IsAvailabeForChat { get; set; }
+        public static bool? IsAvailableForChat { get; set; }
 
         bool Loading;
 
         public ChatSettings()
         {
             InitializeComponent();
-            if (IsAvailabeForChat != null)
-                SetSwitch(AvailableSwitch, IsAvailabeForChat == true);
+            if (IsAvailableForChat != null)
+                SetSwitch(AvailableSwitch, IsAvailableForChat == true);
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            var settings = (await ApiCalls.GetAvailableforChat())?.FirstOrDefault();
+            var settings = (await ApiCalls.GetAvailableForChat())?.FirstOrDefault();
             if (settings == null)
                 return;
-            IsAvailabeForChat = settings.AvailabeChat == 1;
+            IsAvailableForChat = settings.AvailabeChat == 1;
             SetSwitch(AvailableSwitch, settings.AvailabeChat == 1);
             SetSwitch(DownloadSwitch, settings.DownloadChatMedia == 1);
         }
@@ -56,7 +56,7 @@ namespace ConclaveApp.Chat.Views
                 return;
             if (await ApiCalls.ActiveForChat(e.Value ? 1 : 0))
             {
-                IsAvailabeForChat = e.Value;
+                IsAvailableForChat = e.Value;
                 return;
             }
             SetSwitch(AvailableSwitch, !e.Value);
@@ -91,7 +91,7 @@ namespace ConclaveApp.Chat.Views
         /// </summary>
         async System.Threading.Tasks.Task SetWallpaper(SetWallpaperMessageCentre wallpaper)
         {
-            var result = await ApiCalls.UploadBackGroundImage(wallpaper);
+            var result = await ApiCalls.UploadBackgroundImage(wallpaper);
             if (result == null)
             {
                 await DisplayAlert(null, "Unable to change the wallpaper.", "OK");

@@ -106,7 +106,7 @@ namespace ConclaveApp.Chat.Views
             this.Items = Items;
 
             // This page hides its navigation bar, and on iOS the grid is moved down 20 units.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 MainGrid.Margin = new Thickness(0, 20, 0, 0);
             }
@@ -151,7 +151,7 @@ namespace ConclaveApp.Chat.Views
 
             MainList.ItemsSource = Items;
             MainList.ItemAppearing += MainList_ItemAppearing;
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 CustomActivityIndicator customActivity = new CustomActivityIndicator();
                 // iOS shows an overlay spinner bound to Busy; other platforms bind the list's
@@ -291,7 +291,7 @@ namespace ConclaveApp.Chat.Views
         {
             LoadData(DirectionEnum.Top, null, true);
 
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
                 MainList.IsRefreshing = false;
         }
 
@@ -318,26 +318,26 @@ namespace ConclaveApp.Chat.Views
                 // SearchResultItems with SearchedPageIndex.
                 var SearchTextEmpty = string.IsNullOrEmpty(SearchText);
                 this.SearchText = SearchText;
-                ObservableCollection<ContactDetailModel> TempPosts;
+                ObservableCollection<ContactDetailModel> target;
 
                 if (SearchTextEmpty)
                 {
-                    TempPosts = Items;
+                    target = Items;
                     if (ResetPage)
                     {
                         PageIndex = 0;
-                        TempPosts?.Clear();
+                        target?.Clear();
                     }
                     // Pre-increment: after a reset the counter is 0, so page 1 is requested.
                     contactSearch.PageIndex = ++PageIndex;
                 }
                 else
                 {
-                    TempPosts = SearchResultItems;
+                    target = SearchResultItems;
                     if (ResetPage)
                     {
                         SearchedPageIndex = 0;
-                        TempPosts?.Clear();
+                        target?.Clear();
                     }
                     contactSearch.PageIndex = ++SearchedPageIndex;
                 }
@@ -345,19 +345,19 @@ namespace ConclaveApp.Chat.Views
                 // Overwritten on every call, so one contactSearch serves both plain and searched
                 // loads.
                 contactSearch.ContactName = SearchText;
-                Task<List<ContactDetailModel>> RaiseRequest;
+                Task<List<ContactDetailModel>> request;
 
                 // Favourites are requested by page number only; the other filters do not apply.
                 if (Title == "Favourites")
-                    RaiseRequest = ApiCalls.GetContactShortListData(contactSearch.PageIndex);
+                    request = ApiCalls.GetContactShortListData(contactSearch.PageIndex);
                 else
                 {
-                    RaiseRequest = ApiCalls.GetContactData(contactSearch);
+                    request = ApiCalls.GetContactData(contactSearch);
                 }
 
                 // While Busy is true, MainList_ItemAppearing does not request another page.
                 Busy = true;
-                var result = await RaiseRequest;
+                var result = await request;
                 Busy = false;
                 // An empty or null page rolls the counter back, so the same page is asked for next
                 // time: PageIndex 3 requests page 4, gets nothing and returns to 3.
@@ -368,18 +368,18 @@ namespace ConclaveApp.Chat.Views
                     else
                         SearchedPageIndex--;
 
-                    GeneralMethods.ApplyNoRecord(TempPosts, MainList);
+                    GeneralMethods.ApplyNoRecord(target, MainList);
                     return;
                 }
 
                 // After a reset the collection is empty, so even Top ends up appending.
                 if (Direction == DirectionEnum.Top)
                 {
-                    AddOrInsertInCollection(TempPosts, result, true);
+                    AddOrInsertInCollection(target, result, true);
                 }
                 else
                 {
-                    AddOrInsertInCollection(TempPosts, result, false);
+                    AddOrInsertInCollection(target, result, false);
                 }
 
             }
@@ -394,41 +394,41 @@ namespace ConclaveApp.Chat.Views
         /// empty collection is always appended to. Afterwards every row is renumbered from 0, and
         /// MainList_ItemAppearing uses that Index to detect the last row.
         /// </summary>
-        public void AddOrInsertInCollection(ObservableCollection<ContactDetailModel> TempPosts, List<ContactDetailModel> result, bool IsInsert, bool FromPostAdd = false)
+        public void AddOrInsertInCollection(ObservableCollection<ContactDetailModel> collection, List<ContactDetailModel> result, bool IsInsert, bool FromPostAdd = false)
         {
             try
             {
-                if (IsInsert && TempPosts.Any())
+                if (IsInsert && collection.Any())
                 {
 
                     var InsertIndex = 0;
                     foreach (var item in result)
                     {
-                        TempPosts.Insert(InsertIndex++, item);
+                        collection.Insert(InsertIndex++, item);
                     };
 
-                    if (FromPostAdd && TempPosts.Any())
+                    if (FromPostAdd && collection.Any())
                     {
                         // Scrolls to the first row only when FromPostAdd is set.
-                        MainList.ScrollTo(TempPosts.FirstOrDefault(), position: ScrollToPosition.Start, animated: false);
+                        MainList.ScrollTo(collection.FirstOrDefault(), position: ScrollToPosition.Start, animated: false);
                     }
 
                 }
                 else
                 {
-                    var IsNewPage = !TempPosts.Any();
+                    var IsNewPage = !collection.Any();
                     foreach (var item in result)
                     {
-                        TempPosts.Add(item);
+                        collection.Add(item);
                     };
 
                 }
 
-                for (int i = 0; i < TempPosts.Count; i++)
+                for (int i = 0; i < collection.Count; i++)
                 {
-                    TempPosts[i].Index = i;
+                    collection[i].Index = i;
                 }
-                GeneralMethods.ApplyNoRecord(TempPosts, MainList);
+                GeneralMethods.ApplyNoRecord(collection, MainList);
             }
             catch (Exception e)
             {
@@ -459,7 +459,7 @@ namespace ConclaveApp.Chat.Views
 
             var item = e.Item as ContactDetailModel;
 
-            CheckForSelctedItemForGroup(item);
+            CheckForSelectedItemForGroup(item);
 
 
 
@@ -490,7 +490,7 @@ namespace ConclaveApp.Chat.Views
         /// Rows are re-marked as they appear because the shared selection may have changed
         /// elsewhere.
         /// </summary>
-        void CheckForSelctedItemForGroup(ContactDetailModel item)
+        void CheckForSelectedItemForGroup(ContactDetailModel item)
         {
             if (IsCreateGroup)
             {
@@ -506,21 +506,21 @@ namespace ConclaveApp.Chat.Views
                 // because rows bind to them; rows are only marked, never unmarked, here.
                 Task.Run(() =>
                 {
-                    List<int> indexed = new List<int>();
+                    List<int> selectedIndexes = new List<int>();
 
                     for (var i = 0; i < Items.Count; i++)
                     {
                         if (TabbedPage.SelectedContacts.IsItemPresentInCollection(Items[i]))
                         {
-                            indexed.Add(i);
+                            selectedIndexes.Add(i);
                         }
                     }
 
-                    if (indexed.Any())
+                    if (selectedIndexes.Any())
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            indexed.ForEach(x =>
+                            selectedIndexes.ForEach(x =>
                             {
                                 Items[x].IsSelected = true;
                             });

@@ -21,16 +21,16 @@ namespace ConclaveApp.Chat.Views
 
             // Child pages get a reference to this page only in group view; otherwise they receive
             // null.
-            ContactTabbedPage _this = null;
+            ContactTabbedPage groupPage = null;
             if (IsGroupView)
             {
                 Title = "Add participants";
-                _this = this;
+                groupPage = this;
             }
             else
                 Title = "Select contact";
-            Children.Add(new ContactListPage("All", "", "", "", _this));
-            Children.Add(new ContactListPage("Near By", "", "", "", _this));
+            Children.Add(new ContactListPage("All", "", "", "", groupPage));
+            Children.Add(new ContactListPage("Near By", "", "", "", groupPage));
         }
 
         public Xamarin.Forms.View GetSelectedContactsView()

@@ -42,31 +42,31 @@ namespace ConclaveApp.Chat.Views
         private int PageIndex = 1;
         private bool _Busy = false;
         private bool LoadingRequired;
-        private System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel> SearchResultPosts { get; }
+        private System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel> SearchResults { get; }
         private MuteStatus _MuteStatus;
-        private PinStatus _GetPinStatus;
+        private PinStatus _PinStatus;
         public Command ItemSelectedCommand { get; }
         public Command HoldSelectedCommand { get; }
         List<ConversationMasterModel> SelectedUnMuteConversations;
-        List<ConversationMasterModel> SelectedMuteConverastions;
+        List<ConversationMasterModel> SelectedMuteConversations;
         List<ConversationMasterModel> SelectedUnPinConversations;
-        List<ConversationMasterModel> SelectedPinConverastions;
+        List<ConversationMasterModel> SelectedPinConversations;
 
         public ConversationMaster()
         {
             InitializeComponent();
             CurrentTask = new List<Task>();
             Items = new System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel>();
-            SearchResultPosts = new System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel>();
+            SearchResults = new System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel>();
             MainList.RefreshCommand = new Command(() =>
             {
                 RefreshData();
             });
             ItemSelectedCommand = new Command(ItemSelectedAction);
             HoldSelectedCommand = new Command(HoldSelectedAction);
-            SelectedPinConverastions = new List<ConversationMasterModel>();
+            SelectedPinConversations = new List<ConversationMasterModel>();
             SelectedUnPinConversations = new List<ConversationMasterModel>();
-            SelectedMuteConverastions = new List<ConversationMasterModel>();
+            SelectedMuteConversations = new List<ConversationMasterModel>();
             SelectedUnMuteConversations = new List<ConversationMasterModel>();
             Command SettingCommand = new Command(() =>
             {
@@ -189,7 +189,7 @@ namespace ConclaveApp.Chat.Views
             }
         }
         /// <summary>
-        /// Loads one page into Items, or into SearchResultPosts when SearchText is given. PageIndex
+        /// Loads one page into Items, or into SearchResults when SearchText is given. PageIndex
         /// is read and then incremented, so each call asks for the next page; RefreshData resets it
         /// to 1.
         /// </summary>
@@ -197,18 +197,18 @@ namespace ConclaveApp.Chat.Views
         {
             try
             {
-                var TempPosts = string.IsNullOrEmpty(SearchText) ? Items : SearchResultPosts;
+                var target = string.IsNullOrEmpty(SearchText) ? Items : SearchResults;
                 var request = ApiCalls.GetConversationMasterModels(PageIndex++);
                 Busy = true;
                 var result = await request;
                 Busy = false;
                 if (Direction == DirectionEnum.Top)
                 {
-                    AddOrInsertInCollection(TempPosts, result, true, false);
+                    AddOrInsertInCollection(target, result, true, false);
                 }
                 else
                 {
-                    AddOrInsertInCollection(TempPosts, result, false);
+                    AddOrInsertInCollection(target, result, false);
                 }
                 GeneralMethods.ApplyNoRecord(Items, MainList, "NoRecord.png", "Chat not started yet.");
             }
@@ -218,32 +218,32 @@ namespace ConclaveApp.Chat.Views
             }
         }
         /// <summary>
-        /// Merges a page into TempPosts. With IsInsert and a non-empty list, the page goes to the
+        /// Merges a page into collection. With IsInsert and a non-empty list, the page goes to the
         /// top in its own order: [a, b] into [x] gives [a, b, x]. An empty list always appends.
         /// </summary>
-        void AddOrInsertInCollection(System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel> TempPosts, List<ConversationMasterModel> result, bool IsInsert, bool FromPostAdd = false)
+        void AddOrInsertInCollection(System.Collections.ObjectModel.ObservableCollection<ConversationMasterModel> collection, List<ConversationMasterModel> result, bool IsInsert, bool FromPostAdd = false)
         {
             try
             {
                 if (result == null || result.Count < 1) { return; }
-                if (IsInsert && TempPosts.Any())
+                if (IsInsert && collection.Any())
                 {
                     int index = 0;
                     foreach (var item in result)
                     {
-                        TempPosts.Insert(index++, item);
+                        collection.Insert(index++, item);
                     }
-                    if (FromPostAdd && TempPosts.Any())
+                    if (FromPostAdd && collection.Any())
                     {
-                        MainList.ScrollTo(TempPosts.FirstOrDefault(), ScrollToPosition.Start, false);
+                        MainList.ScrollTo(collection.FirstOrDefault(), ScrollToPosition.Start, false);
                     }
                 }
                 else
                 {
-                    var Empty = !TempPosts.Any();
+                    var Empty = !collection.Any();
                     foreach (var item in result)
                     {
-                        TempPosts.Add(item);
+                        collection.Add(item);
                     }
                     // On iOS the constructor leaves ItemsSource unset, so the list is bound only
                     // once the first page has arrived.
@@ -254,9 +254,9 @@ namespace ConclaveApp.Chat.Views
                 }
                 // Renumbers every row so Index equals its position. MainList_ItemAppearing
                 // compares Index with the last position to detect the end of the list.
-                for (var i = 0; i < TempPosts.Count; i++)
+                for (var i = 0; i < collection.Count; i++)
                 {
-                    TempPosts[i].Index = i;
+                    collection[i].Index = i;
                 }
             }
             catch (Exception ex)
@@ -280,7 +280,7 @@ namespace ConclaveApp.Chat.Views
             }
         }
 
-        private async void GoToContatList(object sender, EventArgs e)
+        private async void GoToContactList(object sender, EventArgs e)
         {
             await Navigation.PushAsync(new ContactListPage("Contacts", "", "", "", null));
         }
@@ -337,36 +337,36 @@ namespace ConclaveApp.Chat.Views
         private void ReplaceMessageWithNewOne(MessageNotificationArgs args)
         {
             int index = -1;
-            ConversationMasterModel ToReplaceWith = null;
+            ConversationMasterModel conversation = null;
             for (int i = 0; i < Items.Count; i++)
             {
                 if (Items[i].ContactId == args.ContactID)
                 {
-                    ToReplaceWith = Items[i];
+                    conversation = Items[i];
                     index = i;
                     break;
                 }
             }
             // An unknown sender means the conversation is not loaded yet, so the whole list is
             // reloaded.
-            if (ToReplaceWith == null)
+            if (conversation == null)
             {
                 RefreshData();
                 return;
             }
 
-            ToReplaceWith.LastMessage = args.Message.Message;
-            ToReplaceWith.PendingMessage++;
-            ToReplaceWith.OnPropertyChanged("LastMessage");
-            ToReplaceWith.OnPropertyChanged("PendingMessage");
-            ToReplaceWith.OnPropertyChanged("GetFontAttributes");
-            ToReplaceWith.OnPropertyChanged("GetColor");
-            ToReplaceWith.OnPropertyChanged("PendingMessageVisible");
-            ToReplaceWith.OnPropertyChanged("BadgeWidth");
+            conversation.LastMessage = args.Message.Message;
+            conversation.PendingMessage++;
+            conversation.OnPropertyChanged("LastMessage");
+            conversation.OnPropertyChanged("PendingMessage");
+            conversation.OnPropertyChanged("GetFontAttributes");
+            conversation.OnPropertyChanged("GetColor");
+            conversation.OnPropertyChanged("PendingMessageVisible");
+            conversation.OnPropertyChanged("BadgeWidth");
             Items.RemoveAt(index);
             // With every other row pinned, an unpinned one goes after them.
-            int GeneralIndex = ToReplaceWith.IsPin ? 0 : Items.Count;
-            if (!ToReplaceWith.IsPin)
+            int GeneralIndex = conversation.IsPin ? 0 : Items.Count;
+            if (!conversation.IsPin)
             {
                 for (var i = 0; i < Items.Count; i++)
                 {
@@ -377,7 +377,7 @@ namespace ConclaveApp.Chat.Views
                     }
                 }
             }
-            Items.Insert(GeneralIndex, ToReplaceWith);
+            Items.Insert(GeneralIndex, conversation);
         }
 
         public string MuteText
@@ -422,10 +422,10 @@ namespace ConclaveApp.Chat.Views
 
         private PinStatus CurrentPinStatus
         {
-            get { return _GetPinStatus; }
+            get { return _PinStatus; }
             set
             {
-                _GetPinStatus = value;
+                _PinStatus = value;
                 OnPropertyChanged("CurrentPinStatus");
                 OnPropertyChanged("PinText");
                 OnPropertyChanged("AlternateNavigationVisible");
@@ -445,7 +445,7 @@ namespace ConclaveApp.Chat.Views
         {
             get
             {
-                return SelectedUnPinConversations.Count + SelectedPinConverastions.Count;
+                return SelectedUnPinConversations.Count + SelectedPinConversations.Count;
             }
         }
         /// <summary>
@@ -460,7 +460,7 @@ namespace ConclaveApp.Chat.Views
             List<ConversationMasterModel> PinType, MuteType;
             if (e.IsPin)
             {
-                PinType = SelectedPinConverastions;
+                PinType = SelectedPinConversations;
             }
             else
             {
@@ -468,7 +468,7 @@ namespace ConclaveApp.Chat.Views
             }
             if (e.IsMute)
             {
-                MuteType = SelectedMuteConverastions;
+                MuteType = SelectedMuteConversations;
             }
             else
             {
@@ -486,25 +486,25 @@ namespace ConclaveApp.Chat.Views
                 MuteType.Add(e);
             }
             e.IsSelected = !e.IsSelected;
-            bool PinedSelectionExists = SelectedPinConverastions.Any();
-            bool PinedUnSelectionExists = SelectedUnPinConversations.Any();
+            bool PinnedSelectionExists = SelectedPinConversations.Any();
+            bool UnpinnedSelectionExists = SelectedUnPinConversations.Any();
 
-            bool MuteSelectionExists = SelectedMuteConverastions.Any();
+            bool MuteSelectionExists = SelectedMuteConversations.Any();
             bool MuteUnSelectionExists = SelectedUnMuteConversations.Any();
 
             // Deselecting the last conversation leaves selection mode.
-            if (!PinedSelectionExists && !PinedUnSelectionExists && !MuteSelectionExists && !MuteUnSelectionExists)
+            if (!PinnedSelectionExists && !UnpinnedSelectionExists && !MuteSelectionExists && !MuteUnSelectionExists)
             {
                 ClearSelection();
                 return;
             }
             // A uniform selection decides the action: all pinned offers Unpin and all unpinned
             // offers Pin. A mixed selection gives NoAction, whose icon source is null.
-            if (PinedSelectionExists && PinedUnSelectionExists)
+            if (PinnedSelectionExists && UnpinnedSelectionExists)
             {
                 CurrentPinStatus = PinStatus.NoAction;
             }
-            else if (PinedSelectionExists)
+            else if (PinnedSelectionExists)
             {
                 CurrentPinStatus = PinStatus.Unpin;
             }
@@ -548,14 +548,14 @@ namespace ConclaveApp.Chat.Views
             {
                 return true;
             }
-            SelectedPinConverastions.ForEach(x => { x.IsSelected = false; });
-            SelectedPinConverastions.Clear();
+            SelectedPinConversations.ForEach(x => { x.IsSelected = false; });
+            SelectedPinConversations.Clear();
             SelectedUnPinConversations.ForEach(x => { x.IsSelected = false; });
             SelectedUnPinConversations.Clear();
             CurrentPinStatus = PinStatus.NoAction;
 
-            SelectedMuteConverastions.ForEach(x => { x.IsSelected = false; });
-            SelectedMuteConverastions.Clear();
+            SelectedMuteConversations.ForEach(x => { x.IsSelected = false; });
+            SelectedMuteConversations.Clear();
             SelectedUnMuteConversations.ForEach(x => { x.IsSelected = false; });
             SelectedUnMuteConversations.Clear();
             CurrentMuteStatus = MuteStatus.NoAction;
@@ -624,7 +624,7 @@ namespace ConclaveApp.Chat.Views
                 }
                 else
                 {
-                    conversations = SelectedPinConverastions.ToList();
+                    conversations = SelectedPinConversations.ToList();
                 }
                 // When pinning, every conversation already pinned is added to the request. The
                 // limit of 3 therefore covers the total: 2 pinned plus 2 selected makes 4, which
@@ -708,7 +708,7 @@ namespace ConclaveApp.Chat.Views
                         }
                         else
                         {
-                            conversations = SelectedMuteConverastions;
+                            conversations = SelectedMuteConversations;
                         }
                         Device.BeginInvokeOnMainThread(() =>
                         {

@@ -17,7 +17,7 @@ namespace ConclaveApp.Chat.Views
 	public partial class ConversationPage : ContentPage
 	{
 		public GetChatModel ChatModel;
-		public bool DoNotReferesh;
+		public bool DoNotRefresh;
 
 		private string GetChatBlockMessage(bool choice) => choice ? $"Enable your personal messaging to chat with { PersonName}" : $"{ PersonName} is not available for chat.";
 
@@ -39,7 +39,7 @@ namespace ConclaveApp.Chat.Views
 		public ConversationPage(string PersonName, string PersonImageLink, string PersonId, bool IsGroup = false, bool IsMute = false, GroupInfoModel groupInfo = null)
 		{
 			InitializeComponent();
-			PageBackgroundImage.Source = (ImageSource)Helpers.Settings.BackgroundImage;
+			PageBackgroundImage.Source = Helpers.Settings.BackgroundImage;
 			this.groupInfo = groupInfo;
 			GroupMute = IsMute;
 			MainList.ItemTemplate = new MessageTemplateSelector(IsGroup);
@@ -60,24 +60,24 @@ namespace ConclaveApp.Chat.Views
 
 				MainList.SelectedItem = null;
 
-				ChatDetail w = e.SelectedItem as ChatDetail;
+				ChatDetail chat = e.SelectedItem as ChatDetail;
 
-				if (w.GetMsgType == ChatDetail.MsgType.ReceiveMedia || w.GetMsgType == ChatDetail.MsgType.SendMedia)
+				if (chat.GetMsgType == ChatDetail.MsgType.ReceiveMedia || chat.GetMsgType == ChatDetail.MsgType.SendMedia)
 				{
-					if (w.MediaSourceLink != null &&
-							!w.HideMedia && Uri.TryCreate(w.MediaSourceLink, UriKind.Absolute,
+					if (chat.MediaSourceLink != null &&
+							!chat.HideMedia && Uri.TryCreate(chat.MediaSourceLink, UriKind.Absolute,
 									out var result))
 					{
 						await Navigation.PushAsync(
-							new MediaDetailPage(w, null, false));
-						DoNotReferesh = true;
+							new MediaDetailPage(chat, null, false));
+						DoNotRefresh = true;
 					}
 					else
-						w.HideMedia = false;
-				} else if (w.GetMsgType == ChatDetail.MsgType.ReceivceAttachment || w.GetMsgType == ChatDetail.MsgType.SendAttachment)
+						chat.HideMedia = false;
+				} else if (chat.GetMsgType == ChatDetail.MsgType.ReceivceAttachment || chat.GetMsgType == ChatDetail.MsgType.SendAttachment)
 				{
-					if (w.AttachmentLink != null)
-						GeneralMethods.OpenLink(w.AttachmentLink);
+					if (chat.AttachmentLink != null)
+						GeneralMethods.OpenLink(chat.AttachmentLink);
 				}
 			};
 
@@ -86,8 +86,8 @@ namespace ConclaveApp.Chat.Views
 			AttachEditorFocusHandlers();
 			KeyBoardHelper.SetKeyBoardHelper(this, SendMessageGrid);
 
-			if (ChatSettings.IsAvailabeForChat != null)
-				EditorEnable(true, ChatSettings.IsAvailabeForChat == true);
+			if (ChatSettings.IsAvailableForChat != null)
+				EditorEnable(true, ChatSettings.IsAvailableForChat == true);
 
 			SetupToolBarForBlock();
 		}
@@ -106,10 +106,10 @@ namespace ConclaveApp.Chat.Views
 		public ObservableCollection<ChatDetail> Items { get; set; }
 		public Command OpenCameraCommand { get; }
 		public Command OpenMediaCommand { get; }
-         private Action<ChatDetail, byte[]> SendMediaAction1 =>
-	        new Action<ChatDetail, byte[]>((messageModel, ImgeInBytes) =>
+         private Action<ChatDetail, byte[]> SendMediaAction =>
+	        new Action<ChatDetail, byte[]>((messageModel, imageBytes) =>
 	        {
-		        string base64 = Convert.ToBase64String(ImgeInBytes);
+		        string base64 = Convert.ToBase64String(imageBytes);
 		        SendMessageModel model = new SendMessageModel();
 		        model.ContactId = ChatModel.ToContactId;
 		        model.ImageName = messageModel.MediaName;
@@ -305,11 +305,11 @@ namespace ConclaveApp.Chat.Views
 			MessagingCenter.Subscribe<MessageNotificationArgs>(this, "MessageReceived",
 				(item) => App_NotificationReceived(null, item), null);
 
-			if (!DoNotReferesh)
+			if (!DoNotRefresh)
 			{
 				RefreshData();
 			}
-			DoNotReferesh = false;
+			DoNotRefresh = false;
 			NotificationHandler.ClearAllNotifications();
 		}
 
@@ -347,15 +347,15 @@ namespace ConclaveApp.Chat.Views
 			MainList.ItemAppearing -= MainList_ItemAppearing;
 
 			ChatModel.PageIndex = PageIndex++;
-			var temp = ApiCalls.GetMessages(ChatModel);
+			var request = ApiCalls.GetMessages(ChatModel);
 
 			if (Items.Count == 0)
 			{
 				MainList.IsRefreshing = true;
 
-				temp.ContinueWith(_ => MainList.IsRefreshing = false, TaskScheduler.FromCurrentSynchronizationContext());
+				request.ContinueWith(_ => MainList.IsRefreshing = false, TaskScheduler.FromCurrentSynchronizationContext());
 			}
-			var (result, status) = await temp;
+			var (result, status) = await request;
 
 
 
@@ -366,16 +366,16 @@ namespace ConclaveApp.Chat.Views
 				return;
 			}
 
-			var temp1 = result.ChatDetail;
+			var messages = result.ChatDetail;
 			TitleGrid.BindingContext = new { ImageLink = result.UserProfile, Name = PersonName };
 			EditorEnable(result.IsAvailable, status);
 
 
 
 			if (Direction == DirectionEnum.Top)
-				AddOrInsertInCollection(Items, temp1, true);
+				AddOrInsertInCollection(Items, messages, true);
 			else
-				AddOrInsertInCollection(Items, temp1, false);
+				AddOrInsertInCollection(Items, messages, false);
 
 			Device.BeginInvokeOnMainThread(() => MainList.ItemAppearing += MainList_ItemAppearing);
 		}
@@ -386,9 +386,9 @@ namespace ConclaveApp.Chat.Views
 				await LoadData(DirectionEnum.Top);
 		}
 
-		private void OpenDocumnet(object sender, EventArgs e)
+		private void OpenDocument(object sender, EventArgs e)
 		{
-			DoNotReferesh = true;
+			DoNotRefresh = true;
 			GeneralMethods.OpenForAttachment().ContinueWith(t =>
 			{
 				SendMessageModel model = new SendMessageModel
@@ -399,7 +399,7 @@ namespace ConclaveApp.Chat.Views
 					IsGroup = ChatModel.IsGroup
 				};
 
-				var MasterChatDetail = new ChatDetail
+				var documentMessage = new ChatDetail
 				{
 					AttachmentName = t.Result.Item1,
 					MessageType = ChatDetail.MsgType.Send,
@@ -411,25 +411,25 @@ namespace ConclaveApp.Chat.Views
 				Device.BeginInvokeOnMainThread(() =>
 				{
 					AddOrInsertInCollection(Items,
-						new List<ChatDetail>() { MasterChatDetail }, false);
+						new List<ChatDetail>() { documentMessage }, false);
 				});
 
 				var result = ApiCalls.SendMessage(model).Result;
 
 				Device.BeginInvokeOnMainThread(() =>
 				{
-					MasterChatDetail.IsBusy = false;
+					documentMessage.IsBusy = false;
 					if (result == null)
 					{
-						MasterChatDetail.DocumentImage = "errorImage.png";
+						documentMessage.DocumentImage = "errorImage.png";
 						return;
 					}
 
-					MasterChatDetail.AttachmentName = result.AttachmentName;
-					MasterChatDetail.AttachmentLink = result.AttachmentLink;
-					MasterChatDetail.Time = result.Time;
-					MasterChatDetail.MessageID = result.MessageID;
-					MasterChatDetail.DocumentImage = "doc.png";
+					documentMessage.AttachmentName = result.AttachmentName;
+					documentMessage.AttachmentLink = result.AttachmentLink;
+					documentMessage.Time = result.Time;
+					documentMessage.MessageID = result.MessageID;
+					documentMessage.DocumentImage = "doc.png";
 				});
 			});
 
@@ -443,12 +443,12 @@ namespace ConclaveApp.Chat.Views
 			if (UnblockFrame.IsVisible)
 				UserMsgText.Text = GetChatBlockMessage(!Allowed);
 
-			ChatSettings.IsAvailabeForChat = Allowed;
+			ChatSettings.IsAvailableForChat = Allowed;
 		}
 
 		void OpenMedia(bool Camera = false)
 		{
-			DoNotReferesh = true;
+			DoNotRefresh = true;
 			(Camera ? GeneralMethods.OpenCamera() : GeneralMethods.OpenGallery())
 			.ContinueWith(t =>
 			{
@@ -474,10 +474,10 @@ namespace ConclaveApp.Chat.Views
 						new MediaDetailPage(messageModel,
 							() =>
 							{
-								SendMediaAction1.Invoke(messageModel,
+								SendMediaAction.Invoke(messageModel,
 									t.Result.Item1);
 							}, true));
-					DoNotReferesh = true;
+					DoNotRefresh = true;
 				});
 
 
@@ -500,12 +500,12 @@ namespace ConclaveApp.Chat.Views
 
 		public void HoldItemSelected(object bindingContext)
 		{
-			var ctlItem = bindingContext as ChatDetail;
+			var chat = bindingContext as ChatDetail;
 
-			if (ctlItem == null)
+			if (chat == null)
 				return;
 
-			ctlItem.IsSelected = !ctlItem.IsSelected;
+			chat.IsSelected = !chat.IsSelected;
 
 			if (Device.RuntimePlatform == Device.Android)
 				NavigationPage.SetHasBackButton(this, false);
@@ -513,18 +513,18 @@ namespace ConclaveApp.Chat.Views
 			if (SelectedItems == null)
 				SelectedItems = new List<ChatDetail>();
 
-			if (ctlItem.IsSelected)
+			if (chat.IsSelected)
 			{
-				SelectedItems.Add(ctlItem);
-				if (!ToolbarItems.Contains(GetToolbarItem))
-					ToolbarItems.Add(GetToolbarItem);
+				SelectedItems.Add(chat);
+				if (!ToolbarItems.Contains(DeleteToolbarItem))
+					ToolbarItems.Add(DeleteToolbarItem);
 			}
 			else
-				SelectedItems.Remove(ctlItem);
+				SelectedItems.Remove(chat);
 		}
 
 		ToolbarItem _ToolbarItem;
-		ToolbarItem GetToolbarItem =>
+		ToolbarItem DeleteToolbarItem =>
 			_ToolbarItem ?? (_ToolbarItem = new ToolbarItem()
 			{
 
@@ -546,7 +546,7 @@ namespace ConclaveApp.Chat.Views
 		{
 			SelectedItems.ForEach(x => x.IsSelected = false);
 			SelectedItems = null;
-			ToolbarItems.Remove(GetToolbarItem);
+			ToolbarItems.Remove(DeleteToolbarItem);
 			NavigationPage.SetHasBackButton(this, true);
 		}
 

@@ -87,7 +87,7 @@ namespace ConclaveApp.Chat.Views
             if (picked?.Item1 == null)
                 return;
 
-            var link = await ApiCalls.UpdateGroupName(new UpdateGroupImageIP
+            var link = await ApiCalls.UpdateGroupImage(new UpdateGroupImageIP
             {
                 GroupId = GroupId,
                 GroupProfile = Convert.ToBase64String(picked.Item1),

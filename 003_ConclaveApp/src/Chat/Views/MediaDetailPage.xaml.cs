@@ -22,7 +22,7 @@ namespace ConclaveApp.Chat.Views
             ChatItem = chat;
             OnSend = onSend;
 
-            MediaImage.Source = IsNewMedia ? chat.MediaSourceActual : chat.DisplayMediaSoource;
+            MediaImage.Source = IsNewMedia ? chat.MediaSourceActual : chat.DisplayMediaSource;
             CaptionGrid.IsVisible = IsNewMedia;
             CaptionLabel.Text = chat.Message;
             CaptionLabel.IsVisible = !IsNewMedia && !string.IsNullOrEmpty(chat.Message);
@@ -33,8 +33,7 @@ namespace ConclaveApp.Chat.Views
             SendButton.IsEnabled = false;
             ChatItem.Message = CaptionEntry.Text;
             // The send action waits for the upload, so it runs off the main thread.
-            var send = OnSend;
-            _ = Task.Run(() => send?.Invoke());
+            _ = Task.Run(() => OnSend?.Invoke());
             await Navigation.PopAsync();
         }
     }

@@ -17,8 +17,8 @@ namespace ConclaveApp.Chat.Views.CustomCells
         {
             // Only a ChatDetail context reacts; the placeholder's visibility is bound to the
             // HideMedia flag cleared here.
-            if (BindingContext is ChatDetail chatD)
-                chatD.HideMedia = false;
+            if (BindingContext is ChatDetail chat)
+                chat.HideMedia = false;
         }
     }
 }

@@ -15,20 +15,20 @@ namespace ConclaveApp.Chat.Views.CustomCells
 
         private void HoldGestureView_LongClicked(object sender, SelectedItemChangedEventArgs e)
         {
-            DeleteMediaMessage();
+            ToggleSelection();
         }
 
         private void HoldGestureView_ItemTapped(object sender, SelectedItemChangedEventArgs e)
         {
-            var parentView = Parent as ListView;
-            if (parentView != null)
+            var listView = Parent as ListView;
+            if (listView != null)
             {
                 // Cells not hosted directly in a ListView ignore taps.
-                parentView.SelectedItem = BindingContext;
+                listView.SelectedItem = BindingContext;
             }
         }
 
-        private void DeleteMediaMessage()
+        private void ToggleSelection()
         {
             // Only the topmost page of the Detail navigation stack counts; if it is not a
             // ConversationPage, the long press is ignored.
