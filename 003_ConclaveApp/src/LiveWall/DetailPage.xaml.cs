@@ -22,7 +22,7 @@ namespace ConclaveApp.LiveWall
         readonly int PostId;
         readonly int CommentId;
         PostDataModel Post;
-        List<AccsessUserDetail> Moderators;
+        List<AccessUserDetail> Moderators;
         Comments EditedComment;
         ToolbarItem EditItem;
         ToolbarItem DeleteItem;
@@ -74,7 +74,7 @@ namespace ConclaveApp.LiveWall
             TextLabel.Text = Post.Description;
             TextLabel.IsVisible = Post.PostTextVisible;
             PostedOnLabel.Text = Post.PostedOn;
-            AttachmentButton.IsVisible = Post.AttachmenetVisible;
+            AttachmentButton.IsVisible = Post.AttachmentVisible;
             LikeButton.IsEnabled = SendCommentButton.IsEnabled = true;
             ShowLikes();
 

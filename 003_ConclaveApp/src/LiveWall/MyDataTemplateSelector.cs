@@ -6,7 +6,7 @@ namespace ConclaveApp.LiveWall
     {
         readonly DataTemplate imageCell;
         readonly DataTemplate textCell;
-        readonly DataTemplate imageAndtextCell;
+        readonly DataTemplate imageAndTextCell;
 
         public MyDataTemplateSelector()
         {
@@ -14,7 +14,7 @@ namespace ConclaveApp.LiveWall
             // Retain instance of the DataTemplates
             imageCell = new DataTemplate(typeof(CustomCells.ImageCell));
             textCell = new DataTemplate(typeof(CustomCells.OnlyTextCell));
-            imageAndtextCell = new DataTemplate(typeof(CustomCells.ImageAndTextCell));
+            imageAndTextCell = new DataTemplate(typeof(CustomCells.ImageAndTextCell));
 
         }
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
@@ -27,7 +27,7 @@ namespace ConclaveApp.LiveWall
                     case Model.PostDataModel.PostType.Image:
                         return imageCell;
                     case Model.PostDataModel.PostType.ImageAndText:
-                        return imageAndtextCell;
+                        return imageAndTextCell;
                     default:
                         return textCell;
                 }

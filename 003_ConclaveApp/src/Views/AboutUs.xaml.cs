@@ -31,14 +31,14 @@ namespace ConclaveApp.Views
             try
             {
                 Indicator.IsVisible = true;
-                EventDetail ev = await ApiCalls.GetEventDetails(CommonData.EventId);
-                if (ev != null)
+                EventDetail eventDetail = await ApiCalls.GetEventDetails(CommonData.EventId);
+                if (eventDetail != null)
                 {
-                    MainGrid.BindingContext = ev;
-                    Title.Title = ev.PageTitle;
+                    MainGrid.BindingContext = eventDetail;
+                    Title.Title = eventDetail.PageTitle;
                     html = new HtmlWebViewSource
                     {
-                        Html = Device.RuntimePlatform == "iOS" ? ev.DescForiOS : ev.Description,
+                        Html = Device.RuntimePlatform == Device.iOS ? eventDetail.DescForiOS : eventDetail.Description,
                     };
                     Description.Source = html;
                 }

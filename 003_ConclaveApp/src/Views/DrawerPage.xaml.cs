@@ -64,7 +64,7 @@ namespace ConclaveApp.Views
 
         static DrawerPage drawerPage;
 
-        static IDictionary<MenuItemType, SectionDetail> SectionDetailsDicitionary = null;
+        static IDictionary<MenuItemType, SectionDetail> SectionDetailsDictionary = null;
         static List<SectionDetail> SectionDetails;
 
         static DrawerPage()
@@ -77,7 +77,7 @@ namespace ConclaveApp.Views
                 {
                     MenuPages?.Clear();
                     SectionDetails = null;
-                    SectionDetailsDicitionary = null;
+                    SectionDetailsDictionary = null;
                 }
             };
 
@@ -104,8 +104,8 @@ namespace ConclaveApp.Views
                             MenuPages.Remove(MenuItemType.Home);
                     }
                     // Falls back to the Home page when no function is given or it returns null.
-                    var DetailPage = detailPageFunc?.Invoke() ?? GetPage(new HomeMenuItem { Id = MenuItemType.Home });
-                    drawerPage = new DrawerPage(DetailPage);
+                    var detailNavigationPage = detailPageFunc?.Invoke() ?? GetPage(new HomeMenuItem { Id = MenuItemType.Home });
+                    drawerPage = new DrawerPage(detailNavigationPage);
                 }
                 else if (drawerPage?.Detail?.Equals(PushedPageType) == false)
                 {
@@ -184,15 +184,15 @@ namespace ConclaveApp.Views
         /// the landing drawer after login. Returns null when Programme's condition is not met or
         /// when creation fails, and callers then leave the current page alone.
         /// </summary>
-        public static NavigationPage GetPage(HomeMenuItem menuItem,Action AfterLogin = null,bool FocreRefresh = false)
+        public static NavigationPage GetPage(HomeMenuItem menuItem,Action AfterLogin = null,bool forceRefresh = false)
         {
             NavigationPage page = null;
             try
             {
                 if (menuItem.Id == MenuItemType.LogIn || !LoginHelper.IsUserLoggedIn)
                 {
-                    var Action = AfterLogin ?? new Action(() => SetMainPageAsLandingPage(true));
-                    page = new NavigationPage(new LogIn(Action));
+                    var afterLogin = AfterLogin ?? new Action(() => SetMainPageAsLandingPage(true));
+                    page = new NavigationPage(new LogIn(afterLogin));
                 }
                 else
                 {
@@ -203,7 +203,7 @@ namespace ConclaveApp.Views
                             return null;
                         }
                     }
-                    if (FocreRefresh && MenuPages.ContainsKey(menuItem.Id))
+                    if (forceRefresh && MenuPages.ContainsKey(menuItem.Id))
                     {
                         MenuPages.Remove(menuItem.Id);
                     }
@@ -266,26 +266,23 @@ namespace ConclaveApp.Views
             return SetDetailPage(await GetPageTask);
         }
 
-        public static async Task InitDrawerPageAsync(Func<IEnumerable<SectionDetail>> GetSectionDetails, HomeMenuItem CurrentType,bool IsForceReplaced = false)
+        public static async Task InitDrawerPageAsync(Func<IEnumerable<SectionDetail>> GetSectionDetails, HomeMenuItem menuItem,bool IsForceReplaced = false)
         {
-            var pusehedPageType = MenuPagesMapping[CurrentType.Id];
-            if (GetCurrentPage()?.GetType().Equals(pusehedPageType)==true)
+            var pushedPageType = MenuPagesMapping[menuItem.Id];
+            if (GetCurrentPage()?.GetType().Equals(pushedPageType)==true)
             {
                 return;
             }
             // Runs off the UI thread. ConfigureAwait(false) means the rest may also run off it,
             // hence the UI dispatch below.
-            var task = Task.Run(() =>
+            var result = await Task.Run(() =>
             {
                 var sections = GetSectionDetails?.Invoke();
                 // This exception is rethrown by the await and is not caught in this method.
                 if (sections == null || !sections.Any())
                     throw new Exception("SectionDetails is null or contains no elements");
-                var drawerpage = GetDrawerPage(pusehedPageType, ()=> GetPage(CurrentType), true);
-                return drawerpage;
+                return GetDrawerPage(pushedPageType, ()=> GetPage(menuItem), true);
             }).ConfigureAwait(false);
-            
-            var result = await task;
 
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -306,10 +303,10 @@ namespace ConclaveApp.Views
         {
             try
             {
-                var GetCurrentType = GetCurrentPage();
+                var currentPage = GetCurrentPage();
                 // Does nothing when the current page already has the requested type, unless a
                 // replace is forced.
-                if (!ForcedReplace && GetCurrentType?.GetType().Equals(PushedPageType) == true)
+                if (!ForcedReplace && currentPage?.GetType().Equals(PushedPageType) == true)
                 {
                     return;
                 }
@@ -317,15 +314,12 @@ namespace ConclaveApp.Views
                 if (PushedPageFunc == null)
                     throw new Exception("PushedPageFunc is null");
 
-                var task = Task.Run(() =>
+                var result = await Task.Run(() =>
                 {
                     // Only fills the section cache; the result is not used.
                     GetSectionDetails?.Invoke();
-                    var drawerpage = GetDrawerPage(PushedPageType, PushedPageFunc, true);
-                    return drawerpage;
+                    return GetDrawerPage(PushedPageType, PushedPageFunc, true);
                 });
-
-                var result = await task;
                 if (drawerPage == null)
                     throw new Exception("Drawer page get by function  DrawerPage.GetDrawerPage is null");
 
@@ -364,9 +358,9 @@ namespace ConclaveApp.Views
             }
             else if (MainPage is MasterDetailPage masterDetailPage)
             {
-                if (masterDetailPage.Detail is NavigationPage DetailPage)
+                if (masterDetailPage.Detail is NavigationPage detailNavigationPage)
                 {
-                    return DetailPage.Navigation.NavigationStack.LastOrDefault();
+                    return detailNavigationPage.Navigation.NavigationStack.LastOrDefault();
                 }
                 else
                     return masterDetailPage.Detail;
@@ -429,11 +423,11 @@ namespace ConclaveApp.Views
             return SectionDetails;
         }
 
-        public static IDictionary<MenuItemType, SectionDetail> GetSectionDetailsAsDicitionary()
+        public static IDictionary<MenuItemType, SectionDetail> GetSectionDetailsAsDictionary()
         {
             // Built once per login and then reused. ToDictionary throws if two sections share a
             // MenuItemType.
-            return SectionDetailsDicitionary ?? (SectionDetailsDicitionary = GetSectionDetails().ToDictionary(x => x.MenuItemType, x => x));
+            return SectionDetailsDictionary ?? (SectionDetailsDictionary = GetSectionDetails().ToDictionary(x => x.MenuItemType, x => x));
         }
 
         public static SectionDetail GetSectionDetail(Type type)
@@ -443,10 +437,10 @@ namespace ConclaveApp.Views
             {
                 // When a type belongs to several menu items, the first one listed in
                 // MenuPagesMapping is used. For CommingSoonPage that is Publication.
-                var types = InvertedMenuPagesMapping[type]?.FirstOrDefault();
-                if (!types.HasValue)
+                var menuItemType = InvertedMenuPagesMapping[type]?.FirstOrDefault();
+                if (!menuItemType.HasValue)
                     return sectionDetail;
-                sectionDetail = GetSectionDetailsAsDicitionary().GetValue(types.Value);
+                sectionDetail = GetSectionDetailsAsDictionary().GetValue(menuItemType.Value);
             }
             return sectionDetail;
         }

@@ -34,7 +34,7 @@ namespace ConclaveApp.Views
            this.CurrentPage = LastSearchPage;
         }
 
-        public void ChnageCurrentTabToAll()
+        public void ChangeCurrentTabToAll()
         {
             this.CurrentPage = AllPage;
         }

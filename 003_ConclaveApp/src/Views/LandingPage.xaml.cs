@@ -22,8 +22,8 @@ namespace ConclaveApp.Views
     {
 
         static LandingPage latest;
-        DashBordData dashBordData;
-        int i = 0;
+        DashBordData dashboardData;
+        int finishedImageCount = 0;
         public LandingPage()
         {
             InitializeComponent();
@@ -40,7 +40,7 @@ namespace ConclaveApp.Views
             {
                 Task.Run(() =>
                 {
-                    ResetNotifcationCount(data);
+                    ResetNotificationCount(data);
                 });
             };
             // Every visit of Home builds a new LandingPage and the counts live in the shared
@@ -49,52 +49,51 @@ namespace ConclaveApp.Views
             NotificationHandler.OnNotificationReceived += (data) =>
             {
                 if (latest == this)
-                    Task.Run(() => IncreaseNotifcationCount(data));
+                    Task.Run(() => IncreaseNotificationCount(data));
             };
             OnResumeChanged += (s, e) =>
             {
                 Task.Run(() =>
                 {
-                    ResetNotifcationCount(s, e);
+                    ResetNotificationCount(s, e);
                 });
             };
         }
 
-        void ResetNotifcationCount(IDictionary<string, string> Data)
+        void ResetNotificationCount(IDictionary<string, string> Data)
         {
             var type = GeneralMethods.GetValue(Data, "Type");
             if (!string.IsNullOrEmpty(type))
             {
-                if (DrawerPage.MenuPagesMapping.TryGetValue(GeneralMethods.NotificationConditions(type), out var keyValues))
+                if (DrawerPage.MenuPagesMapping.TryGetValue(GeneralMethods.NotificationConditions(type), out var pageType))
                 {
-                    ResetNotifcationCount(keyValues);
+                    ResetNotificationCount(pageType);
                 }
             }
         }
 
-        void IncreaseNotifcationCount(IDictionary<string, string> Data)
+        void IncreaseNotificationCount(IDictionary<string, string> Data)
         {
             var type = GeneralMethods.GetValue(Data, "Type");
             if (!string.IsNullOrEmpty(type))
             {
-                if (DrawerPage.MenuPagesMapping.TryGetValue(GeneralMethods.NotificationConditions(type), out var keyValues))
+                if (DrawerPage.MenuPagesMapping.TryGetValue(GeneralMethods.NotificationConditions(type), out var pageType))
                 {
-                    var sectionDetail = DrawerPage.GetSectionDetail(keyValues);
+                    var sectionDetail = DrawerPage.GetSectionDetail(pageType);
                     sectionDetail.NotificationCount++;
                     SetNotificationCount(sectionDetail);
                 }
             }
         }
 
-        void ResetNotifcationCount(object page, bool e)
+        void ResetNotificationCount(object page, bool resumed)
         {
-            if (!e || page == null)
+            if (!resumed || page == null)
                 return;
-            var type = page.GetType();
-            ResetNotifcationCount(type);
+            ResetNotificationCount(page.GetType());
         }
 
-        void ResetNotifcationCount(Type type)
+        void ResetNotificationCount(Type type)
         {
             if (type == null)
                 return;
@@ -109,9 +108,9 @@ namespace ConclaveApp.Views
         {
             foreach (Layout<View> item in MainStak.Children)
             {
-                if (item.Children.FirstOrDefault(x => (x.BindingContext is SectionDetail) && (x.BindingContext as SectionDetail).MenuItemType.Equals(sectionDetail.MenuItemType)) is Layout<View> label)
+                if (item.Children.FirstOrDefault(x => (x.BindingContext is SectionDetail) && (x.BindingContext as SectionDetail).MenuItemType.Equals(sectionDetail.MenuItemType)) is Layout<View> tile)
                 {
-                    SetCount(label, sectionDetail);
+                    SetCount(tile, sectionDetail);
                     break;
                 }
             }
@@ -143,11 +142,11 @@ namespace ConclaveApp.Views
             Indicator.IsVisible = true;
             try
             {
-                dashBordData = await ApiCalls.GetDashBordData(CommonData.EventId);
-                if (dashBordData != null)
+                dashboardData = await ApiCalls.GetDashBordData(CommonData.EventId);
+                if (dashboardData != null)
                 {
-                    i = 0;
-                    MainFrame.BindingContext = dashBordData;
+                    finishedImageCount = 0;
+                    MainFrame.BindingContext = dashboardData;
                     BindSectionView();
                     BindTopBannerSection();
                 }
@@ -192,25 +191,24 @@ namespace ConclaveApp.Views
                 Spacing = 20
             };
 
-            var MainFrameImgLay = new Grid
+            var bannerGrid = new Grid
             {
                 VerticalOptions = LayoutOptions.Start
             };
 
-            if (dashBordData.BandDetail == null || dashBordData.BandDetail.Count == 0)
+            if (dashboardData.BandDetail == null || dashboardData.BandDetail.Count == 0)
             {
-                MainFrameImgLay.IsVisible = false;
+                bannerGrid.IsVisible = false;
                 MainFrameBack.HeightRequest = MainFrameDown.HeightRequest = MainFrame.HeightRequest = 45;
 
             }
             else
             {
-                var orderedBanners = dashBordData.BandDetail.OrderBy(x => x.Sequence);
-                var bandDetails = orderedBanners.ToList();
+                var bandDetails = dashboardData.BandDetail.OrderBy(x => x.Sequence).ToList();
                 for (int i = 0; i < bandDetails.Count; i++)
                 {
-                    MainFrameImgLay.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-                    var imgTopLeft = new CachedImage
+                    bannerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                    var bannerImage = new CachedImage
                     {
                         HeightRequest = 60,
                         WidthRequest = 60,
@@ -219,47 +217,47 @@ namespace ConclaveApp.Views
                         Source = bandDetails.Find(x => x.Sequence == bandDetails[i].Sequence).BandPath,
                         Aspect = Aspect.AspectFit
                     };
-                    imgTopLeft.Finish += Image_Finish;
-                    MainFrameImgLay.Children.Add(imgTopLeft, i, 0);
+                    bannerImage.Finish += Image_Finish;
+                    bannerGrid.Children.Add(bannerImage, i, 0);
                 }
 
             }
 
 
-            var MainFrameImg = new Grid
+            var logoGrid = new Grid
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
                 ColumnSpacing = 20
             };
-            MainFrameImg.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            MainFrameImg.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            MainFrameImg.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            MainFrameImg.RowDefinitions.Add(new RowDefinition
+            logoGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            logoGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            logoGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            logoGrid.RowDefinitions.Add(new RowDefinition
             {
                 Height = 70
             });
-            var img2 = new CachedImage
+            var eventLogo = new CachedImage
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                Source = dashBordData.EventLogo,
+                Source = dashboardData.EventLogo,
                 Aspect = Aspect.AspectFit
             };
 
 
-            img2.Finish += Image_Finish;
+            eventLogo.Finish += Image_Finish;
             var addressStack = new StackLayout
             {
-                BackgroundColor = GeneralMethods.TryConvertFromHex(dashBordData.dashBoardBandDetails.VenuebgColor, Color.White),
+                BackgroundColor = GeneralMethods.TryConvertFromHex(dashboardData.dashBoardBandDetails.VenuebgColor, Color.White),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Margin = new Thickness(5, 0, -10, 0)
             };
             var addressFrame = new Frame
             {
-                BackgroundColor = GeneralMethods.TryConvertFromHex(dashBordData.dashBoardBandDetails.VenuebgColor, Color.White),
+                BackgroundColor = GeneralMethods.TryConvertFromHex(dashboardData.dashBoardBandDetails.VenuebgColor, Color.White),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                CornerRadius = (float)dashBordData.dashBoardBandDetails.VenueCorner,
+                CornerRadius = (float)dashboardData.dashBoardBandDetails.VenueCorner,
                 Padding = 0,
                 HasShadow = false
             };
@@ -270,22 +268,22 @@ namespace ConclaveApp.Views
             };
             var FromToDate = new Label
             {
-                Text = dashBordData.FromToDate,
-                TextColor = GeneralMethods.TryConvertFromHex(dashBordData.dashBoardBandDetails.FromToDateColor, Color.White),
+                Text = dashboardData.FromToDate,
+                TextColor = GeneralMethods.TryConvertFromHex(dashboardData.dashBoardBandDetails.FromToDateColor, Color.White),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 10
             };
             var VenueDetails = new Label
             {
-                Text = dashBordData.VenueDetails,
-                TextColor = GeneralMethods.TryConvertFromHex(dashBordData.dashBoardBandDetails.VenueTextColor, Color.White),
+                Text = dashboardData.VenueDetails,
+                TextColor = GeneralMethods.TryConvertFromHex(dashboardData.dashBoardBandDetails.VenueTextColor, Color.White),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 10
             };
             var VenueAddress = new Label
             {
-                Text = dashBordData.VenueAddress,
-                TextColor = GeneralMethods.TryConvertFromHex(dashBordData.dashBoardBandDetails.VenueTextColor, Color.White),
+                Text = dashboardData.VenueAddress,
+                TextColor = GeneralMethods.TryConvertFromHex(dashboardData.dashBoardBandDetails.VenueTextColor, Color.White),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 10
             };
@@ -294,28 +292,28 @@ namespace ConclaveApp.Views
             addressLayout.Children.Add(VenueAddress);
             addressFrame.Content = addressLayout;
 
-            if (string.IsNullOrEmpty(dashBordData.FromToDate) || string.IsNullOrEmpty(dashBordData.VenueAddress) || string.IsNullOrEmpty(dashBordData.VenueDetails))
+            if (string.IsNullOrEmpty(dashboardData.FromToDate) || string.IsNullOrEmpty(dashboardData.VenueAddress) || string.IsNullOrEmpty(dashboardData.VenueDetails))
             {
-                MainFrameImg.Children.Add(img2, 0, 0);
-                Grid.SetColumnSpan(img2, 3);
+                logoGrid.Children.Add(eventLogo, 0, 0);
+                Grid.SetColumnSpan(eventLogo, 3);
             }
             else
             {
-                MainFrameImg.Children.Add(img2, 0, 0);
-                Grid.SetColumnSpan(img2, 2);
-                MainFrameImg.Children.Add(addressStack, 2, 0);
-                MainFrameImg.Children.Add(addressFrame, 2, 0);
+                logoGrid.Children.Add(eventLogo, 0, 0);
+                Grid.SetColumnSpan(eventLogo, 2);
+                logoGrid.Children.Add(addressStack, 2, 0);
+                logoGrid.Children.Add(addressFrame, 2, 0);
             }
-            MainFrameImg.Children.Add(img2);
-            stackLayoutMain.Children.Add(MainFrameImgLay);
-            stackLayoutMain.Children.Add(MainFrameImg);
+            logoGrid.Children.Add(eventLogo);
+            stackLayoutMain.Children.Add(bannerGrid);
+            stackLayoutMain.Children.Add(logoGrid);
             MainFrame.Content = stackLayoutMain;
         }
 
         private void Image_Finish(object sender, CachedImageEvents.FinishEventArgs e)
         {
-            i++;
-            if (i == (dashBordData.BandDetail?.Count ?? 0) + 1)
+            finishedImageCount++;
+            if (finishedImageCount == (dashboardData.BandDetail?.Count ?? 0) + 1)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -326,19 +324,18 @@ namespace ConclaveApp.Views
 
         public void BindSectionView()
         {
-            var textSize = Device.RuntimePlatform == "iOS" ? 11 : 13;
+            var textSize = Device.RuntimePlatform == Device.iOS ? 11 : 13;
             var tapGestureRecognizer = new TapGestureRecognizer();
 
             var sectionDetails = DrawerPage.GetSectionDetails().Where(x => x.Availablility == BindIn.Both || x.Availablility == BindIn.Home).ToList();
             if (sectionDetails != null && sectionDetails.Count > 0)
             {
-                var list = sectionDetails;
-                int count = list.Count;
+                int count = sectionDetails.Count;
 
                 MainStak.Children.Clear();
                 while (count >= 3)
                 {
-                    var listOfMenu = list.GetRange(0, 3);
+                    var listOfMenu = sectionDetails.GetRange(0, 3);
 
                     var firstimage = GetImage(listOfMenu[0].MenuItemImage, listOfMenu[0].NotificationCount);
                     var secondImage = GetImage(listOfMenu[1].MenuItemImage, listOfMenu[1].NotificationCount);
@@ -356,29 +353,29 @@ namespace ConclaveApp.Views
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
-                    StackLayout id1 = new StackLayout()
+                    StackLayout firstTile = new StackLayout()
                     {
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.Center,
                     };
-                    id1.GestureRecognizers.Add(tapGestureRecognizer);
-                    id1.BindingContext = listOfMenu[0];
-                    StackLayout id2 = new StackLayout()
+                    firstTile.GestureRecognizers.Add(tapGestureRecognizer);
+                    firstTile.BindingContext = listOfMenu[0];
+                    StackLayout secondTile = new StackLayout()
                     {
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.Center,
                     };
-                    id2.GestureRecognizers.Add(tapGestureRecognizer);
-                    id2.BindingContext = listOfMenu[1];
-                    StackLayout id3 = new StackLayout()
+                    secondTile.GestureRecognizers.Add(tapGestureRecognizer);
+                    secondTile.BindingContext = listOfMenu[1];
+                    StackLayout thirdTile = new StackLayout()
                     {
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.Center,
                     };
-                    id3.GestureRecognizers.Add(tapGestureRecognizer);
-                    id3.BindingContext = listOfMenu[2];
-                    id1.Children.Add(firstimage);
-                    id1.Children.Add(new Label
+                    thirdTile.GestureRecognizers.Add(tapGestureRecognizer);
+                    thirdTile.BindingContext = listOfMenu[2];
+                    firstTile.Children.Add(firstimage);
+                    firstTile.Children.Add(new Label
                     {
                         TextColor = (Color)Application.Current.Resources["LandingTextColor"],
                         FontSize = textSize,
@@ -387,8 +384,8 @@ namespace ConclaveApp.Views
                         HorizontalOptions = LayoutOptions.Center,
                         FontAttributes = FontAttributes.Bold,
                     });
-                    id2.Children.Add(secondImage);
-                    id2.Children.Add(new Label
+                    secondTile.Children.Add(secondImage);
+                    secondTile.Children.Add(new Label
                     {
                         TextColor = (Color)Application.Current.Resources["LandingTextColor"],
                         FontSize = textSize,
@@ -397,8 +394,8 @@ namespace ConclaveApp.Views
                         HorizontalOptions = LayoutOptions.Center,
                         FontAttributes = FontAttributes.Bold,
                     });
-                    id3.Children.Add(thirdImage);
-                    id3.Children.Add(new Label
+                    thirdTile.Children.Add(thirdImage);
+                    thirdTile.Children.Add(new Label
                     {
                         TextColor = (Color)Application.Current.Resources["LandingTextColor"],
                         FontSize = textSize,
@@ -407,18 +404,18 @@ namespace ConclaveApp.Views
                         HorizontalOptions = LayoutOptions.Center,
                         FontAttributes = FontAttributes.Bold,
                     });
-                    grid.Children.Add(id1, 0, 0);
-                    grid.Children.Add(id2, 1, 0);
-                    grid.Children.Add(id3, 2, 0);
+                    grid.Children.Add(firstTile, 0, 0);
+                    grid.Children.Add(secondTile, 1, 0);
+                    grid.Children.Add(thirdTile, 2, 0);
                     MainStak.Children.Add(grid);
-                    list.RemoveRange(0, 3);
+                    sectionDetails.RemoveRange(0, 3);
                     count -= 3;
                 }
 
                 // for last remaining columns
                 if (count == 2)
                 {
-                    var listOfMenu = list.GetRange(0, 2);
+                    var listOfMenu = sectionDetails.GetRange(0, 2);
 
                     var firstimage = GetImage(listOfMenu[0].MenuItemImage, listOfMenu[0].NotificationCount);
                     var secondImage = GetImage(listOfMenu[1].MenuItemImage, listOfMenu[1].NotificationCount);
@@ -436,15 +433,15 @@ namespace ConclaveApp.Views
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
-                    StackLayout id1 = new StackLayout()
+                    StackLayout firstTile = new StackLayout()
                     {
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.Center,
                     };
-                    id1.Children.Add(firstimage);
-                    id1.GestureRecognizers.Add(tapGestureRecognizer);
-                    id1.BindingContext = listOfMenu[0];
-                    id1.Children.Add(new Label
+                    firstTile.Children.Add(firstimage);
+                    firstTile.GestureRecognizers.Add(tapGestureRecognizer);
+                    firstTile.BindingContext = listOfMenu[0];
+                    firstTile.Children.Add(new Label
                     {
                         TextColor = (Color)Application.Current.Resources["LandingTextColor"],
                         FontSize = textSize,
@@ -453,15 +450,15 @@ namespace ConclaveApp.Views
                         HorizontalOptions = LayoutOptions.Center,
                         FontAttributes = FontAttributes.Bold,
                     });
-                    StackLayout id2 = new StackLayout()
+                    StackLayout secondTile = new StackLayout()
                     {
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.Center,
                     };
-                    id2.Children.Add(secondImage);
-                    id2.GestureRecognizers.Add(tapGestureRecognizer);
-                    id2.BindingContext = listOfMenu[1];
-                    id2.Children.Add(new Label
+                    secondTile.Children.Add(secondImage);
+                    secondTile.GestureRecognizers.Add(tapGestureRecognizer);
+                    secondTile.BindingContext = listOfMenu[1];
+                    secondTile.Children.Add(new Label
                     {
                         TextColor = (Color)Application.Current.Resources["LandingTextColor"],
                         FontSize = textSize,
@@ -470,16 +467,16 @@ namespace ConclaveApp.Views
                         HorizontalOptions = LayoutOptions.Center,
                         FontAttributes = FontAttributes.Bold,
                     });
-                    grid.Children.Add(id1, 0, 0);
-                    grid.Children.Add(id2, 1, 0);
+                    grid.Children.Add(firstTile, 0, 0);
+                    grid.Children.Add(secondTile, 1, 0);
                     MainStak.Children.Add(grid);
-                    list.RemoveAt(0);
+                    sectionDetails.RemoveAt(0);
                 }
 
                 // for last remaining single column
                 if (count == 1)
                 {
-                    var listOfMenu = list.GetRange(0, 1);
+                    var listOfMenu = sectionDetails.GetRange(0, 1);
 
                     var firstimage = GetImage(listOfMenu[0].MenuItemImage, listOfMenu[0].NotificationCount);
                     var grid = new Grid
@@ -494,15 +491,15 @@ namespace ConclaveApp.Views
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
-                    StackLayout id1 = new StackLayout()
+                    StackLayout firstTile = new StackLayout()
                     {
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.Center,
                     };
-                    id1.Children.Add(firstimage);
-                    id1.GestureRecognizers.Add(tapGestureRecognizer);
-                    id1.BindingContext = listOfMenu[0];
-                    id1.Children.Add(new Label
+                    firstTile.Children.Add(firstimage);
+                    firstTile.GestureRecognizers.Add(tapGestureRecognizer);
+                    firstTile.BindingContext = listOfMenu[0];
+                    firstTile.Children.Add(new Label
                     {
                         TextColor = (Color)Application.Current.Resources["LandingTextColor"],
                         FontSize = textSize,
@@ -511,17 +508,17 @@ namespace ConclaveApp.Views
                         HorizontalOptions = LayoutOptions.CenterAndExpand,
                         FontAttributes = FontAttributes.Bold,
                     });
-                    grid.Children.Add(id1, 0, 0);
+                    grid.Children.Add(firstTile, 0, 0);
                     MainStak.Children.Add(grid);
-                    list.RemoveAt(0);
+                    sectionDetails.RemoveAt(0);
                 }
                 tapGestureRecognizer.Tapped += async (s, e) =>
                 {
-                    var tappedImage = (s as StackLayout).BindingContext as SectionDetail;
-                    if (tappedImage != null)
+                    var tappedSection = (s as StackLayout).BindingContext as SectionDetail;
+                    if (tappedSection != null)
                     {
                         Indicator.IsVisible = true;
-                        await DrawerPage.SetDetailPageAsync(DrawerPage.GetPageAsync(new HomeMenuItem() { Id = tappedImage.MenuItemType, Title = tappedImage.DisplayName }));
+                        await DrawerPage.SetDetailPageAsync(DrawerPage.GetPageAsync(new HomeMenuItem() { Id = tappedSection.MenuItemType, Title = tappedSection.DisplayName }));
                         Indicator.IsVisible = false;
 
                     }

@@ -18,7 +18,7 @@ namespace ConclaveApp.Views
     {
         readonly Action _afterLogin;
 
-        private string Url;
+        private string SignUpUrl;
 
         public LogIn(Action AfterLogin)
         {
@@ -29,7 +29,7 @@ namespace ConclaveApp.Views
 
         }
 
-        private async void Singup(System.Object sender, System.EventArgs e)
+        private async void SignUp_Tapped(System.Object sender, System.EventArgs e)
         {
             
             SignUpPopUp.IsVisible = true;
@@ -69,11 +69,11 @@ namespace ConclaveApp.Views
                 if (ValidateData())
                 {
                     Indicator.IsVisible = true;
-                    UserDetails userValid = await ApiCalls.LogIn(emailentry.Text, passwordentry.Text);
+                    UserDetails userDetails = await ApiCalls.LogIn(emailentry.Text, passwordentry.Text);
 
-                    if (userValid != null)
+                    if (userDetails != null)
                     {
-                        if(userValid.IsRegComplete)
+                        if(userDetails.IsRegComplete)
                         {
                             try
                             {
@@ -86,7 +86,7 @@ namespace ConclaveApp.Views
                             {
                                 error.TrackError();
                             }
-                            LoginHelper.SetUserDetails(userValid, emailentry.Text);
+                            LoginHelper.SetUserDetails(userDetails, emailentry.Text);
 
                             _afterLogin?.Invoke();
 
@@ -190,7 +190,7 @@ namespace ConclaveApp.Views
                 if (logindata != null)
                 {
                     MainGrid.BindingContext = logindata;
-                    Url = logindata.SignUpRedirectUrl.ToString();
+                    SignUpUrl = logindata.SignUpRedirectUrl.ToString();
                 }
             }
             catch (Exception error)
@@ -203,7 +203,7 @@ namespace ConclaveApp.Views
             }
         }
 
-        private void SingnPopUpOk_Clicked(System.Object sender, System.EventArgs e)
+        private void SignUpPopUpOk_Clicked(System.Object sender, System.EventArgs e)
         {
             SignUpPopUp.IsVisible = false;
         }

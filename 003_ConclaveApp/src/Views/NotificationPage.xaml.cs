@@ -11,7 +11,7 @@ namespace ConclaveApp.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotificationPage : BaseContentPage
     {
-        string SearchNotification = string.Empty;
+        string SearchText = string.Empty;
         public NotificationPage()
         {
             InitializeComponent();
@@ -20,7 +20,7 @@ namespace ConclaveApp.Views
             {
                 try
                 {
-                    SearchNotification = string.Empty;
+                    SearchText = string.Empty;
                     MainList.ResetList();
                     MainList.IsRefreshing = false;
                     await MainList.StartLoadingDataAsync().ConfigureAwait(false);
@@ -48,7 +48,7 @@ namespace ConclaveApp.Views
                     EventId = CommonData.EventId,
                     PageSize = 10,
                     PageIndex = Pageindex,
-                    Title = SearchNotification
+                    Title = SearchText
                 }).Result;
             };
         }
@@ -79,12 +79,12 @@ namespace ConclaveApp.Views
             {
                 if (string.IsNullOrWhiteSpace(MainSearchBar.Text))
                 {
-                    SearchNotification = string.Empty;
+                    SearchText = string.Empty;
                     MainList.ResetList();
                     await MainList.StartLoadingDataAsync().ConfigureAwait(false);
                     return;
                 }
-                SearchNotification = MainSearchBar.Text;
+                SearchText = MainSearchBar.Text;
                 MainList.ResetList();
                 await MainList.StartLoadingDataAsync();
             }
@@ -104,7 +104,7 @@ namespace ConclaveApp.Views
             {
                 if (string.IsNullOrWhiteSpace(MainSearchBar.Text))
                 {
-                    SearchNotification = string.Empty;
+                    SearchText = string.Empty;
                     MainList.ResetList();
                     await MainList.StartLoadingDataAsync().ConfigureAwait(false);
                 }

@@ -37,7 +37,7 @@ namespace ConclaveApp.Views
 
                 if (!e)
                 {
-                    ((IList<PagingList.IIndexedItemsSource>)MainList.IndexedItemsSource).ApplyNoRecord(MainList, "NoRecord.png", "No Records Found");
+                    MainList.IndexedItemsSource.ApplyNoRecord(MainList, "NoRecord.png", "No Records Found");
                 }
             };
             MainList.ItemSourceFunc += (Pageindex, token) => ApiCalls.GetPhotoGallery(new PhotoGaleryInput

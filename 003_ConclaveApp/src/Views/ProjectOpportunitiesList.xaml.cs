@@ -20,8 +20,8 @@ namespace ConclaveApp.Views
         public static string _SelectSectors = string.Empty;
         public static ProjectOpportunitiesList projectOpportunities;
         private int TabID;
-        private int TotleCount;
-        private int LastCount;
+        private int TotalCount;
+        private int LastPageIndex;
         public ProjectOpportunitiesList(TabDetail tabDetail)
         {
             InitializeComponent();
@@ -39,15 +39,15 @@ namespace ConclaveApp.Views
             {
                 // A request for the page index fetched last, or for 0 before any fetch, returns
                 // null without calling the API, so a repeated page request adds no duplicate rows.
-                if (LastCount != pageIndex)
+                if (LastPageIndex != pageIndex)
                 {
-                    LastCount = pageIndex;
+                    LastPageIndex = pageIndex;
 
                     // The source delegate is synchronous, so this blocks until the API call
                     // finishes.
                     var Data = ApiCalls.GetProjectOpportunitieData(new ProjectOpportunityDetailsINPut()
                     { EventId = CommonData.EventId, CallForDataType = "list", DataListId = TabID, PageIndex = pageIndex, PageSize = 10, CallFor = "app" }).GetAwaiter().GetResult();
-                    TotleCount = Data.count.SummaryCount;
+                    TotalCount = Data.count.SummaryCount;
                     return Data.ProjectSummaryDetails;
                 }
                 return null;
@@ -57,7 +57,7 @@ namespace ConclaveApp.Views
                 try
                 {
                     // Cleared so the first page asked for after the reset is fetched again.
-                    LastCount = 0;
+                    LastPageIndex = 0;
                     ProjectSummaryList.ResetList();
                     await ProjectSummaryList.StartLoadingDataAsync();
                     ProjectSummaryList.IsRefreshing = false;
@@ -67,7 +67,7 @@ namespace ConclaveApp.Views
                     AppCenterMethods.TrackError(ex);
                 }
             });
-            StorageTapCommand = new Command(TapGestureRecognizer_Tapped);
+            StorageTapCommand = new Command(ToggleDetails);
             base.OnAppearing();
         }
         protected override async Task LoadDataAsync()
@@ -82,21 +82,20 @@ namespace ConclaveApp.Views
             }
         }
         public Command StorageTapCommand { get; set; }
-        void TapGestureRecognizer_Tapped(object paramater)
+        void ToggleDetails(object parameter)
         {
             try
             {
-                var frame = paramater as View;
-                var OpenClose = frame.FindByName<CustomRenderers.StorageImage>("OpenClose");
-                var grid = frame.Parent as Grid;
+                var row = parameter as View;
+                var openCloseIcon = row.FindByName<CustomRenderers.StorageImage>("OpenClose");
                 // Lookups run in the cell's name scope, so they find this row's details grid and
                 // icon.
-                var test = frame.FindByName<View>("popup");
-                test.IsVisible = !test.IsVisible;
+                var details = row.FindByName<View>("popup");
+                details.IsVisible = !details.IsVisible;
                 // Rows have uneven heights, so the list must re-measure after the details grid
                 // shows or hides.
                 ProjectSummaryList.InvokeForceUpdateReSizeEvent();
-                OpenClose.Source = test.IsVisible ? "Minus.png" : "Add.png";
+                openCloseIcon.Source = details.IsVisible ? "Minus.png" : "Add.png";
             }
             catch (Exception ex)
             {
@@ -108,13 +107,13 @@ namespace ConclaveApp.Views
             try
             {
                 // Both tap recognizers carry the row item as their binding context.
-                var s = (sender as View).BindingContext as ProjectSummaryDetail;
-                if (s != null)
+                var summary = (sender as View).BindingContext as ProjectSummaryDetail;
+                if (summary != null)
                 {
                     // Narrows the projects filter to this one sector before switching tabs.
-                    ProjectsPage.Selected_SectorList = new List<string>() { s.ProjectSector }.ToArray();
-                    ProjectsPage.sectorId = s.SectorId;
-                    ProjectOpportunitiesTab.ChangeTapForSectorClick();
+                    ProjectsPage.Selected_SectorList = new[] { summary.ProjectSector };
+                    ProjectsPage.sectorId = summary.SectorId;
+                    ProjectOpportunitiesTab.ChangeTabForSectorClick();
                 }
             }
             catch (Exception ex)

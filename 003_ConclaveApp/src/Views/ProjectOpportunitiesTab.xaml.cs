@@ -14,7 +14,7 @@ namespace ConclaveApp.Views
 	{
 		bool FirstTime;
 		/// <summary>
-		/// Points to the most recently constructed instance; ChangeTapForSectorClick acts on it.
+		/// Points to the most recently constructed instance; ChangeTabForSectorClick acts on it.
 		/// </summary>
 		public static ProjectOpportunitiesTab OpportunitiesTab;
 		readonly bool isSequenceReversed;
@@ -39,7 +39,7 @@ namespace ConclaveApp.Views
 			{
 				// Added only on the first appearance; the loading page passes the fetched data to
 				// AddTab, which replaces it.
-				Children.Add(new TabbedLoadingPennal((ProjectOpportunitie projectOpportunitie) => AddTab(projectOpportunitie)));
+				Children.Add(new TabbedLoadingPennal(AddTab));
 				FirstTime = false;
 			}
         }
@@ -55,24 +55,24 @@ namespace ConclaveApp.Views
 				// Opens on the projects tab instead of the first one.
 				if(isSequenceReversed)
 				{
-					var firstPage = Children[1] as ProjectsPage;
-					CurrentPage = firstPage;
+					var projectsPage = Children[1] as ProjectsPage;
+					CurrentPage = projectsPage;
 				}
 			}
 		}
 		/// <summary>
 		/// async void, so failures are caught and tracked here; callers cannot await it.
 		/// </summary>
-		public static async void ChangeTapForSectorClick()
+		public static async void ChangeTabForSectorClick()
 		{
 			try
 			{
 				ProjectsPage.CallFirstTime = false;
-				var firstPage = OpportunitiesTab.Children[1] as ProjectsPage;
-				OpportunitiesTab.CurrentPage = firstPage;
-				if (firstPage != null)
+				var projectsPage = OpportunitiesTab.Children[1] as ProjectsPage;
+				OpportunitiesTab.CurrentPage = projectsPage;
+				if (projectsPage != null)
 				{
-					await firstPage.ResetList().ConfigureAwait(false);
+					await projectsPage.ResetList().ConfigureAwait(false);
 				}
 			}
 			catch(Exception ex)

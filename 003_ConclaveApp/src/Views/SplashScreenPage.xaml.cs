@@ -23,14 +23,14 @@ namespace ConclaveApp.Views
             }
         }
 
-        Task OtherTask;
+        Task AppInitTask;
         readonly System.Collections.Generic.IDictionary<string, string> _notificationParameters;
 
         public SplashScreenPage(System.Collections.Generic.IDictionary<string, string> notificationParameters)
         {
             InitializeComponent();
             _notificationParameters = notificationParameters;
-            OtherTask = GetAppInitTask();
+            AppInitTask = GetAppInitTask();
         }
 
         protected override async void OnAppearing()
@@ -49,15 +49,15 @@ namespace ConclaveApp.Views
         {
             Status = "Checking any changes in assets....";
             Indicator.IsRunning = true;
-            var el = new Progress<string>();
-            el.ProgressChanged += (_, e) =>
+            var progress = new Progress<string>();
+            progress.ProgressChanged += (_, e) =>
             {
                 Status = e;
             };
             try
             {
-                await DownloadAssetAsync(el);
-                await OtherTask;
+                await DownloadAssetAsync(progress);
+                await AppInitTask;
                 if (_notificationParameters?.Count > 0)
                 {
                     NotificationHandler.SetPageForNotificationWhenAppIsClosed(_notificationParameters);
@@ -73,7 +73,7 @@ namespace ConclaveApp.Views
                 {
                     await Task.Delay(250 * retry);
                     // A retry runs auto-login and the styles again rather than re-awaiting the first run.
-                    OtherTask = GetAppInitTask();
+                    AppInitTask = GetAppInitTask();
                     await StartUpTaskAsync(++retry);
                 }
                 else
@@ -90,7 +90,7 @@ namespace ConclaveApp.Views
             try
             {
                 RetryButton.IsVisible = false;
-                OtherTask = GetAppInitTask();
+                AppInitTask = GetAppInitTask();
                 await StartUpTaskAsync().ConfigureAwait(false);
             }
             catch (Exception ex)

@@ -24,9 +24,9 @@ namespace ConclaveApp.Views
             {
                 Indicator.IsVisible = true;
 
-                List<RealModelSponser> Sponsors = await ApiCalls.GetSponsors(CommonData.EventId);
+                List<RealModelSponser> sponsors = await ApiCalls.GetSponsors(CommonData.EventId);
 
-                Sponsors?.ForEach(x =>
+                sponsors?.ForEach(x =>
                 {
                     if (x.Category.Equals("Diamond Sponsor"))
                     {
@@ -39,10 +39,10 @@ namespace ConclaveApp.Views
                     }
                 });
 
-                MainList.ItemsSource = Sponsors;
+                MainList.ItemsSource = sponsors;
 
                 // Applying No Record when they are empty...
-                GeneralMethods.ApplyNoRecord(Sponsors, MainList, "NoRecord.png", "No Records Found");
+                GeneralMethods.ApplyNoRecord(sponsors, MainList, "NoRecord.png", "No Records Found");
             }
             catch (Exception ex)
             {
@@ -75,9 +75,9 @@ namespace ConclaveApp.Views
         {
             try
             {
-                if (e.Item is RealModelSponser Sponser)
+                if (e.Item is RealModelSponser sponsor)
                 {
-                    GeneralMethods.OpenLink(Sponser.NavigationLink);
+                    GeneralMethods.OpenLink(sponsor.NavigationLink);
                 }
             }
             catch (Exception ex)

@@ -46,11 +46,11 @@ namespace ConclaveApp.LiveCast.Views
 
         private async void LoadData(object sender, EventArgs e)
         {
-            var notificationMessage = await ApiCalls.GetCastSession();
+            var sessionMessage = await ApiCalls.GetCastSession();
 
             // A blank or whitespace reply hides the banner.
-            BannerMessage.Text = notificationMessage;
-            IsVisible = !string.IsNullOrWhiteSpace(notificationMessage);
+            BannerMessage.Text = sessionMessage;
+            IsVisible = !string.IsNullOrWhiteSpace(sessionMessage);
         }
 
         /// <summary>

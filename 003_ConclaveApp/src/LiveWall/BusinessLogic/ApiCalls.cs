@@ -14,8 +14,7 @@ namespace ConclaveApp.LiveWall.BusinessLogic
         {
             return Task.Run(() =>
             {
-                var resp = NewClient.PostDataAsync<WallSearch, List<PostDataModel>>(wall, GetWallUrl).Result;
-                return resp;
+                return NewClient.PostDataAsync<WallSearch, List<PostDataModel>>(wall, GetWallUrl).Result;
             });
         }
 
@@ -60,9 +59,9 @@ namespace ConclaveApp.LiveWall.BusinessLogic
             return NewClient.PostDataAsync<object, bool>(walldata, "Wall/DeleteWallPost");
         }
 
-        public static Task<List<AccsessUserDetail>> AccessUserDetail(string str)
+        public static Task<List<AccessUserDetail>> AccessUserDetail(string str)
         {
-            return NewClient.PostDataAsync<string, List<AccsessUserDetail>>(str, "Wall/UserDetailForAccessModual?str=MasterLiveWall");
+            return NewClient.PostDataAsync<string, List<AccessUserDetail>>(str, "Wall/UserDetailForAccessModual?str=MasterLiveWall");
         }
 
         public static Task<string> GetCastSession()

@@ -71,7 +71,7 @@ namespace ConclaveApp.LiveWall.Model
         [JsonIgnore]
         public string PostedOn => $"{PostedBy}, {PostDate:dd MMM yyyy HH:mm}";
         [JsonIgnore]
-        public bool AttachmenetVisible => !string.IsNullOrEmpty(AttachmentLink);
+        public bool AttachmentVisible => !string.IsNullOrEmpty(AttachmentLink);
         /// <summary>
         /// Opens the post's attachment; its parameter is the post.
         /// </summary>
@@ -146,7 +146,7 @@ namespace ConclaveApp.LiveWall.Model
     /// An item of Wall/UserDetailForAccessModual: a user who moderates the module (may delete any
     /// post or comment).
     /// </summary>
-    public class AccsessUserDetail
+    public class AccessUserDetail
     {
         public int UserId { get; set; }
         public string Name { get; set; }
