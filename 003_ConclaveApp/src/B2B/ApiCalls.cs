@@ -19,7 +19,7 @@ namespace ConclaveApp.B2B
         /// <summary>
         /// The event days open for B2B meetings.
         /// </summary>
-        public static Task<MeetingRequestModel> GetMeetingRequestModel(long EventId)
+        public static Task<MeetingRequestModel> GetMeetingRequestDates(long EventId)
         {
             return NewClient.GetDataAsync<MeetingRequestModel>("B2B/GetMeetingRequestDates?EventId=" + EventId);
         }
@@ -66,7 +66,7 @@ namespace ConclaveApp.B2B
             return NewClient.GetDataAsync<List<SMSEmailList>>($"B2B/GetEmailSmsList?EventId={EventId}&PageIndex={PageIndex}&PageSize={PageSize}");
         }
 
-        public static Task<ScheduleModel> GetModelData(long EventId)
+        public static Task<ScheduleModel> GetMySchedule(long EventId)
         {
             return NewClient.GetDataAsync<ScheduleModel>("B2B/GetMySchedule?EventId=" + EventId);
         }
@@ -74,7 +74,7 @@ namespace ConclaveApp.B2B
         /// <summary>
         /// Blocks until the link arrives; empty or null when there is nothing to download.
         /// </summary>
-        public static string GetMyScheduleDonwloadLink(long EventId)
+        public static string GetMyScheduleDownloadLink(long EventId)
         {
             return NewClient.GetDataAsync<string>("B2B/GetMySchedulePdf?EventId=" + EventId).GetAwaiter().GetResult();
         }

@@ -18,7 +18,7 @@ namespace ConclaveApp.Delegates
         /// <summary>
         /// The participant-type tabs and the download buttons shared by every tab.
         /// </summary>
-        public static Task<Models.TabList> GetDelegateData(long EventId)
+        public static Task<Models.TabList> GetDelegateTabs(long EventId)
         {
             return NewClient.GetDataAsync<Models.TabList>("Delegate/GetDelegateTabDetail?EventId=" + EventId);
         }

@@ -20,7 +20,7 @@ namespace ConclaveApp.B2B.Models
             { }
         }
         public long EmailCount { get; set; }
-        public List<Cordinator> Cordinators { get; set; }
+        public List<Coordinator> Cordinators { get; set; }
         public List<MeetingStatus> MeetingStatus { get; set; }
     }
     public class MeetingStatus

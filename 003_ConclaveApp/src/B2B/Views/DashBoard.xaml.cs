@@ -91,17 +91,17 @@ namespace ConclaveApp.B2B.Views
 
         private void Call_Tapped(object sender, EventArgs e)
         {
-            if ((sender as View)?.BindingContext is Models.Cordinator cordinator)
+            if ((sender as View)?.BindingContext is Models.Coordinator coordinator)
             {
-                cordinator.Mobile.DialPhoneNumber();
+                coordinator.Mobile.DialPhoneNumber();
             }
         }
 
         private void Mail_Tapped(object sender, EventArgs e)
         {
-            if ((sender as View)?.BindingContext is Models.Cordinator cordinator)
+            if ((sender as View)?.BindingContext is Models.Coordinator coordinator)
             {
-                cordinator.Email.OpenMailToSend();
+                coordinator.Email.OpenMailToSend();
             }
         }
     }

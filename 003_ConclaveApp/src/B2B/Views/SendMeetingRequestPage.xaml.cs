@@ -16,22 +16,22 @@ namespace ConclaveApp.B2B.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendMeetingRequestPage : ContentPage
     {
-        const string Message1 = "No Allocated B2B Slots Available on this day";
-        const string Message2 = "Allocated B2B Slots Available on this day";
+        const string NoSlotsMessage = "No Allocated B2B Slots Available on this day";
+        const string SlotsAvailableMessage = "Allocated B2B Slots Available on this day";
         MeetingRequestModel MeetingRequest;
-        readonly DelegatesModel _baseDelegateModel;
+        readonly DelegatesModel _delegateModel;
         DateTime MeetingDate;
         long SlotId;
         long VenueId;
-        bool _Reschedul;
+        bool _isReschedule;
         int _MeetingId;
-        public SendMeetingRequestPage(DelegatesModel baseDelegateModel, bool Reschedul = false, int MeetingId = 0)
+        public SendMeetingRequestPage(DelegatesModel delegateModel, bool isReschedule = false, int MeetingId = 0)
         {
             InitializeComponent();
-            Message.IsVisible = _Reschedul = Reschedul;
-            FullNameLabel.Text = baseDelegateModel.FullName;
+            Message.IsVisible = _isReschedule = isReschedule;
+            FullNameLabel.Text = delegateModel.FullName;
             _MeetingId = MeetingId;
-            _baseDelegateModel = baseDelegateModel;
+            _delegateModel = delegateModel;
 
             this.Appearing += async (s, e) => { await LoadData(); };
 
@@ -43,7 +43,7 @@ namespace ConclaveApp.B2B.Views
             {
                 Indicator.IsVisible = true;
 
-                MeetingRequest = await ApiCalls.GetMeetingRequestModel(CommonData.EventId);
+                MeetingRequest = await ApiCalls.GetMeetingRequestDates(CommonData.EventId);
                 if (MeetingRequest == null)
                 {
                     return;
@@ -77,20 +77,20 @@ namespace ConclaveApp.B2B.Views
                 {
                     Indicator.IsVisible = true;
                     MeetingDate = model.Date;
-                    MeetingSlotModels SlotsResult = await ApiCalls.GetSlots(CommonData.EventId, model.Date.Date, _baseDelegateModel.RegId);
-                    if (SlotsResult == null)
+                    MeetingSlotModels slots = await ApiCalls.GetSlots(CommonData.EventId, model.Date.Date, _delegateModel.RegId);
+                    if (slots == null)
                     {
                         AvailblityLabel.TextColor = Color.Red;
                         MessageAvailbleLabel.Text = "Unable to retrieve slots";
                         return;
                     }
-                    if (SlotsResult.IsAvailable && SlotsResult.MeetingSlotModel.Count > 0)
+                    if (slots.IsAvailable && slots.MeetingSlotModel.Count > 0)
                     {
-                        timePicker.ItemsSource = SlotsResult.MeetingSlotModel;
+                        timePicker.ItemsSource = slots.MeetingSlotModel;
                         timePicker.IsEnabled = true;
                     }
-                    AvailblityLabel.TextColor = SlotsResult.IsAvailable ? (Color)(Application.Current).Resources["MainColor"] : Color.Red;
-                    MessageAvailbleLabel.Text = SlotsResult.IsAvailable ? Message2 : Message1;
+                    AvailblityLabel.TextColor = slots.IsAvailable ? (Color)(Application.Current).Resources["MainColor"] : Color.Red;
+                    MessageAvailbleLabel.Text = slots.IsAvailable ? SlotsAvailableMessage : NoSlotsMessage;
 
                 }
             }
@@ -184,19 +184,19 @@ namespace ConclaveApp.B2B.Views
                 }
 
                 Indicator.IsVisible = true;
-                JObject resultModel = await ApiCalls.SaveB2BMeeting(_Reschedul, CommonData.EventId, LoginHelper.LogInModel.UserName,
-                        _baseDelegateModel.RegId, MeetingDate.Date, editor.Text, SlotId, 0, DateTime.Now.Date, _MeetingId
+                JObject resultModel = await ApiCalls.SaveB2BMeeting(_isReschedule, CommonData.EventId, LoginHelper.LogInModel.UserName,
+                        _delegateModel.RegId, MeetingDate.Date, editor.Text, SlotId, 0, DateTime.Now.Date, _MeetingId
                         );
 
                 if (resultModel == null) return;
 
-                var strbuilder = resultModel.Properties()?.ToList();
-                if (strbuilder == null) return;
+                var properties = resultModel.Properties()?.ToList();
+                if (properties == null) return;
 
-                var status = (bool)strbuilder.FirstOrDefault(x => x.Name == "ReturnStatus")?.Value;
-                var message = (string)strbuilder.FirstOrDefault(x => x.Name == "Message")?.Value;
+                var status = (bool)properties.FirstOrDefault(x => x.Name == "ReturnStatus")?.Value;
+                var message = (string)properties.FirstOrDefault(x => x.Name == "Message")?.Value;
                 await DisplayAlert("", message, "OK");
-                if (_Reschedul)
+                if (_isReschedule)
                 {
                     await DrawerPage.SetDetailPageAsync(DrawerPage.GetPageAsync(new HomeMenuItem { Id = MenuItemType.B2B, Title = "B2B" }));
                 }

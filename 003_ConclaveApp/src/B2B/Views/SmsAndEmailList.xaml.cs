@@ -63,7 +63,7 @@ namespace ConclaveApp.B2B.Views
             }
         }
 
-        void MainList_ItemSelected(object sender, ItemTappedEventArgs e)
+        void MainList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             try
             {

@@ -13,14 +13,14 @@ namespace ConclaveApp.Delegates.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DelegateProfilePage : ContentPage
     {
-        DelegatesModel baseDelegateModel;
-        int Id;
+        DelegatesModel delegateModel;
+        int regId;
         public DelegateProfilePage(int RegId, bool IsVisibleMeetingBookMark = true)
         {
             InitializeComponent();
             // Hides both the bookmark and the meeting-request icons together.
             IsMeetingBookMark.IsVisible = IsVisibleMeetingBookMark;
-            Id = RegId;
+            regId = RegId;
         }      
         protected override async void OnAppearing()
         {
@@ -34,12 +34,12 @@ namespace ConclaveApp.Delegates.Views
             try
             {
                 Indicator.IsVisible = true;
-                var Detailresult = await ApiCalls.GetDelegateProfile(CommonData.EventId, Id);
-                if (Detailresult != null)
+                var profile = await ApiCalls.GetDelegateProfile(CommonData.EventId, regId);
+                if (profile != null)
                 {
                     // The model is also kept for the meeting-request tap. When the call returns
                     // null, the previous binding and model stay in place.
-                    MainStack.BindingContext = baseDelegateModel = Detailresult;
+                    MainStack.BindingContext = delegateModel = profile;
 
                 }
             }
@@ -58,17 +58,17 @@ namespace ConclaveApp.Delegates.Views
         {
             try
             {
-                var SenderImg = sender as CustomRenderers.StorageImage;
-                var Data = SenderImg.BindingContext as DelegatesModel;
-                if (Data != null)
+                var bookmarkImage = sender as CustomRenderers.StorageImage;
+                var tappedDelegate = bookmarkImage.BindingContext as DelegatesModel;
+                if (tappedDelegate != null)
                 {
                     // The flag flips before the server call. The icon is swapped only after the
                     // call returns.
-                    Data.IsBookmarked = !Data.IsBookmarked;
+                    tappedDelegate.IsBookmarked = !tappedDelegate.IsBookmarked;
                     // The server takes 1 to bookmark and 0 to remove the bookmark.
-                    await ApiCalls.BookMarkDelegate(Data.RegId, Data.IsBookmarked ? 1 : 0, Convert.ToString(CommonData.EventId));
-                    SenderImg.Source = Data.IsBookmarked ? "bookmark3.png" : "bookmark2.png";
-                    if (Data.IsBookmarked)
+                    await ApiCalls.BookMarkDelegate(tappedDelegate.RegId, tappedDelegate.IsBookmarked ? 1 : 0, Convert.ToString(CommonData.EventId));
+                    bookmarkImage.Source = tappedDelegate.IsBookmarked ? "bookmark3.png" : "bookmark2.png";
+                    if (tappedDelegate.IsBookmarked)
                     {
                         AlertMessages.ShowAlert("Delegate has been bookmarked.");
                     }
@@ -85,9 +85,9 @@ namespace ConclaveApp.Delegates.Views
             try
             {
                 // When IsSended is false, the tap does nothing.
-                if (baseDelegateModel.IsSended)
+                if (delegateModel.IsSended)
                 {
-                    await Navigation.PushAsync(new SendMeetingRequestPage(baseDelegateModel, false));
+                    await Navigation.PushAsync(new SendMeetingRequestPage(delegateModel, false));
                 }
             }
             catch (Exception ex)

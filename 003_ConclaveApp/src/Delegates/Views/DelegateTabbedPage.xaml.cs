@@ -15,7 +15,7 @@ namespace ConclaveApp.Delegates.Views
     public partial class DelegateTabbedPage : BaseTabbedPage
     {
         private bool FirstTime;
-        private bool _IsBookMask;
+        private bool _showBookmarked;
         /// <summary>
         /// Static, so it is shared by every instance. -1 means no saved tab. Every constructor
         /// resets it to -1 and clears ApiParameters.
@@ -23,7 +23,7 @@ namespace ConclaveApp.Delegates.Views
         public static int SelectedTabIndex;
         private bool _BookmarkOption = true;
         public static List<ApiParameterModel> ApiParameters;
-        private bool? AttenType;
+        private bool? _attendanceType;
         private string eventDate;
 
         public DelegateTabbedPage()
@@ -35,19 +35,19 @@ namespace ConclaveApp.Delegates.Views
             SelectedTabIndex = -1;
         }
 
-        public DelegateTabbedPage(bool IsBookMask)
+        public DelegateTabbedPage(bool showBookmarked)
         {
             InitializeComponent();
-            _IsBookMask = IsBookMask;
+            _showBookmarked = showBookmarked;
             FirstTime = true;
             ApiParameters = null;
             SelectedTabIndex = -1;
         }
 
-        public DelegateTabbedPage(bool v, string eventDate, bool BookmarkOption = true)
+        public DelegateTabbedPage(bool attendanceType, string eventDate, bool BookmarkOption = true)
         {
             InitializeComponent();
-            AttenType = v;
+            _attendanceType = attendanceType;
             _BookmarkOption = BookmarkOption;
             this.eventDate = eventDate;
             FirstTime = true;
@@ -90,7 +90,7 @@ namespace ConclaveApp.Delegates.Views
                             ApiParameters.Add(new ApiParameterModel()
                             {
                                 EventId = CommonData.EventId,
-                                IsShortList = _IsBookMask
+                                IsShortList = _showBookmarked
                             });
                         }
                     }
@@ -98,7 +98,7 @@ namespace ConclaveApp.Delegates.Views
                     // Tab i uses ApiParameters[i], so both lists depend on the order of tabList.
                     for (int i = 0; i < tabList.tabList.Count; i++)
                     {
-                        Children.Add(new DelegatesPage(tabList.tabList[i].TabId, tabList.buttonList, ApiParameters[i], ApiParameters[i].IsShortList, AttenType, eventDate, _BookmarkOption) { Title = tabList.tabList[i].DisplayName });
+                        Children.Add(new DelegatesPage(tabList.tabList[i].TabId, tabList.buttonList, ApiParameters[i], ApiParameters[i].IsShortList, _attendanceType, eventDate, _BookmarkOption) { Title = tabList.tabList[i].DisplayName });
                     }
                 }
                 // A saved index is restored only if it is still in range. For example, a saved 3
@@ -128,12 +128,12 @@ namespace ConclaveApp.Delegates.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TabLoadingPennal : ContentPage
     {
-        private Action<TabList> _TabDetail;
+        private Action<TabList> _onTabsLoaded;
         TabList result;
-        public TabLoadingPennal(Action<TabList> LoadDataFunc)
+        public TabLoadingPennal(Action<TabList> onTabsLoaded)
         {
             InitializeComponent();
-            _TabDetail = LoadDataFunc;
+            _onTabsLoaded = onTabsLoaded;
             LoadTabDetails();
         }
 
@@ -147,9 +147,9 @@ namespace ConclaveApp.Delegates.Views
             // Nothing hides the indicator here. This page is replaced only when AddTab gets a
             // non-empty tab list.
             Indicator.IsVisible = true;
-            result = await ApiCalls.GetDelegateData(CommonData.EventId);
+            result = await ApiCalls.GetDelegateTabs(CommonData.EventId);
             // Posted, so the answer is handled after this tab was added even when the call finished at once.
-            Device.BeginInvokeOnMainThread(() => _TabDetail(result));
+            Device.BeginInvokeOnMainThread(() => _onTabsLoaded(result));
         }
     }
 }

@@ -33,39 +33,39 @@ namespace ConclaveApp.Delegates.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DelegatesPage : BaseContentPage
     {
-        List<BtnList> _MainbtnLists;
+        List<BtnList> _buttons;
         public Command<DelegatesModel> SendMeetingRequestCommand { get; }
 
-        bool _IsMeetingBookmarkVisiable = true;
+        bool _isMeetingBookmarkVisible = true;
 
-        public DelegatesPage(int tabId, List<BtnList> btnLists, ApiParameterModel apiParameterModel, bool _IsBookMask = false, bool? AttedanceType = null, string EventDate = null, bool _BookmarkOption = true)
+        public DelegatesPage(int tabId, List<BtnList> btnLists, ApiParameterModel apiParameterModel, bool showBookmarked = false, bool? attendanceType = null, string eventDate = null, bool bookmarkOption = true)
         {
             InitializeComponent();
          
             this.ToolbarItems.Clear();
 
-            _IsMeetingBookmarkVisiable = BookmarkedCheckBox.IsVisible = _BookmarkOption;
+            _isMeetingBookmarkVisible = BookmarkedCheckBox.IsVisible = bookmarkOption;
 
             _apiParameter = apiParameterModel;
 
-            _MainbtnLists = btnLists;
+            _buttons = btnLists;
 
             ApiParameter.ParticipantTypeId = tabId;
 
-            ApiParameter.EventDate = EventDate;
+            ApiParameter.EventDate = eventDate;
 
-            ApiParameter.AttedanceType = AttedanceType;
+            ApiParameter.AttedanceType = attendanceType;
 
-            IsBookMask = BookmarkedCheck = ApiParameter.IsShortList = _IsBookMask;
+            IsBookMask = BookmarkedCheck = ApiParameter.IsShortList = showBookmarked;
 
-            BookMarkChecBox.Source = _IsBookMask ? "bookmark3.png" : "bookmark2.png";
+            BookMarkChecBox.Source = showBookmarked ? "bookmark3.png" : "bookmark2.png";
 
-            if (_IsBookMask)
+            if (showBookmarked)
                 BookmarkCheckBox.Text = "Showing bookmarked delegate\n(Tap again for all delegate)";
 
             MainSearchBar.Text = SearchFor = ApiParameter.Name;
 
-            SendMeetingRequestCommand = new Command<DelegatesModel>(async id => await SendMeetingRequest(id));
+            SendMeetingRequestCommand = new Command<DelegatesModel>(async delegateModel => await SendMeetingRequest(delegateModel));
 
             btnProfile.BindingContext = btnLists[0];
 
@@ -78,7 +78,7 @@ namespace ConclaveApp.Delegates.Views
             {
                 LastPageIndex = 0;
 
-                if (AttedanceType == true)
+                if (attendanceType == true)
                 {
                     MainListView.IsRefreshing = false;
 
@@ -118,11 +118,11 @@ namespace ConclaveApp.Delegates.Views
                     MainListView.IndexedItemsSource.ApplyNoRecord(MainListView, "NoRecord.png", _Message);
                 }
 
-                StkSelect.IsVisible = TotleCount > 1;
+                StkSelect.IsVisible = TotalCount > 1;
 
-                Totle.Text = $"Total Delegates ({TotleCount})";
+                Totle.Text = $"Total Delegates ({TotalCount})";
 
-                Totle.IsVisible = TotleCount != 0;
+                Totle.IsVisible = TotalCount != 0;
             };
 
 
@@ -167,7 +167,7 @@ namespace ConclaveApp.Delegates.Views
             set => ApiParameter.Name = ApiParameter.Country = ApiParameter.Sector = searchFor = value;
         }
 
-        int TotleCount;
+        int TotalCount;
 
 
         private async void MainListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -179,7 +179,7 @@ namespace ConclaveApp.Delegates.Views
                     Indicator.IsVisible = true;
 
                     MainListView.SelectedItem = null;
-                    await Navigation.PushAsync(new DelegateProfilePage(_delegatesmodel.RegId, _IsMeetingBookmarkVisiable));
+                    await Navigation.PushAsync(new DelegateProfilePage(_delegatesmodel.RegId, _isMeetingBookmarkVisible));
                     Indicator.IsVisible = false;
 
                 }
@@ -191,7 +191,7 @@ namespace ConclaveApp.Delegates.Views
             }
         }
 
-        void DowloadClickEvent(object sender, EventArgs e)
+        void DownloadClickEvent(object sender, EventArgs e)
         {
             DownloadPDF(string.Empty);
         }
@@ -240,25 +240,25 @@ namespace ConclaveApp.Delegates.Views
 
         public async void DownloadPDF(string CallFor)
         {
-            List<string> DelegateList = await GetSelectedIds();
+            List<string> selectedIds = await GetSelectedIds();
 
-            var Message = CallFor.ToLower() == "profile" ? _MainbtnLists[1].WarningAlert : _MainbtnLists[0].WarningAlert;
+            var warningAlert = CallFor.ToLower() == "profile" ? _buttons[1].WarningAlert : _buttons[0].WarningAlert;
 
 
             try
             {
-                if (DelegateList != null && DelegateList.Count > 0)
+                if (selectedIds != null && selectedIds.Count > 0)
                 {
-                    var _Path = await ApiCalls.DownloadDelegateDataPdf(CommonData.EventId, ApiParameter.ParticipantTypeId.ToString(), DelegateList.ToArray(), CallFor, "app", SearchFor);
+                    var pdfLink = await ApiCalls.DownloadDelegateDataPdf(CommonData.EventId, ApiParameter.ParticipantTypeId.ToString(), selectedIds.ToArray(), CallFor, "app", SearchFor);
 
-                    if (!string.IsNullOrEmpty(_Path))
+                    if (!string.IsNullOrEmpty(pdfLink))
                     {
-                        await GeneralMethods.DownloadFileUsingNative(_Path, Path.GetFileName(DateTime.Now.Millisecond + _Path));
+                        await GeneralMethods.DownloadFileUsingNative(pdfLink, Path.GetFileName(DateTime.Now.Millisecond + pdfLink));
                     }
                 }
                 else
                 {
-                    await App.Current.MainPage.DisplayAlert("", Message, "ok");
+                    await App.Current.MainPage.DisplayAlert("", warningAlert, "ok");
                 }
             }
             catch (Exception ex)
@@ -275,16 +275,16 @@ namespace ConclaveApp.Delegates.Views
             {
                 ApiParameter.PageIndex = LastPageIndex = pageIndex;
 
-                DelegateMainModelApp ItemModel = ApiCalls.GetDelegateData(ApiParameter);
+                DelegateMainModelApp page = ApiCalls.GetDelegateData(ApiParameter);
 
                 if (IsSelectedForAll)
                 {
-                    ItemModel.B2BdelegateModelApp.ForEach(x => x.IsSelected = IsSelectedForAll);
+                    page.B2BdelegateModelApp.ForEach(x => x.IsSelected = IsSelectedForAll);
                 }
 
-                TotleCount = ItemModel.ListCount;
+                TotalCount = page.ListCount;
 
-                return ItemModel.B2BdelegateModelApp;
+                return page.B2BdelegateModelApp;
             }
 
             return null;
@@ -306,21 +306,21 @@ namespace ConclaveApp.Delegates.Views
         {
             return Task.Run(() =>
             {
-                List<string> Delegates = new List<string>();
+                List<string> ids = new List<string>();
 
-                var List = MainListView.IndexedItemsSource.Cast<DelegatesModel>();
+                var items = MainListView.IndexedItemsSource.Cast<DelegatesModel>();
 
                 if (IsSelectedForAll)
                 {
-                    Delegates.Add(AllIdText);
+                    ids.Add(AllIdText);
                 }
 
-                foreach (var item in List.Where(x => x.IsSelected != IsSelectedForAll))
+                foreach (var item in items.Where(x => x.IsSelected != IsSelectedForAll))
                 {
-                    Delegates.Add(item.RegId.ToString());
+                    ids.Add(item.RegId.ToString());
                 }
 
-                return Delegates;
+                return ids;
             });
         }
 
@@ -343,11 +343,9 @@ namespace ConclaveApp.Delegates.Views
         {
             try
             {
-                var Value = e.Value;
-
                 Indicator.IsVisible = true;
 
-                IsSelectedForAll = Value;
+                IsSelectedForAll = e.Value;
 
                 await ApplyCheck(e.Value);
             }
@@ -364,18 +362,18 @@ namespace ConclaveApp.Delegates.Views
         bool IsBookMask;
 
         bool BookmarkedCheck;
-        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)//booKMask
+        private async void Bookmark_Tapped(object sender, EventArgs e)//booKMask
         {
-            var result = sender as StorageImage;
+            var bookmarkImage = sender as StorageImage;
 
-            var data = result.BindingContext as DelegatesModel;
+            var data = bookmarkImage.BindingContext as DelegatesModel;
             if (data != null)
             {
                 data.IsBookmarked = !data.IsBookmarked;
 
                 await ApiCalls.BookMarkDelegate(data.RegId, data.IsBookmarked ? 1 : 0, Convert.ToString(CommonData.EventId));
 
-                result.Source = data.IsBookmarked ? "bookmark3.png" : "bookmark2.png";
+                bookmarkImage.Source = data.IsBookmarked ? "bookmark3.png" : "bookmark2.png";
 
                 if (data.IsBookmarked)
                 {
@@ -421,9 +419,7 @@ namespace ConclaveApp.Delegates.Views
             {
                 if ((sender is View view) && view.BindingContext is DelegatesModel data)
                 {
-                    int value = data.RegId;
-
-                    await Navigation.PushAsync(new ProjectOpportunitiesTab(true, value) { Title = "Project Opportunities" }).ConfigureAwait(false);
+                    await Navigation.PushAsync(new ProjectOpportunitiesTab(true, data.RegId) { Title = "Project Opportunities" }).ConfigureAwait(false);
                 }
             }
             catch (Exception ex)
@@ -432,7 +428,7 @@ namespace ConclaveApp.Delegates.Views
             }
         }
 
-        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        private void BookmarkFilter_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -488,13 +484,13 @@ namespace ConclaveApp.Delegates.Views
             Resources.Add("texttoUpperConverter", new TextToUpperCaseConverter());
             Resources.Add("trueToBindConverter", new TrueToBindConverter());
 
-            var detailLableStyle = new Style(typeof(Label))
+            var detailLabelStyle = new Style(typeof(Label))
             {
                 BasedOn = GetAppResource<Style>("LabelIsVisibleBehaviorStyleOneTime")
             };
-            detailLableStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            detailLableStyle.Setters.Add(new Setter { Property = Label.LineBreakModeProperty, Value = LineBreakMode.TailTruncation });
-            Resources.Add("DetailLableStyle", detailLableStyle);
+            detailLabelStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
+            detailLabelStyle.Setters.Add(new Setter { Property = Label.LineBreakModeProperty, Value = LineBreakMode.TailTruncation });
+            Resources.Add("DetailLableStyle", detailLabelStyle);
 
             var masterCardTemplate = new DataTemplate(LoadMasterCardTemplate);
             Resources.Add("MasterCardTemplate", masterCardTemplate);
@@ -513,7 +509,7 @@ namespace ConclaveApp.Delegates.Views
             };
             Grid.SetRow(searchLayout, 0);
             var searchLayoutTap = new TapGestureRecognizer();
-            searchLayoutTap.Tapped += TapGestureRecognizer_Tapped_1;
+            searchLayoutTap.Tapped += BookmarkFilter_Tapped;
             searchLayout.GestureRecognizers.Add(searchLayoutTap);
 
             MainSearchBar = new SearchBar
@@ -631,7 +627,7 @@ namespace ConclaveApp.Delegates.Views
             };
             btnProfile.SetBinding(VisualElement.IsVisibleProperty, "IsActive");
             var profileTap = new TapGestureRecognizer();
-            profileTap.Tapped += DowloadClickEvent;
+            profileTap.Tapped += DownloadClickEvent;
             btnProfile.GestureRecognizers.Add(profileTap);
 
             var profileContent = new StackLayout
@@ -704,9 +700,9 @@ namespace ConclaveApp.Delegates.Views
             Content = mainGrid;
         }
 
-        private object LoadMasterCardTemplate() => new nc { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadMasterCardTemplate() => new MasterCardItemTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private sealed partial class nc 
+        private sealed partial class MasterCardItemTemplate 
         {
             internal DelegatesPage root;
             internal object[] parentValues;
@@ -792,7 +788,7 @@ namespace ConclaveApp.Delegates.Views
                 // Gives the recognizer the row item as its BindingContext, so the page handler can
                 // tell which attendee was tapped.
                 bookmarkTap.SetBinding(BindableObject.BindingContextProperty, ".");
-                bookmarkTap.Tapped += root.TapGestureRecognizer_Tapped;
+                bookmarkTap.Tapped += root.Bookmark_Tapped;
                 bookmarkImage.GestureRecognizers.Add(bookmarkTap);
                 meetingStack.Children.Add(bookmarkImage);
 

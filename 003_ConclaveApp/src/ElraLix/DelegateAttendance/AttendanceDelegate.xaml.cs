@@ -13,7 +13,7 @@ namespace ElraLix.DelegateAttendance
     public partial class AttendanceDelegate : ConclaveApp.Helpers.BaseContentPage
     {
         int UserId;
-        public bool IsScaned = false;
+        public bool IsScanned = false;
         bool AttendanceStatus = false;
         int _ScanFor;
         public AttendanceDelegate(int UserId, int ScanFor)
@@ -23,38 +23,38 @@ namespace ElraLix.DelegateAttendance
             this.UserId = UserId;
             _ScanFor = ScanFor;
         }
-        async Task BindUserDetails(int _UserId)
+        async Task BindUserDetails(int userId)
         {
             try
             {
                 if (GeneralMethods.IsNetworkConnected)
                 {
                     Indicator.IsVisible = true;
-                    var UserDetails = await ApiCalls.GetDelegateAttendanceProfile(_UserId,_ScanFor);
-                    if (UserDetails != null)
+                    var profile = await ApiCalls.GetDelegateAttendanceProfile(userId,_ScanFor);
+                    if (profile != null)
                     {
-                        AttendanceStatus = UserDetails.IsExit == 0 ? true : false;
-                        if (UserDetails != null && UserDetails.IsExit == 0)
+                        AttendanceStatus = profile.IsExit == 0 ? true : false;
+                        if (profile != null && profile.IsExit == 0)
                         {
-                            AttandenceStatus.Text = UserDetails.Alert;
+                            AttandenceStatus.Text = profile.Alert;
                             btnApproved.Text = "Yes";
                             btnReject.Text = "No";
                         }
-                        else if (UserDetails != null && UserDetails.IsExit == 1)
+                        else if (profile != null && profile.IsExit == 1)
                         {
-                            AttandenceStatus.Text = UserDetails.Alert;
+                            AttandenceStatus.Text = profile.Alert;
                             stkButton.IsVisible = false;
                         }
                         else
                         {
-                            AttandenceStatus.Text = UserDetails.Alert;
+                            AttandenceStatus.Text = profile.Alert;
                             btnApproved.Text = "Yes";
                             btnReject.Text = "No";
                         }
 
-                        if (!string.IsNullOrWhiteSpace(UserDetails.Name))
+                        if (!string.IsNullOrWhiteSpace(profile.Name))
                         {
-                            MainGrid.BindingContext = UserDetails;
+                            MainGrid.BindingContext = profile;
                             MainGrid.IsVisible = true;
                             grdNoRecord.IsVisible = false;
                         }
@@ -81,7 +81,7 @@ namespace ElraLix.DelegateAttendance
         }
         async void BtnRescan_Clicked(object sender, EventArgs e)
         {
-            IsScaned = false;
+            IsScanned = false;
             await Navigation.PopAsync();
         }
         async void BtnApproved_Clicked(object sender, EventArgs e)
@@ -92,11 +92,11 @@ namespace ElraLix.DelegateAttendance
                 {
                     Indicator.IsVisible = true;
                     
-                    var UserDetails = await ApiCalls.SaveAttendance(UserId,AttendanceStatus,_ScanFor);
-                    if (UserDetails == null) return;
-                    if (UserDetails.Status)
+                    var result = await ApiCalls.SaveAttendance(UserId,AttendanceStatus,_ScanFor);
+                    if (result == null) return;
+                    if (result.Status)
                     {
-                        AlertMessages.ShowAlert(UserDetails.Message);
+                        AlertMessages.ShowAlert(result.Message);
                         
                         await Navigation.PopAsync();
                     }

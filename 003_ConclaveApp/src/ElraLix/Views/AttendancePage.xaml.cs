@@ -25,18 +25,18 @@ namespace ElraLix.Views
         /// Set to true once the tiles were fetched, so later calls to LoadDataAsync do not rebuild
         /// them; a load that was offline, failed or threw leaves it false for a retry.
         /// </summary>
-        public bool IsbtnCreated = false;
+        public bool AreButtonsCreated = false;
         public AttendancePage()
         {
             InitializeComponent();
         }
 
         /// <summary>
-        /// Builds the tiles only once per page instance; IsbtnCreated blocks every later call.
+        /// Builds the tiles only once per page instance; AreButtonsCreated blocks every later call.
         /// </summary>
         protected override async Task LoadDataAsync()
         {
-            if (!IsbtnCreated)
+            if (!AreButtonsCreated)
             {
                 await CreateButtons();
             }
@@ -54,19 +54,18 @@ namespace ElraLix.Views
                 if (GeneralMethods.IsNetworkConnected)
                 {
                     Indicator.IsVisible = true;
-                    List<ButtonDetail> lstDynamicButton = new List<ButtonDetail>();
-                    lstDynamicButton = await ApiCalls.GetAttendanceButtonDetails(CommonData.EventId, 1);
+                    List<ButtonDetail> buttons = await ApiCalls.GetAttendanceButtonDetails(CommonData.EventId, 1);
                     // Cleared before adding rows so the tiles are not doubled if this method runs
                     // again.
                     MainStack.Children.Clear();
-                    // The type test is false for a null result, so a null list skips the scan
-                    // tile, and the later null checks skip the rows too.
-                    if (lstDynamicButton is List<ElraLix.Models.ButtonDetail> && lstDynamicButton.Count > 0)
+                    // A null list skips the scan tile, and the later null checks skip the rows
+                    // too.
+                    if (buttons != null && buttons.Count > 0)
                     {
                         // SingleOrDefault throws if more than one button has ButtonId 4. The catch
                         // only logs it, and the page stays empty because MainStack was already
                         // cleared.
-                        ButtonDetail button = lstDynamicButton.SingleOrDefault(x => x.ButtonId == 4);
+                        ButtonDetail button = buttons.SingleOrDefault(x => x.ButtonId == 4);
                         if (button != null)
                         {
                             var tapGestureRecognizer = new TapGestureRecognizer();
@@ -92,7 +91,7 @@ namespace ElraLix.Views
                                 Source = "QR.png",
                             };
 
-                            Label label3 = new Label
+                            Label titleLabel = new Label
                             {
                                 Text = button.ButtonView,
                                 TextColor = Color.White,
@@ -108,27 +107,27 @@ namespace ElraLix.Views
                                 HorizontalOptions = LayoutOptions.Center,
                             };
                             stackLayout.Children.Add(img);
-                            stackLayout.Children.Add(label3);
+                            stackLayout.Children.Add(titleLabel);
                             frame.Content = stackLayout;
                             MainStack.Children.Add(frame);
 
                             // Taken out of the list so the scan tile is not drawn again among the
                             // pair rows.
-                            lstDynamicButton.Remove(button);
+                            buttons.Remove(button);
                         }
                     }
                     // Each pass uses up two items, so after the loop at most one button is left.
-                    while (lstDynamicButton != null && lstDynamicButton.Count >= 2)
+                    while (buttons != null && buttons.Count >= 2)
                     {
-                        Grid gridlayout = new Grid() { ColumnSpacing = 20 };
-                        gridlayout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-                        gridlayout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                        Grid pairRow = new Grid() { ColumnSpacing = 20 };
+                        pairRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                        pairRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                         int i = 0;
                         // GetRange copies the first two items. RemoveRange below drops them from
                         // the source list, so later passes move forward through it.
-                        var Buttons = lstDynamicButton.GetRange(0, 2);
-                        gridlayout.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
-                        foreach (var item in Buttons)
+                        var pair = buttons.GetRange(0, 2);
+                        pairRow.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
+                        foreach (var item in pair)
                         {
                             var tapGestureRecognizer = new TapGestureRecognizer();
                             tapGestureRecognizer.Tapped += async (s, e) =>
@@ -155,7 +154,7 @@ namespace ElraLix.Views
                                 HeightRequest = 30,
                                 Source = imgsource
                             };
-                            Label label3 = new Label
+                            Label titleLabel = new Label
                             {
                                 Text = item.ButtonView,
                                 TextColor = Color.White,
@@ -187,46 +186,46 @@ namespace ElraLix.Views
                             if (string.IsNullOrEmpty(item.EventDate))
                             {
                                 grid.Children.Add(img, 0, 0);
-                                grid.Children.Add(label3, 1, 0);
+                                grid.Children.Add(titleLabel, 1, 0);
                             }
                             else
                             {
                                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                                 grid.Children.Add(img, 0, 0);
                                 Grid.SetRowSpan(img, 2);
-                                grid.Children.Add(label3, 1, 0);
+                                grid.Children.Add(titleLabel, 1, 0);
                                 grid.Children.Add(lblDate, 1, 1);
                             }
                             frame.Content = grid;
-                            gridlayout.Children.Add(frame, i, 0);
+                            pairRow.Children.Add(frame, i, 0);
                             i++;
                         }
-                        lstDynamicButton.RemoveRange(0, 2);
-                        MainStack.Children.Add(gridlayout);
+                        buttons.RemoveRange(0, 2);
+                        MainStack.Children.Add(pairRow);
                     }
-                    if (lstDynamicButton != null && lstDynamicButton.Count == 1)
+                    if (buttons != null && buttons.Count == 1)
                     {
-                        var lastButton = lstDynamicButton.GetRange(0, 1);
-                        Grid grid21 = new Grid() { ColumnSpacing = 20 };
+                        var lastButton = buttons.GetRange(0, 1);
+                        Grid singleRow = new Grid() { ColumnSpacing = 20 };
                         // Two star columns are added but only column 0 is filled, so the lone tile
                         // is as wide as one tile of a pair.
-                        grid21.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-                        grid21.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-                        grid21.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                        singleRow.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                        singleRow.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                        singleRow.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                         var tapGestureRecognizer = new TapGestureRecognizer();
                         tapGestureRecognizer.Tapped += async (s, e) =>
                         {
                             await SendPage(lastButton[0].ButtonId, lastButton[0].EventDate);
                         };
-                        Frame frame2 = new Frame
+                        Frame frame = new Frame
                         {
                             VerticalOptions = LayoutOptions.FillAndExpand,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                             Padding = 0
                         };
-                        frame2.BackgroundColor = (Color)Application.Current.Resources["MainColor"];
-                        frame2.CornerRadius = 5;
-                        frame2.GestureRecognizers.Add(tapGestureRecognizer);
+                        frame.BackgroundColor = (Color)Application.Current.Resources["MainColor"];
+                        frame.CornerRadius = 5;
+                        frame.GestureRecognizers.Add(tapGestureRecognizer);
                         var imgsource = string.IsNullOrWhiteSpace(lastButton[0].EventDate) ? "QR.png" : "AttendanceIcon.png";
                         StorageImage img = new StorageImage()
                         {
@@ -237,7 +236,7 @@ namespace ElraLix.Views
                             Aspect = Aspect.AspectFit,
                             Source = imgsource,
                         };
-                        Label label3 = new Label
+                        Label titleLabel = new Label
                         {
                             Text = lastButton[0].ButtonView,
                             TextColor = Color.White,
@@ -265,27 +264,27 @@ namespace ElraLix.Views
                         if (string.IsNullOrEmpty(lastButton[0].EventDate))
                         {
                             grid.Children.Add(img, 0, 0);
-                            grid.Children.Add(label3, 1, 0);
+                            grid.Children.Add(titleLabel, 1, 0);
                         }
                         else
                         {
                             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                             grid.Children.Add(img, 0, 0);
                             Grid.SetRowSpan(img, 2);
-                            grid.Children.Add(label3, 1, 0);
+                            grid.Children.Add(titleLabel, 1, 0);
                             grid.Children.Add(lblDate, 1, 1);
                         }
-                        frame2.Content = grid;
-                        grid21.Children.Add(frame2, 0, 0);
-                        MainStack.Children.Add(grid21);
+                        frame.Content = grid;
+                        singleRow.Children.Add(frame, 0, 0);
+                        MainStack.Children.Add(singleRow);
                         // Empties the list, so none of the fetched buttons are left over.
-                        lstDynamicButton.RemoveRange(0, 1);
+                        buttons.RemoveRange(0, 1);
                     }
-                    IsbtnCreated = lstDynamicButton != null;
+                    AreButtonsCreated = buttons != null;
                 }
                 else
                 {
-                    // IsbtnCreated stays false, so this page tries again after the network
+                    // AreButtonsCreated stays false, so this page tries again after the network
                     // returns.
                     await DisplayAlert("", CommonData.commonData.NetworkMessage, "Ok");
                 }
@@ -319,19 +318,19 @@ namespace ElraLix.Views
                     }
                     else
                     {
-                        ZXingScannerPage Scanner = new ZXingScannerPage()
+                        ZXingScannerPage scanner = new ZXingScannerPage()
                         {
                             DefaultOverlayTopText = "Scaning QR Code",
                             DefaultOverlayBottomText = "Please wait...",
                             Title = "Scan QR",
                             IsScanning = true
                         };
-                        await Navigation.PushAsync(Scanner);
+                        await Navigation.PushAsync(scanner);
                         // The handler is attached after the scanner page has been pushed.
-                        Scanner.OnScanResult += (result) =>
+                        scanner.OnScanResult += (result) =>
                         {
                             // One code is handled once: a code held in view is not read again.
-                            Scanner.IsScanning = false;
+                            scanner.IsScanning = false;
                             // Navigation from the scan callback is sent to the main thread because
                             // it changes the UI.
                             Device.BeginInvokeOnMainThread(async () =>

@@ -7,9 +7,9 @@ namespace ConclaveApp.B2B.MySchedule.Models
     public class ScheduleModel
     {
         [JsonProperty("ScheduleListModels")]
-        public List<ScehduleLists> PSLists { get; set; }
+        public List<ScheduleLists> PSLists { get; set; }
     }
-    public class ScehduleLists
+    public class ScheduleLists
     {
         [JsonProperty("ProposedDate")]
         public DateTime ProgramDate { get; set; }

@@ -31,7 +31,7 @@ namespace ConclaveApp.B2B.MySchedule.Views
             try
             {
                 Indicator.IsVisible = true;
-                ScheduleModel = await ApiCalls.GetModelData(CommonData.EventId);
+                ScheduleModel = await ApiCalls.GetMySchedule(CommonData.EventId);
                 // The test only looks at the first day. A null session list there compares false
                 // and does not trigger the empty state.
                 if (ScheduleModel?.PSLists == null || ScheduleModel.PSLists.Count < 1 || ScheduleModel.PSLists.FirstOrDefault()?.ProgramScheduleListModels?.Count < 1)
@@ -64,7 +64,7 @@ namespace ConclaveApp.B2B.MySchedule.Views
         {
             try
             {
-                if (e.SelectedItem is ScehduleLists selectedModel)
+                if (e.SelectedItem is ScheduleLists selectedModel)
                 {
                     if (!(horizontalListView.GetView(selectedModel) is Layout<View> layout))
                         return;
@@ -127,13 +127,13 @@ namespace ConclaveApp.B2B.MySchedule.Views
         {
             try
             {
-                string AttachmentURl = ApiCalls.GetMyScheduleDonwloadLink(CommonData.EventId);
-                if (string.IsNullOrEmpty(AttachmentURl))
+                string attachmentUrl = ApiCalls.GetMyScheduleDownloadLink(CommonData.EventId);
+                if (string.IsNullOrEmpty(attachmentUrl))
                 {
                     AlertMessages.ShowAlertFromTask("No schedule available for download.");
                     return;
                 }
-                GeneralMethods.DownloadFileUsingNative(AttachmentURl, "MySchedule.pdf").GetAwaiter().GetResult();
+                GeneralMethods.DownloadFileUsingNative(attachmentUrl, "MySchedule.pdf").GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {

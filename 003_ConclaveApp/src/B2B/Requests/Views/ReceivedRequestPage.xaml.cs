@@ -91,7 +91,7 @@ namespace ConclaveApp.B2B.Requests.Views
                 Navigation.PushAsync(new CancelMeetingRequestPage("Cancel", itemData));
         }
 
-        void Pending_Tapped(object sender, EventArgs e)
+        void Reschedule_Tapped(object sender, EventArgs e)
         {
             var itemData = (sender as StorageImage).BindingContext as ReceivedRequest;
             if (itemData != null)

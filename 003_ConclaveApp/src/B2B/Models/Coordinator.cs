@@ -1,6 +1,6 @@
 namespace ConclaveApp.B2B.Models
 {
-    public class Cordinator
+    public class Coordinator
     {
         public string Name { get; set; }
         public string Mobile { get; set; }
