@@ -34,8 +34,6 @@ namespace ConclaveApp.CustomRenderers
                 var hiddenRows = new List<int>();
                 var visibleRows = new List<int>();
 
-                var maximumRows = Children.Count;
-
                 foreach (var item in Children)
                 {
                     var rowOfChild = Grid.GetRow(item);

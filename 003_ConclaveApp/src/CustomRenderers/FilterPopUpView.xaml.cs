@@ -10,12 +10,12 @@ namespace ConclaveApp.CustomRenderers
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterPopUpView : ContentView
     {
-        public System.Collections.ObjectModel.ObservableCollection<FilterPopUpItem> BindedFilterPopUpItems { get; set; }
+        public System.Collections.ObjectModel.ObservableCollection<FilterPopUpItem> BoundFilterPopUpItems { get; set; }
 
         private readonly Func<string, IEnumerable<FilterPopUpItem>> _loadData = default;
 
         internal FilterPopUpView(Func<string, IEnumerable<FilterPopUpItem>> LoadData,
-            IEnumerable<FilterPopUpItem> filterPopUpItems, out System.Collections.ObjectModel.ObservableCollection<FilterPopUpItem> BindedFilterPopUpItems)
+            IEnumerable<FilterPopUpItem> filterPopUpItems, out System.Collections.ObjectModel.ObservableCollection<FilterPopUpItem> BoundFilterPopUpItems)
         {
             InitializeComponent();
 
@@ -25,8 +25,8 @@ namespace ConclaveApp.CustomRenderers
             BindingContext = this;
             // The caller gets this same collection through the out parameter. Reloads only edit it
             // in place, so the caller's reference and the list binding stay valid.
-            this.BindedFilterPopUpItems = BindedFilterPopUpItems = new System.Collections.ObjectModel.ObservableCollection<FilterPopUpItem>(filterPopUpItems);
-            MainListView.SetBinding(ListView.ItemsSourceProperty, nameof(BindedFilterPopUpItems));
+            this.BoundFilterPopUpItems = BoundFilterPopUpItems = new System.Collections.ObjectModel.ObservableCollection<FilterPopUpItem>(filterPopUpItems);
+            MainListView.SetBinding(ListView.ItemsSourceProperty, nameof(BoundFilterPopUpItems));
             // The panel takes 60% of the page height read once here, e.g. 800 gives 480.
             MainGrid.HeightRequest = Application.Current.MainPage.Height * .6;
 
@@ -40,27 +40,27 @@ namespace ConclaveApp.CustomRenderers
             // button.
             if (string.IsNullOrWhiteSpace(e.NewTextValue))
             {
-                BindedFilterPopUpItems.Clear();
+                BoundFilterPopUpItems.Clear();
                 foreach (var item in _loadData(MainSearchBar.Text))
                 {
-                    BindedFilterPopUpItems.Add(item);
+                    BoundFilterPopUpItems.Add(item);
                 }
             }
         }
 
         private void MainSearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
-            BindedFilterPopUpItems.Clear();
+            BoundFilterPopUpItems.Clear();
             foreach (var item in _loadData(MainSearchBar.Text))
             {
-                BindedFilterPopUpItems.Add(item);
+                BoundFilterPopUpItems.Add(item);
             }
         }
 
         private void SelctedAllCheckBox_CheckedChanged(object sender, CustomRenderers.CustomRadioButtonSample.Helper.EventArgs<bool> e)
         {
             // This affects only the items currently listed, not those filtered out.
-            foreach (FilterPopUpItem item in BindedFilterPopUpItems)
+            foreach (FilterPopUpItem item in BoundFilterPopUpItems)
                 item.IsSelected = e.Value;
 
         }
@@ -85,7 +85,7 @@ namespace ConclaveApp.CustomRenderers
             }
 
             // one checked if all items check check all
-            GeneralMethods.ChangeCheckboxWithoutRaisingEvent(SelctedAllCheckBox, SelctedAllCheckBox_CheckedChanged, BindedFilterPopUpItems.All(x => x.IsSelected));
+            GeneralMethods.ChangeCheckboxWithoutRaisingEvent(SelctedAllCheckBox, SelctedAllCheckBox_CheckedChanged, BoundFilterPopUpItems.All(x => x.IsSelected));
         }
     }
 }

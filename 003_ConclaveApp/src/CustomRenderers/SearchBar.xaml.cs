@@ -10,10 +10,10 @@ namespace ConclaveApp.CustomRenderers
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchBar : ContentView
     {
-        public delegate void SwitchToOriginaklListDelegate();
-        public event SwitchToOriginaklListDelegate SwitchToOriginalList;
+        public delegate void SwitchToOriginalListDelegate();
+        public event SwitchToOriginalListDelegate SwitchToOriginalList;
 
-        private readonly Action NavigationPopAsync;
+        private readonly Action _navigateBack;
         protected ListView MainList
         {
             get; set;
@@ -41,7 +41,7 @@ namespace ConclaveApp.CustomRenderers
         /// Both collections are stored by reference, so LoadData must refill the SearchResult
         /// instance in place for results to show.
         /// </summary>
-        public SearchBar(IEnumerable OriginalResult, IEnumerable SearchResult, ListView MainList, Func<string, bool, Task> LoadData, Action NavigationPopAsync)
+        public SearchBar(IEnumerable OriginalResult, IEnumerable SearchResult, ListView MainList, Func<string, bool, Task> LoadData, Action navigateBack)
         {
             InitializeComponent();
 
@@ -49,11 +49,11 @@ namespace ConclaveApp.CustomRenderers
             this.SearchResult = SearchResult;
             this.MainList = MainList;
             this.LoadData = LoadData;
-            this.NavigationPopAsync = NavigationPopAsync;
+            this._navigateBack = navigateBack;
         }
         private void BackButtonTapped(object sender, EventArgs e)
         {
-            NavigationPopAsync?.Invoke();
+            _navigateBack?.Invoke();
             // Clearing the text also raises TextChanged, which restores the original list when the
             // text was not already empty.
             TapGestureRecognizer_Tapped_1(null, null);

@@ -6,7 +6,7 @@ namespace ConclaveApp.CustomRenderers
 {
     public class StorageImage : Image
     {
-        private ImageSource _SSource;
+        private ImageSource _source;
         /// <summary>
         /// Lets XAML give a plain file name; the converter resolves it through ImagesExtensions.
         /// </summary>
@@ -15,12 +15,12 @@ namespace ConclaveApp.CustomRenderers
         {
             get
             {
-                return _SSource;
+                return _source;
             }
             set
             {
-                _SSource = ImagesExtensions.SetImageSource(value);
-                base.Source = _SSource;
+                _source = ImagesExtensions.SetImageSource(value);
+                base.Source = _source;
             }
         }
 

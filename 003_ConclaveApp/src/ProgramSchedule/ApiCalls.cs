@@ -12,7 +12,7 @@ namespace ConclaveApp.ProgramSchedule
             return NewClient.GetDataAsync<ProgramScheduleModel>("ProgramSchedule/GetProgramSchedule?EventId=" + EventId + "&IsFavourite=" + IsBookMarkChecked);
         }
 
-        internal static string GetFinalScheuduleLink(long EventId)
+        internal static string GetFinalScheduleLink(long EventId)
         {
             // This blocks the calling thread until the response arrives. GetAwaiter().GetResult()
             // rethrows the original exception rather than an AggregateException.

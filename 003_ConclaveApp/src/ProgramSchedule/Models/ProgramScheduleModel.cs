@@ -13,14 +13,14 @@ namespace ConclaveApp.ProgramSchedule.Models
     /// </summary>
     public class ProgramScheduleModel
     {
-        public List<ProgramScehduleLists> PSLists { get; set; }
+        public List<ProgramScheduleLists> PSLists { get; set; }
         public string AttachmentUrl { get; set; }
     }
 
     /// <summary>
     /// One day of the programme and its sessions.
     /// </summary>
-    public class ProgramScehduleLists
+    public class ProgramScheduleLists
     {
         public DateTime ProgramDate { get; set; }
         public List<ProgramScheduleListModel> ProgramScheduleListModels { get; set; }

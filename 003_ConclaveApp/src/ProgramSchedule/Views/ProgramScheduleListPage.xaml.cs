@@ -82,9 +82,8 @@ namespace ConclaveApp.ProgramSchedule.Views
                         ProgramScheduleListViews?.Clear();
                         for (int i = 0; i < ScheduleModel.PSLists.Count; i++)
                         {
-                            ProgramScheduleListView v = new ProgramScheduleListView(ScheduleModel.PSLists[i].ProgramScheduleListModels, i, GetData, Indicator,
-                                ScheduleModel.PSLists[i].PrgromDateLongtString);
-                            ProgramScheduleListViews.Add(v);
+                            ProgramScheduleListViews.Add(new ProgramScheduleListView(ScheduleModel.PSLists[i].ProgramScheduleListModels, i, GetData, Indicator,
+                                ScheduleModel.PSLists[i].PrgromDateLongtString));
                         }
                     });
                     horizontalListView.ItemsSource = ScheduleModel.PSLists;
@@ -110,13 +109,12 @@ namespace ConclaveApp.ProgramSchedule.Views
         {
             try
             {
-                object item = e.SelectedItem;
-                if (!(item is ProgramScehduleLists programScehduleLists))
+                if (!(e.SelectedItem is ProgramScheduleLists programScheduleLists))
                 {
                     return;
                 }
 
-                var selectedView = horizontalListView.GetView(programScehduleLists) as Layout<View>;
+                var selectedView = horizontalListView.GetView(programScheduleLists) as Layout<View>;
 
                 if (selectedView == null)
                 {
@@ -129,7 +127,7 @@ namespace ConclaveApp.ProgramSchedule.Views
 
                 GeneralMethods.ChangeState(LastSelectedView?.Children?.ToList(), "Selected");
 
-                int index = ProgramScheduleListViews.FindIndex(x => x._scheduleListModels.Equals(programScehduleLists.ProgramScheduleListModels));
+                int index = ProgramScheduleListViews.FindIndex(x => x._scheduleListModels.Equals(programScheduleLists.ProgramScheduleListModels));
                 if (index < 0)
                 {
                     listViewContent.Content = null;
@@ -163,7 +161,7 @@ namespace ConclaveApp.ProgramSchedule.Views
 
         public static bool IsPageNavigationConditionMet()
         {
-            string url = ApiCalls.GetFinalScheuduleLink(CommonData.EventId);
+            string url = ApiCalls.GetFinalScheduleLink(CommonData.EventId);
             if (string.IsNullOrEmpty(url))
             {
                 return true;

@@ -13,7 +13,7 @@ namespace ConclaveApp.ProgramSchedule.Views
     public partial class ProgramScheduleListView : ContentView
     {
         internal readonly List<ProgramScheduleListModel> _scheduleListModels;
-        private readonly Func<int,bool, List<ProgramScheduleListModel>> _getDateAsync;
+        private readonly Func<int,bool, List<ProgramScheduleListModel>> _getData;
         private readonly int CurrentIndex;
         private readonly View _indicator;
 
@@ -22,7 +22,7 @@ namespace ConclaveApp.ProgramSchedule.Views
 
         public string ProgramDateTime { get; }
 
-        internal ProgramScheduleListView(List<ProgramScheduleListModel> scheduleListModels,int PageIndex,Func<int,bool,List<ProgramScheduleListModel>> GetDateAsync, View Indicator,string dateTime)
+        internal ProgramScheduleListView(List<ProgramScheduleListModel> scheduleListModels,int PageIndex,Func<int,bool,List<ProgramScheduleListModel>> getData, View Indicator,string dateTime)
         {
             InitializeComponent();
             _scheduleListModels = scheduleListModels;
@@ -37,7 +37,7 @@ namespace ConclaveApp.ProgramSchedule.Views
                 await Task.CompletedTask;
             });
             CurrentIndex = PageIndex;
-            _getDateAsync = GetDateAsync;
+            _getData = getData;
             _indicator = Indicator;
             ProgramDateTime = dateTime;
         }
@@ -49,7 +49,7 @@ namespace ConclaveApp.ProgramSchedule.Views
             {
                 MainList.IsRefreshing = false;
                 MainList.ItemsSource = null;
-                MainList.ItemsSource = await Task.Run(() => _getDateAsync.Invoke(CurrentIndex,true));
+                MainList.ItemsSource = await Task.Run(() => _getData.Invoke(CurrentIndex,true));
             }
             catch (Exception ex)
             {

@@ -31,7 +31,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
         public static int sectorId;
         private bool ShowContactDetail;
         private int TabId;
-        private int TotleCount;
+        private int TotalCount;
         private List<int> ProjectId = new List<int>();
         private int i;
         private bool IsAlternative;
@@ -132,10 +132,10 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                     MainList.IndexedItemsSource.ApplyNoRecord(MainList, "NoRecord.png", "No Records Found");
                 }
 
-                SellectAll.IsVisible = TotleCount > 1;
-                Downloabtn.IsVisible = TotleCount > 0;
-                Totlecount.Text = $"Total Projects ({TotleCount})";
-                Totlecount.IsVisible = TotleCount == 0 ? false : true;
+                SellectAll.IsVisible = TotalCount > 1;
+                Downloabtn.IsVisible = TotalCount > 0;
+                Totlecount.Text = $"Total Projects ({TotalCount})";
+                Totlecount.IsVisible = TotalCount == 0 ? false : true;
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -143,7 +143,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 });
             };
 
-            MainList.ItemSourceFunc += (Pageindex, token) =>
+            MainList.ItemSourceFunc += (pageIndex, token) =>
             {
                 try
                 {
@@ -153,7 +153,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                             EventId = ConclaveApp.CommonUtilities.CommonData.EventId,
                             CallForDataType = "list",
                             DataListId = TabId,
-                            PageIndex = Pageindex,
+                            PageIndex = pageIndex,
                             PageSize = PageSize,
                             CallFor = "app",
                             Country = SelectedCountry,
@@ -166,7 +166,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                     {
                         return null;
                     }
-                    TotleCount = data.count.DetailCount;
+                    TotalCount = data.count.DetailCount;
 
                     foreach (ProjectDetail item in data.ProjectDetail)
                     {
@@ -252,7 +252,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             return Task.CompletedTask;
         }
 
-        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        private void CountryFilter_Tapped(object sender, EventArgs e)
         {
             dilog_popup_Country.IsVisible = true;
         }
@@ -265,16 +265,16 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             {
                 popuplist.ItemsSource = countries;
             }
-           var filteredObj= countries.Where(x => x.CountryName.ToLower().Contains(EntSearchCountry.Text.ToLower()));
-            popuplist.ItemsSource = filteredObj;
-            if(filteredObj.ToList().Count == 0)
+           var filteredCountries= countries.Where(x => x.CountryName.ToLower().Contains(EntSearchCountry.Text.ToLower()));
+            popuplist.ItemsSource = filteredCountries;
+            if(filteredCountries.ToList().Count == 0)
             {
                 popuplist.IsVisible = false;
                 lblrecord.IsVisible = true;
             }
         }
 
-        private void TapGestureRecognizer_Tapped_3(object sender, EventArgs e)
+        private void CountrySearch_Tapped(object sender, EventArgs e)
         {
             EntSearchCountry.Text = "";
             lblCountry.IsVisible = false;
@@ -284,7 +284,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             EntSearchCountry.Focus();
         }
 
-        private void TapGestureRecognizer_Tapped_4(object sender, EventArgs e)
+        private void CountrySearchClose_Tapped(object sender, EventArgs e)
         {
             lblCountry.IsVisible = true;
             EntSearchCountry.IsVisible = false;
@@ -293,7 +293,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             EntSearchCountry.Text = "";
         }
 
-        private void TapGestureRecognizer_Tapped_Country(object sender, EventArgs e)
+        private void CountryPopupClose_Tapped(object sender, EventArgs e)
         {
             dilog_popup_Country.IsVisible = false;
         }
@@ -302,13 +302,13 @@ namespace ConclaveApp.ProjectsOpportunities.Views
         {
             try
             {
-                var selectedobj = e.SelectedItem as Country;
-                if (selectedobj == null)
+                var country = e.SelectedItem as Country;
+                if (country == null)
                 {
                     return;
                 }
-                SelectedCountry = selectedobj.CountryId;
-                CountryText.Text = selectedobj.CountryName;
+                SelectedCountry = country.CountryId;
+                CountryText.Text = country.CountryName;
                 dilog_popup_Country.IsVisible = false;
                 popuplist.SelectedItem = null;
                 MainList.ResetList();
@@ -322,7 +322,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
         }
 
-        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        private void SectorSearch_Tapped(object sender, EventArgs e)
         {
             EntSearchSector.Text = "";
             lblSector.IsVisible = false;
@@ -332,7 +332,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             EntSearchSector.Focus();
         }
 
-        private void TapGestureRecognizer_Tapped_2(object sender, EventArgs e)
+        private void SectorSearchClose_Tapped(object sender, EventArgs e)
         {
             lblSector.IsVisible = true;
             EntSearchSector.IsVisible = false;
@@ -341,12 +341,12 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             EntSearchSector.Text = "";
         }
 
-        private void TapGestureRecognizer_Tapped_5(object sender, EventArgs e)
+        private void SectorFilter_Tapped(object sender, EventArgs e)
         {
             dilog_popup_sector.IsVisible = true;
         }
 
-        private async void TapGestureRecognizer_Tapped_6(object sender, EventArgs e)
+        private async void SectorOk_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -369,7 +369,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
         }
 
-        private void TapGestureRecognizer_Tapped_7(object sender, EventArgs e)
+        private void SectorPopupClose_Tapped(object sender, EventArgs e)
         {
             dilog_popup_sector.IsVisible = false;
             // Close drops the ticks not applied with OK, so the filter and its label stay as they were.
@@ -402,23 +402,23 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
         }
 
-        private async void TapGestureRecognizer_Tapped_8(object sender, EventArgs e)
+        private async void ReadMore_Tapped(object sender, EventArgs e)
         {
-           var OpportunityData = (sender as Label).BindingContext as ProjectDetail;
-           if (OpportunityData != null)
+           var project = (sender as Label).BindingContext as ProjectDetail;
+           if (project != null)
            {
-               await Navigation.PushAsync(new ProjectsDetailsPage(OpportunityData, ShowContactDetail));
+               await Navigation.PushAsync(new ProjectsDetailsPage(project, ShowContactDetail));
           }            
         }
         
-        private async void TapGestureRecognizer_Tapped_9(object sender, EventArgs e)
+        private async void ClearSectorFilter_Tapped(object sender, EventArgs e)
         {
             try
             {
-                ((VisualElement)CrossImgSec).IsVisible = false;
+                CrossImgSec.IsVisible = false;
                 SelectAllCheckBox_Sector.IsChecked = false;
-                ((VisualElement)DropdownSec).IsVisible = true;
-                (EntSearchSector).Text = "";
+                DropdownSec.IsVisible = true;
+                EntSearchSector.Text = "";
                 popuplists.ItemsSource = null;
                 ApplyCheckSector(false);
                 Sectortxt.Text = "Select sector";
@@ -433,7 +433,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
         }
 
-        private async void TapGestureRecognizer_Tapped_10(object sender, EventArgs e)
+        private async void ClearCountryFilter_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -464,14 +464,13 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             Task.Run(() =>
             {
                 var ids = new List<string>();
-                var CastItems = MainList.IndexedItemsSource.Cast<ProjectDetail>();
 
                 if (IsSelectedForAll)
                 {
                     ids.Add(AllIdText);
                 }
 
-                foreach (var item in CastItems.Where(x => !x.IsSelected.Equals(IsSelectedForAll)))
+                foreach (var item in MainList.IndexedItemsSource.Cast<ProjectDetail>().Where(x => !x.IsSelected.Equals(IsSelectedForAll)))
                 {
                     ids.Add(item.ProjectId);
                 }
@@ -487,7 +486,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 var selected = await GetSelectedIds();
                 if (selected != null && selected.Count() > 0)
                 {
-                    string mileurl = await ConclaveApp.BusinessLogic.ApiCalls.GetProjectOpportunitieDetailPdf(new ProjectOpportunityDetailsINPut
+                    string pdfUrl = await ConclaveApp.BusinessLogic.ApiCalls.GetProjectOpportunitieDetailPdf(new ProjectOpportunityDetailsINPut
                     {
                         EventId = CommonData.EventId,
                         CallFor = "app",
@@ -495,9 +494,9 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                         Sector = Selected_SectorList,
                         ProjectId = selected
                     });
-                    if (!string.IsNullOrEmpty(mileurl))
+                    if (!string.IsNullOrEmpty(pdfUrl))
                     {
-                        GeneralMethods.DownloadFileUsingNative(mileurl, Convert.ToString(DateTime.Now.Millisecond) + System.IO.Path.GetFileName(mileurl));
+                        GeneralMethods.DownloadFileUsingNative(pdfUrl, Convert.ToString(DateTime.Now.Millisecond) + System.IO.Path.GetFileName(pdfUrl));
                     }
                 }
                 else
@@ -580,14 +579,14 @@ namespace ConclaveApp.ProjectsOpportunities.Views
         {
             try
             {
-                ApplyCheckSector(Convert.ToBoolean(e.Value));
+                ApplyCheckSector(e.Value);
             }
             catch (Exception ex)
             {
                 AppCenterMethods.TrackError(ex);
             }
         }
-        private void CheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        private void SectorCheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
             try
             {
@@ -613,16 +612,16 @@ namespace ConclaveApp.ProjectsOpportunities.Views
         {
             Task.Run(() =>
             {
-                bool flag = true;
+                bool allSelected = true;
                 foreach (var item in MainList.IndexedItemsSource.Cast<ProjectDetail>())
                 {
                     if (!item.IsSelected)
                     {
-                        flag = false;
+                        allSelected = false;
                         break;
                     }
                 }
-                if (flag)
+                if (allSelected)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -632,16 +631,16 @@ namespace ConclaveApp.ProjectsOpportunities.Views
 
             });
         }
-        private async void TapGestureRecognizer_Tapped_11(object sender, EventArgs e)
+        private async void Bookmark_Tapped(object sender, EventArgs e)
         {
             try
             {
-                var uiimg = sender as StorageImage;
-                if (uiimg.BindingContext is ProjectDetail data)
+                var bookmarkImage = sender as StorageImage;
+                if (bookmarkImage.BindingContext is ProjectDetail data)
                 {
                     data.IsBookmarked = !data.IsBookmarked;
                     await ConclaveApp.Delegates.ApiCalls.BookMarkDelegate(0, data.IsBookmarked ? 1 : 0, Convert.ToString(CommonData.EventId), Convert.ToInt32(data.ProjectId));
-                    uiimg.Source = data.IsBookmarked ? "bookmark3.png" : "bookmark2.png";
+                    bookmarkImage.Source = data.IsBookmarked ? "bookmark3.png" : "bookmark2.png";
                     if (data.IsBookmarked)
                     {
                         AlertMessages.ShowAlert("Project has been bookmarked.");
@@ -659,7 +658,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
         }
 
-        private async void TapGestureRecognizer_Tapped_12(object sender, EventArgs e)
+        private async void SendRequest_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -686,7 +685,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             }
         }
 
-        private async void TapGestureRecognizer_Tapped_13(object sender, EventArgs e)
+        private async void BookmarkFilter_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -741,7 +740,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             dropdown.SetValue(StorageImage.SourceProperty, imageConverter.ConvertFromInvariantString("dropdown.png"));
             CrossImgCoun = new StorageImage { HeightRequest = 15, HorizontalOptions = LayoutOptions.End, IsVisible = false, WidthRequest = 15 };
             CrossImgCoun.SetValue(StorageImage.SourceProperty, imageConverter.ConvertFromInvariantString("BlackCross.png"));
-            CrossImgCoun.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_10));
+            CrossImgCoun.GestureRecognizers.Add(OnTap(ClearCountryFilter_Tapped));
 
             var countryFrame = new Frame
             {
@@ -757,7 +756,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 }
             };
             Grid.SetColumn(countryFrame, 0);
-            countryFrame.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped));
+            countryFrame.GestureRecognizers.Add(OnTap(CountryFilter_Tapped));
 
             // Sector filter
             Sectortxt = new Label
@@ -773,7 +772,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             DropdownSec.SetValue(StorageImage.SourceProperty, imageConverter.ConvertFromInvariantString("dropdown.png"));
             CrossImgSec = new StorageImage { HeightRequest = 15, HorizontalOptions = LayoutOptions.End, IsVisible = false, WidthRequest = 15 };
             CrossImgSec.SetValue(StorageImage.SourceProperty, imageConverter.ConvertFromInvariantString("BlackCross.png"));
-            CrossImgSec.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_9));
+            CrossImgSec.GestureRecognizers.Add(OnTap(ClearSectorFilter_Tapped));
 
             var sectorFrame = new Frame
             {
@@ -789,7 +788,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 }
             };
             Grid.SetColumn(sectorFrame, 1);
-            sectorFrame.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_5));
+            sectorFrame.GestureRecognizers.Add(OnTap(SectorFilter_Tapped));
 
             var filterGrid = new Grid
             {
@@ -867,7 +866,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 Margin = new Thickness(0, 0, 0, 5),
                 Children = { BookMarkChecBox, BookmarkCheckBox }
             };
-            bookmarkLayout.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_13));
+            bookmarkLayout.GestureRecognizers.Add(OnTap(BookmarkFilter_Tapped));
 
             var headerLayout = new StackLayout
             {
@@ -939,7 +938,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 Source = "search.png",
                 VerticalOptions = LayoutOptions.Center
             };
-            imgSearchCountry.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_3));
+            imgSearchCountry.GestureRecognizers.Add(OnTap(CountrySearch_Tapped));
             imgCloseCountry = new StorageImage
             {
                 HeightRequest = 20,
@@ -950,7 +949,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             };
             imgCloseCountry.SetValue(StorageImage.SourceProperty, imageConverter.ConvertFromInvariantString("Cross.png"));
             Grid.SetColumn(imgCloseCountry, 1);
-            imgCloseCountry.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_4));
+            imgCloseCountry.GestureRecognizers.Add(OnTap(CountrySearchClose_Tapped));
 
             var countrySearchLayout = new StackLayout
             {
@@ -960,7 +959,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             Grid.SetRow(countrySearchLayout, 0);
             Grid.SetColumn(countrySearchLayout, 0);
             Grid.SetColumnSpan(countrySearchLayout, 2);
-            countrySearchLayout.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_3));
+            countrySearchLayout.GestureRecognizers.Add(OnTap(CountrySearch_Tapped));
 
             var countrySearchBar = new Grid
             {
@@ -1011,7 +1010,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 TextColor = Color.White,
                 VerticalOptions = LayoutOptions.Center
             };
-            countryCloseLabel.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_Country));
+            countryCloseLabel.GestureRecognizers.Add(OnTap(CountryPopupClose_Tapped));
             var countryFooter = new StackLayout
             {
                 Padding = 10,
@@ -1070,7 +1069,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 Source = "search.png",
                 VerticalOptions = LayoutOptions.Center
             };
-            imgSearchSector.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_1));
+            imgSearchSector.GestureRecognizers.Add(OnTap(SectorSearch_Tapped));
             imgCloseSector = new StorageImage
             {
                 HeightRequest = 20,
@@ -1080,7 +1079,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 WidthRequest = 20
             };
             imgCloseSector.SetValue(StorageImage.SourceProperty, imageConverter.ConvertFromInvariantString("Cross.png"));
-            imgCloseSector.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_2));
+            imgCloseSector.GestureRecognizers.Add(OnTap(SectorSearchClose_Tapped));
 
             var sectorSearchLayout = new StackLayout
             {
@@ -1090,7 +1089,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
             Grid.SetRow(sectorSearchLayout, 0);
             Grid.SetColumn(sectorSearchLayout, 0);
             Grid.SetColumnSpan(sectorSearchLayout, 2);
-            sectorSearchLayout.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_1));
+            sectorSearchLayout.GestureRecognizers.Add(OnTap(SectorSearch_Tapped));
 
             var sectorSearchBar = new Grid
             {
@@ -1171,7 +1170,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 VerticalOptions = LayoutOptions.Center
             };
             Grid.SetColumn(sectorOkLabel, 0);
-            sectorOkLabel.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_6));
+            sectorOkLabel.GestureRecognizers.Add(OnTap(SectorOk_Tapped));
             var sectorCloseLabel = new Label
             {
                 FontSize = 16,
@@ -1181,7 +1180,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 VerticalOptions = LayoutOptions.Center
             };
             Grid.SetColumn(sectorCloseLabel, 1);
-            sectorCloseLabel.GestureRecognizers.Add(OnTap(TapGestureRecognizer_Tapped_7));
+            sectorCloseLabel.GestureRecognizers.Add(OnTap(SectorPopupClose_Tapped));
             var sectorFooter = new Grid
             {
                 Padding = 10,
@@ -1260,15 +1259,15 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 IsSectorOpen = false;
                 if (name == "" || name == string.Empty || name == null)
                 {
-                    ((VisualElement)CrossImgSec).IsVisible = false;
+                    CrossImgSec.IsVisible = false;
                     SelectAllCheckBox_Sector.IsChecked = false;
-                    ((VisualElement)DropdownSec).IsVisible = true;
+                    DropdownSec.IsVisible = true;
                     return;
                 }
                 else
                 {
-                    ((VisualElement)CrossImgSec).IsVisible = true;
-                    ((VisualElement)DropdownSec).IsVisible = false;
+                    CrossImgSec.IsVisible = true;
+                    DropdownSec.IsVisible = false;
                 }
                 EntSearchSector.Text = "";
                 popuplists.ItemsSource = null;
@@ -1330,7 +1329,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 // can reach the row through the sender. The handler can also run when binding sets
                 // IsChecked from an item whose IsSelected is already true, not only on taps.
                 selectCheckBox.SetBinding(BindableObject.BindingContextProperty, ".");
-                selectCheckBox.CheckedChanged += CheckBox_CheckedChanged;
+                selectCheckBox.CheckedChanged += SectorCheckBox_CheckedChanged;
                 selectCheckBox.SetBinding(CheckBox.IsCheckedProperty, "IsSelected");
                 grid.Children.Add(selectCheckBox);
 
@@ -1479,7 +1478,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                     TextColor = titleColor
                 };
                 var readMoreTap = new TapGestureRecognizer();
-                readMoreTap.Tapped += root.TapGestureRecognizer_Tapped_8;
+                readMoreTap.Tapped += root.ReadMore_Tapped;
                 readMore.GestureRecognizers.Add(readMoreTap);
                 var readMoreCell = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand, Padding = 5, Children = { readMore } };
                 grid.Children.Add(readMoreCell, 1, 5);
@@ -1489,13 +1488,13 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                 var bookmark = new StorageImage { VerticalOptions = LayoutOptions.Center };
                 bookmark.SetBinding(StorageImage.SourceProperty, "BookmarkedImage");
                 var bookmarkTap = new TapGestureRecognizer();
-                bookmarkTap.Tapped += root.TapGestureRecognizer_Tapped_11;
+                bookmarkTap.Tapped += root.Bookmark_Tapped;
                 bookmark.GestureRecognizers.Add(bookmarkTap);
                 var sendImage = new StorageImage { VerticalOptions = LayoutOptions.Center };
                 sendImage.SetBinding(StorageImage.SourceProperty, "SendImage");
                 sendImage.SetBinding(VisualElement.IsVisibleProperty, "IsNotAvailableForMeeting", converter: (IValueConverter)root.Resources["invertBoolenConverter"]);
                 var sendTap = new TapGestureRecognizer();
-                sendTap.Tapped += root.TapGestureRecognizer_Tapped_12;
+                sendTap.Tapped += root.SendRequest_Tapped;
                 sendImage.GestureRecognizers.Add(sendTap);
                 var iconCell = new StackLayout
                 {

@@ -11,11 +11,11 @@ namespace ConclaveApp.ProjectsOpportunities.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TabbedLoadingPennal : ContentPage
     {
-        Action<ProjectOpportunitie> _TabDetail;
-        public TabbedLoadingPennal(Action<ProjectOpportunitie> LoadDataFunc)
+        Action<ProjectOpportunitie> _onLoaded;
+        public TabbedLoadingPennal(Action<ProjectOpportunitie> onLoaded)
         {
             InitializeComponent();
-            _TabDetail = LoadDataFunc;
+            _onLoaded = onLoaded;
             // The load starts from the constructor and is not awaited, because LoadTabDetails is
             // async void. Its errors are caught and tracked inside it.
             LoadTabDetails();
@@ -43,7 +43,7 @@ namespace ConclaveApp.ProjectsOpportunities.Views
                     // views from it.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        _TabDetail(projectData);
+                        _onLoaded(projectData);
                     });
                 }
             }
