@@ -46,21 +46,21 @@ namespace PagingList
 
         private static void IndexedItemsSourceChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var CurrentObj = bindable as IndexedListView;
-            if(CurrentObj?.IndexedItemsSource == null)
+            var listView = bindable as IndexedListView;
+            if(listView?.IndexedItemsSource == null)
             {
                 return;
             }
             // A binding sets the value without the property setter, so the list is shown here.
-            ((ListView)CurrentObj).ItemsSource = CurrentObj.IndexedItemsSource;
-            CurrentObj.IndexedItemsSource.CollectionChanged += (s, e) =>
+            ((ListView)listView).ItemsSource = listView.IndexedItemsSource;
+            listView.IndexedItemsSource.CollectionChanged += (s, e) =>
             {
                 var index = 0;
-                foreach (var item in CurrentObj.IndexedItemsSource)
+                foreach (var item in listView.IndexedItemsSource)
                 {
                     item.Index = index++;
                 }
-                CurrentObj.TotalItems = index;
+                listView.TotalItems = index;
             };
         }
 
@@ -87,13 +87,12 @@ namespace PagingList
 
         private void ItemSourceFuncChanged()
         {
-            var CurrentObj = this;
-            if (CurrentObj?.ItemSourceFunc == null)
+            if (ItemSourceFunc == null)
             {
-                CurrentObj.RemoveHandlers();
+                RemoveHandlers();
                 return;
             }
-            CurrentObj.ItemAppearing += ItemsLoadMayBegin;
+            ItemAppearing += ItemsLoadMayBegin;
         }
 
         private void RemoveHandlers()
