@@ -40,7 +40,7 @@ namespace ConclaveApp.Droid
 
             base.OnCreate(savedInstanceState);
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
-            Inint(savedInstanceState);
+            Init(savedInstanceState);
 
             PullToRefreshLayoutRenderer.Init();
 
@@ -101,7 +101,7 @@ namespace ConclaveApp.Droid
             FirebasePushNotificationManager.ProcessIntent(this, intent, true);
         }
 
-        private void Inint(Bundle bundle)
+        private void Init(Bundle bundle)
         {
 
             CachedImageRenderer.Init(true);
